@@ -1,0 +1,11 @@
+public class CardShipExtraTexture : TCard
+{
+    public static event System.Action EventCollected;
+
+    public override void EvCollectedCard()
+    {
+        base.EvCollectedCard();
+
+        if (EventCollected != null) EventCollected();
+    }
+}

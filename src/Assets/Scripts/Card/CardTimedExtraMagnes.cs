@@ -1,0 +1,19 @@
+public class CardTimedExtraMagnes : TTimedCard
+{
+    public static event System.Action EventCollected;
+
+    [UnityEngine.Header("Specific Card Data")]
+    public int _CollectedExtraUpgradeLevel = 10;
+
+    public override void EvCollectedCard()
+    {
+        base.EvCollectedCard();
+
+        if (EventCollected != null) EventCollected();
+    }
+
+    public override float GetValue()
+    {
+        return _CollectedExtraUpgradeLevel;
+    }
+}

@@ -1,0 +1,7 @@
+public class CardLaserPowerStation : TCard
+{
+    public override bool IsAvailable()
+    {
+        return base.IsAvailable() && (SaveGame.UpgradeLevelLaser >= 0);
+    }
+}

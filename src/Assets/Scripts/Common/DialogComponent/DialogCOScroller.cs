@@ -1,0 +1,82 @@
+using System;
+using UnityEngine;
+
+public class DialogCOScroller : TDialogComponent
+{
+    public UnityEngine.Vector2 _ItemExt;    
+    public UnityEngine.Transform[] _Items;
+    
+    private Vector3 m_vLastMousePos;
+    private BoxCollider m_COBoxCollider;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        m_COBoxCollider = _Collider as BoxCollider;
+        
+        m_COBoxCollider.enabled = _Items.Length * _ItemExt.y > m_COBoxCollider.size.y / 2;
+    }
+
+    public override bool EvBtnDown(Ray coRay, int nID, Vector3 vPos, Camera coCamera, Action<TDialogComponent, int, Camera> performAction)
+    {
+        RaycastHit collision;
+        if (IsActive && m_nTouchID == -1
+            && _Collider.Raycast(coRay, out collision, float.PositiveInfinity))
+        {
+            m_nTouchID = nID;
+            m_vLastMousePos = vPos;
+        }
+        return m_nTouchID != -1;
+    }
+
+    public override void EvBtn(TDialog.InputData cInputData)
+    {
+        if (m_nTouchID == cInputData.nID)
+        {
+            Vector3 vDelta = cInputData.coCamera.ScreenToWorldPoint(cInputData.vPos) - cInputData.coCamera.ScreenToWorldPoint(m_vLastMousePos);
+            m_vLastMousePos = cInputData.vPos;
+
+            MoveItems(vDelta.y);
+        }
+    }
+
+    public override bool EvBtnUp(Ray coRay, int nID, Vector3 vPos, Camera coCamera, Action<TDialogComponent, int, Camera> performAction)
+    {
+        if (m_nTouchID == nID)
+        {
+            m_nTouchID = -1;
+            return true;
+        }
+        return false;
+    } 
+
+    public void MoveItems(float fDelta)
+    {
+        if (fDelta >= 0)
+        {
+            if (_Items[_Items.Length - 1].localPosition.y + fDelta >= -m_COBoxCollider.size.y / 2 + _ItemExt.y)
+            {
+                fDelta = -_Items[_Items.Length - 1].localPosition.y - m_COBoxCollider.size.y / 2 + _ItemExt.y;
+            }
+        }
+        else
+        {
+            if (_Items[0].localPosition.y + fDelta <= m_COBoxCollider.size.y / 2 - _ItemExt.y)
+            {
+                fDelta = -_Items[0].localPosition.y + m_COBoxCollider.size.y / 2 - _ItemExt.y;
+            }
+        }
+
+        for (int i = 0; i < _Items.Length; ++i)
+        {
+            _Items[i].localPosition += new Vector3(0, fDelta, 0);
+        }
+    }
+	
+	void OnDrawGizmos()
+	{
+		Gizmos.color = Color.red;
+		Gizmos.DrawWireCube(transform.position, new Vector3(_ItemExt.x, _ItemExt.y, 1));
+	}
+	
+}

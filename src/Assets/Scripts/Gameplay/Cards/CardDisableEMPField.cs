@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CardDisableEMPField : TCard
+{
+	public CardDisableEMPField()
+	{
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using System;
+
+public class CardGhost : TCard
+{
+	public static event Action EventCollected;
+
+	public override void EvCollectedCard()
+	{
+		base.EvCollectedCard();
+
+		if (EventCollected != null) {
+			EventCollected ();
+		}
+	}
+}

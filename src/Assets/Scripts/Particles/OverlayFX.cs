@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class OverlayFX : MonoBehaviour
+{
+    void Awake()
+    {
+        if (QualityManager._Selected != null &&
+            !QualityManager._Selected.RenderVignette)
+        {
+            Destroy(gameObject);
+        }
+    }
+}

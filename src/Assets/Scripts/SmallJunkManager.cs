@@ -1,0 +1,72 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class SmallJunkManager : MonoBehaviour
+{
+
+	public ParticleEmitter _JunkParticleEmitter;
+	public float _MagnetRange;
+	public float _MagnetPower;
+	public float _CollectRange;
+	public float _RandomSpawnInterval;
+	public Material _SharedJunkMaterial;
+	
+	public float _PerFrameOffset;
+	
+	public Transform _PlayerTransform;
+	
+	private List<Vector3> m_JunkPositions = new List<Vector3>();
+	private int m_nLastCount;
+	
+	// Use this for initialization
+	void Start ()
+	{
+		if(_RandomSpawnInterval != 0)
+		{
+			InvokeRepeating("RandomJunk",_RandomSpawnInterval,_RandomSpawnInterval);
+		}
+	}
+
+	void LateUpdate()
+	{
+		for(int i=0; i<m_JunkPositions.Count; i++)
+		{
+			float fDistance = Vector3.Distance(m_JunkPositions[i],_PlayerTransform.position);
+			if(fDistance < _MagnetRange)
+			{
+				m_JunkPositions[i] = Vector3.MoveTowards(m_JunkPositions[i],_PlayerTransform.position,_MagnetPower/(fDistance*fDistance)*Time.deltaTime);
+				if(fDistance < _CollectRange)
+				{
+					m_JunkPositions.RemoveAt(i);
+				}
+			}
+		}
+		
+		if(m_JunkPositions.Count != m_nLastCount || m_JunkPositions.Count != _JunkParticleEmitter.particleCount)
+		{
+			_JunkParticleEmitter.ClearParticles();
+			_JunkParticleEmitter.Emit(m_JunkPositions.Count);
+			m_nLastCount = m_JunkPositions.Count;
+		}
+			
+		Particle[] particles = _JunkParticleEmitter.particles;
+		for(int i =0; i < particles.Length; i++)
+		{
+			particles[i].position = m_JunkPositions[i];
+		}		
+		
+		_JunkParticleEmitter.particles = particles;
+	}
+	
+	public void AddJunk(Vector3 position)
+	{
+		m_JunkPositions.Add(position);
+		
+		Debug.Log(m_JunkPositions.Count.ToString());
+	}
+	
+	private void RandomJunk()
+	{
+		AddJunk(Random.onUnitSphere * 25f);
+	}
+}

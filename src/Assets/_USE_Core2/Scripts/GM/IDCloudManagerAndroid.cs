@@ -1,0 +1,7 @@
+using UnityEngine;
+using BestHTTP;
+using BestHTTP.JSON;
+
+public class IDCloudManagerAndroid : IDCloudManager
+{
+}

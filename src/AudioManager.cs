@@ -1,0 +1,14 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class AudioManager : TSingleton<AudioManager> 
+{
+	public string[] _DebugClipNames;
+	public AudioClip[] _DebugClips;
+	public AudioClip _DummyClip;
+	
+	
+	private static Dictionary<string, AudioClip> _AudioClipsDict = null;
+
+	
+}

@@ -1,0 +1,6 @@
+public enum CustomQualityLevel
+{
+    High,
+    VeryHigh,
+    Fantastic
+}

@@ -1,0 +1,22 @@
+public enum DebugConsoleScreen
+{
+    Off,
+    Main,
+    Save,
+    Gameplay,
+    Logs,
+    Camera,
+    Details,
+    Physics,
+    Demo,
+    Cloud,
+    SysInfo,
+    GamePad,
+    Quests,
+    Cards,
+    Skins,
+    Socials,
+    StageParams,
+    Prestige,
+    SelectStage
+}

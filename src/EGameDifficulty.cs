@@ -1,0 +1,7 @@
+public enum EGameDifficulty
+{
+    Normal,
+    Hard,
+    Insane,
+    Nightmare
+}

@@ -1,0 +1,4 @@
+public interface IGenericProperty
+{
+	string propertyName { get; }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class MaterialAccelerometer : MonoBehaviour
+{
+    public float _ShiftFactor;
+    public float _ShiftTime;
+
+    private Vector3 m_vRefVector;
+
+    private Renderer m_CoRenderer;
+
+	// Use this for initialization
+	void Start () 
+    {
+        m_CoRenderer = GetComponent<Renderer>();
+	}
+	
+	// Update is called once per frame
+	void Update () 
+    {
+        Vector2 shift = (Vector2)Vector3.SmoothDamp(m_CoRenderer.sharedMaterial.GetTextureOffset("_MainTex"), Input.acceleration * _ShiftFactor, ref m_vRefVector, _ShiftTime);
+
+        m_CoRenderer.sharedMaterial.SetTextureOffset("_MainTex", shift);
+	}
+}

@@ -1,0 +1,6 @@
+public enum PowerStationType
+{
+    Megabomb,
+    EnergyShield,
+    Laser
+}

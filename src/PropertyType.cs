@@ -1,0 +1,8 @@
+public enum PropertyType
+{
+	Float,
+	String,
+	Int,
+	Bool,
+	TypeCount // I use this to make a sanity check that all propertytypes are instantiated
+}

@@ -1,0 +1,8 @@
+namespace AmplifyColor
+{
+    public enum Quality
+    {
+        Mobile,
+        Standard
+    }
+}

@@ -1,0 +1,26 @@
+public enum eBonusType
+{
+    none,
+    Star,
+    Coin,
+    Shield,
+    WeaponSingleShoot,
+    WeaponDoubleShoot,
+    WeaponTripleShoot,
+    WeaponMissile,
+    WeaponLaser,
+    WeaponWave,
+    WeaponFlamethrower,
+    Human,
+    EnergyShield,
+    Magnet,
+    MegaBomb,
+    Points,
+    ShieldForced,
+    WeaponLaserForced,
+    Star2x,
+    Card,
+    CardTimed,
+    Skin,
+    FriendlyShip
+}

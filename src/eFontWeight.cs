@@ -1,0 +1,7 @@
+public enum eFontWeight
+{
+	normal,
+	medium,
+	bold,
+	heavy
+}

@@ -1,0 +1,14 @@
+public enum eWeaponType
+{
+    none,
+    SingleShot,
+    DoubleShot,
+    TripleShot,
+    Laser,
+    Missile,
+    Wave,
+    Flamethrower,
+    MegaBomb,
+    Lightning,
+    ShieldCharger
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class TankTracksTextureShift : MonoBehaviour {
+    public float _ShiftSpeed;
+    public string[] _TextureChannels;
+    private Renderer m_CoRenderer;
+    private Transform m_CoTransform;
+    private Vector3 m_vLastPos;
+
+    private Vector2 m_vNewOffset;
+    private Material m_Material;
+
+    // Use this for initialization
+    void Start() {
+        m_CoRenderer = gameObject.GetComponent<Renderer>();
+        m_CoTransform = transform;
+        m_vLastPos = m_CoTransform.position;
+        if( !m_CoRenderer.isVisible ) {
+            enabled = false;
+        }
+    }
+
+    // Update is called once per frame
+    void Update() {
+        if( m_CoTransform == null ) {
+            m_CoTransform = transform;
+        }
+        if( ( m_CoTransform.position - m_vLastPos ).magnitude > 0.001f ) {
+
+            m_Material = m_CoRenderer.material;
+            m_vNewOffset = m_Material.GetTextureOffset( "_MainTex" ) + Vector2.up * Vector3.Distance( m_CoTransform.position, m_vLastPos ) * _ShiftSpeed;
+            if( m_vNewOffset.y > 1.0f ) {
+                m_vNewOffset.y--;
+            } else if( m_vNewOffset.y < -1.0f ) {
+                m_vNewOffset.y++;
+            }
+            foreach( string sTextureChannel in _TextureChannels ) {
+                m_Material.SetTextureOffset( sTextureChannel, m_vNewOffset );
+            }
+        }
+        m_vLastPos = m_CoTransform.position;
+    }
+
+    void OnBecameVisible() {
+        enabled = true;
+    }
+}

@@ -1,0 +1,9 @@
+using System.Diagnostics;
+
+using UnityEngine;
+
+using Debug = UnityEngine.Debug;
+
+public class IDEtceteraWrapperAndroid
+{
+}

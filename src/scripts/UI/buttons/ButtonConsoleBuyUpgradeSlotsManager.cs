@@ -1,0 +1,60 @@
+using UnityEngine;
+
+public class ButtonConsoleBuyUpgradeSlotsManager : MonoBehaviour
+{
+	////////////////////////////////////////////////////////////////////////////////////////////////
+	// Properties in the Editor
+	////////////////////////////////////////////////////////////////////////////////////////////////
+
+	[ArrayPrettyIndexerAttribute(1, "Slot")]	public ButtonConsoleBuyUpgradeSlot[] _Slots;
+
+
+	////////////////////////////////////////////////////////////////////////////////////////////////
+	// Methods
+	////////////////////////////////////////////////////////////////////////////////////////////////
+	
+	public void Init()
+	{
+		DisableFxBought();
+	}
+	
+	public void UpdateState(BtnBuyUpgrade pButton)
+	{
+		int nIndex = pButton.UpgradeLevel % _Slots.Length;
+		for(int i=0; i<_Slots.Length; i++)
+		{
+			_Slots[i].UpdateState(pButton, i, nIndex);
+		}
+	}
+	
+	public void DisableFxBought()
+	{
+		for(int i=0; i<_Slots.Length; i++)
+		{
+			_Slots[i].EnableFxBought = false;
+		}
+	}
+	
+	public void SetVisible(bool bVisible)
+	{
+		for(int i=0; i<_Slots.Length; i++)
+		{
+			_Slots[i].SetVisible(bVisible);
+		}
+	}
+	
+	////////////////////////////////////////////////////////////////////////////////////////////////
+	// Properties
+	////////////////////////////////////////////////////////////////////////////////////////////////
+	
+	public bool Visible
+	{
+		set
+		{
+			for(int i=0; i<_Slots.Length; i++)
+			{
+				_Slots[i].Visible = value;
+			}
+		}
+	}
+}
