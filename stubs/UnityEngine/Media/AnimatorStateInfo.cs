@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.AnimatorStateInfo (Unity's engine can't be had here): what Unity passes to the
+// StateMachineBehaviour callbacks about a state.
+namespace UnityEngine
+{
+	public struct AnimatorStateInfo
+	{
+		float m_fNormalizedTime;
+		float m_fLength;
+
+		internal AnimatorStateInfo(float normalizedTime, float length)
+		{
+			m_fNormalizedTime = normalizedTime;
+			m_fLength = length;
+		}
+
+		public float normalizedTime
+		{
+			get { return m_fNormalizedTime; }
+		}
+
+		public float length
+		{
+			get { return m_fLength; }
+		}
+	}
+}
