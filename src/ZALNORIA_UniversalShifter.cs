@@ -84,7 +84,7 @@ public class ZALNORIA_UniversalShifter : MonoBehaviour
 				
 				shift.m_Material.SetTextureOffset(shift._TextureChannel, m_MatOffset);		
 			}
-            else if(shift._UVChannel == ZALNORIA_Enums.EUVChannel.CHANNEL1)
+            else if(shift._UVChannel == ZALNORIA_Enums.EUVChannel.UV)
 			{
 				Vector2[] m_UVs = m_Mesh.uv;
 
@@ -117,7 +117,7 @@ public class ZALNORIA_UniversalShifter : MonoBehaviour
 		{
 			foreach(var shift in _Shifts)
 			{
-				if(shift._Shift == ZALNORIA_Enums.EShiftChannels.TEXTURE && shift._MaterialType == ZALNORIA_Enums.EMaterialInstance.NORMAL)
+				if(shift._Shift == ZALNORIA_Enums.EShiftChannels.TEXTURE && shift._MaterialType == ZALNORIA_Enums.EMaterialInstance.INSTANCE)
 				{
 					DestroyImmediate(shift.m_Material);
 				}

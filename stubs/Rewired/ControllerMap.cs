@@ -36,8 +36,19 @@ namespace Rewired
 			element.actionId = actionId;
 			element.axisContribution = axisContribution;
 			element.elementIdentifierName = elementIdentifierName;
+			element.m_strDefaultName = elementIdentifierName;
 			m_listElements.Add(element);
 			return element;
+		}
+
+		// The defaults are the bindings as added, not inverted
+		internal void RestoreDefaults()
+		{
+			foreach (ActionElementMap element in m_listElements)
+			{
+				element.invert = false;
+				element.elementIdentifierName = element.m_strDefaultName;
+			}
 		}
 	}
 
@@ -48,5 +59,6 @@ namespace Rewired
 		public bool invert;
 		public string elementIdentifierName;
 		public KeyCode keyCode;
+		internal string m_strDefaultName;
 	}
 }

@@ -104,6 +104,16 @@ namespace Rewired
 					m_listMaps.Add(newMap);
 					return newMap;
 				}
+
+				// Puts the maps of that controller type back as the host first bound them
+				public void LoadDefaultMaps(ControllerType controllerType)
+				{
+					foreach (ControllerMap map in m_listMaps)
+					{
+						if (map.m_eControllerType == controllerType)
+							map.RestoreDefaults();
+					}
+				}
 			}
 		}
 	}

@@ -17,6 +17,11 @@ public class UpgradeManager : TSingleton<UpgradeManager>
         MegaBomb
     }
 
+    public enum ESingleShotLevel
+    {
+        LEVEL_1 = 1     // the first bought upgrade; level 0 comes with the ship
+    }
+
     [ArrayPrettyIndexer("Equipment", new string[] { "Shield", "Single Shot", "Double Shot", "Magnet", "Missile", "Laser", "Energy Shield", "MegaBomb" })]
     public ShipEquipmentData[] _ShipEquipmentsData;
 

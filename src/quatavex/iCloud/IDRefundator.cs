@@ -219,7 +219,7 @@ public class IDRefundator : MonoBehaviour
 	
 	protected bool HandleInt( string strKey, string strValue )
 	{
-		int nVal = PlayerPrefsWrapper.ParseInt(strValue);
+		int nVal = PlayerPrefsWrapper.ParseInt(strValue, 0);
 		int nPlayerPrefsInt = PlayerPrefsWrapper.GetInt(strKey);
 		if ( nVal > nPlayerPrefsInt )
 		{
@@ -232,7 +232,7 @@ public class IDRefundator : MonoBehaviour
 	
 	protected bool HandleFloat( string strKey, string strValue )
 	{
-		float fVal = PlayerPrefsWrapper.ParseFloat(strValue);
+		float fVal = PlayerPrefsWrapper.ParseFloat(strValue, 0f);
 		float fPlayerPrefsFloat = PlayerPrefsWrapper.GetFloat(strKey);
 		if ( fVal > fPlayerPrefsFloat )
 		{
@@ -245,7 +245,7 @@ public class IDRefundator : MonoBehaviour
 	
 	protected bool HandleStage( string strKey, string strValue )
 	{
-		int nVal = PlayerPrefsWrapper.ParseInt(strValue);
+		int nVal = PlayerPrefsWrapper.ParseInt(strValue, 0);
 		int nPlayerPrefsInt = PlayerPrefsWrapper.GetInt(strKey);
 		if ( nVal > nPlayerPrefsInt )
 		{
@@ -258,7 +258,7 @@ public class IDRefundator : MonoBehaviour
 
     protected bool HandleMission( string strKey, string strValue )
     {
-        int nVal = PlayerPrefsWrapper.ParseInt(strValue);
+        int nVal = PlayerPrefsWrapper.ParseInt(strValue, 0);
         int nPlayerPrefsInt = PlayerPrefsWrapper.GetInt(strKey);
         if ( ( nVal > 0 && nPlayerPrefsInt == 0 ) || nVal == 1 )
         {
@@ -337,7 +337,7 @@ public class IDRefundator : MonoBehaviour
 	protected void HandleCard( string strKey, string strValue )
 	{
 		string strCard = SecurePrefs.Decrypt(strKey);
-		int nVal = PlayerPrefsWrapper.ParseInt(SecurePrefs.Decrypt(strValue));
+		int nVal = PlayerPrefsWrapper.ParseInt(SecurePrefs.Decrypt(strValue), 0);
 		int nPlayerPrefsCard = PlayerPrefsWrapper.GetIntSecure(strCard, 0);
 		if ( nVal > nPlayerPrefsCard )
 		{
@@ -353,7 +353,7 @@ public class IDRefundator : MonoBehaviour
 	protected void HandleSkin( string strKey, string strValue )
 	{
 		string strSkin = SecurePrefs.Decrypt(strKey);
-		int nVal = PlayerPrefsWrapper.ParseInt(SecurePrefs.Decrypt(strValue));
+		int nVal = PlayerPrefsWrapper.ParseInt(SecurePrefs.Decrypt(strValue), 0);
 		int nPlayerPrefsSkin = PlayerPrefsWrapper.GetIntSecure(strSkin, 0);
 		if ( nVal > nPlayerPrefsSkin )
 		{
@@ -368,7 +368,7 @@ public class IDRefundator : MonoBehaviour
 	
 	protected void HandleStars( string strKey, string strValue )
 	{
-		int nVal = PlayerPrefsWrapper.ParseInt(SecurePrefs.Decrypt(strValue));
+		int nVal = PlayerPrefsWrapper.ParseInt(SecurePrefs.Decrypt(strValue), 0);
 		
 		SaveGame.CurrentNumCollectedStars += nVal;
 	}

@@ -546,7 +546,7 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 
     public string GetStageName(GameSettings.EStageType eType, int nStageNumber)
     {
-        if(eType == GameSettings.EStageType.CAMPAIGN)
+        if(eType == GameSettings.EStageType.NORMAL)
         {
             for(int i = 0; i < _StagesExtraName.Length; i++)
             {

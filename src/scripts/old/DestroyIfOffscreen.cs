@@ -26,7 +26,7 @@ public class DestroyIfOffscreen : MonoBehaviour
 		if( CoTransform && TSingleton<GameCamera>.singleton && Stage.singleton && Stage.singleton.isStarted() )
 		{
 			int fastpos = TSingleton<GameCamera>.singleton.FastPos - TSingleton<GameCamera>.singleton.DistanceToFastPos( CoTransform.position.z );
-			fastpos += GameCamera.GetFastPosWaterOffset( CoTransform.position );
+			fastpos += (int)GameCamera.GetFastPosWaterOffset( CoTransform.position );
 			if( fastpos > _Distance )
 				Destroy(gameObject);
 		}

@@ -211,7 +211,7 @@ public class DialogConsoleOptions : TDialog
 		if (strButton == TSingleton<LocalizationManager>.singleton.GetText("ID_RESTART_OK"))
 		{
 			ResetProgress();
-			TSingleton<IDAnalyticsManager>.singleton.LogEvent("GUI", "Btn_ResetProgressOK_Pressed");
+			TSingleton<IDAnalyticsManager>.singleton.LogEvent("GUI", "Btn_ResetProgressOK_Pressed", false);
 		}
 	}
 

@@ -457,7 +457,7 @@ public class MapLooper : MonoBehaviour
 				else
 				{
 					Vector3 vPos = tr.position - ( vBossTileAmount * 0.5f );
-					if ( ( vPos.z > Player.singleton.Position.z ) && !TSingleton< GameCamera >.singleton.IsInsideFrustrum( vPos ) )
+					if ( ( vPos.z > Player.singleton.Position.z ) && !TSingleton< GameCamera >.singleton.IsInsideFrustrum( vPos, 0f ) )
 					{
 						vOutTilePos = tr.localPosition - _BossTileTranslation;
 						showTile( tr.gameObject, false );
@@ -466,7 +466,7 @@ public class MapLooper : MonoBehaviour
 					else
 					{
 						vPos += ( vBossTileAmount * 0.5f );
-						if ( ( vPos.z > Player.singleton.Position.z ) && !TSingleton< GameCamera >.singleton.IsInsideFrustrum( vPos ) )
+						if ( ( vPos.z > Player.singleton.Position.z ) && !TSingleton< GameCamera >.singleton.IsInsideFrustrum( vPos, 0f ) )
 						{
 							vOutTilePos = tr.localPosition - ( _BossTileTranslation * 0.5f );
 

@@ -252,7 +252,7 @@ public class PlayerFriend : Player
 		{
 			float cardProb = PlayerPrefsWrapper.GetFloatSecure( "WingmanCardDrop", 1.0f );
 			if( UnityEngine.Random.value < cardProb && !SkinsManager.singleton.WasSkinCreatedInBox &&
-			    !CardsManager.singleton.WasCardCreatedInBox && CardsManager.singleton.CreateRandomCard( GameSettings.SelectedDifficulty ) )
+			    !CardsManager.singleton.WasCardCreatedInBox && CardsManager.singleton.CreateRandomCard( GameSettings.SelectedDifficulty, false ) )
 			{
 				if( CardsManager.singleton.CreatedTimedCard ) 
 				{

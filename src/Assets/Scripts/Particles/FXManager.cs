@@ -108,6 +108,12 @@ public class FXManager : TSingleton<FXManager>
         }
     }
 
+    // Indices in _BulletHitEffects of the effects called by name
+    public enum EHitImpactFX
+    {
+        PlayerShieldExplode = 17
+    }
+
     public FxNode[] _BulletHitEffects;
 
     GameObject[,] bulletHitLists;

@@ -157,13 +157,13 @@ public class NormalStageData : StageData
 		for (int i = 0; i < 4; ++i)
 		{
 			// _Normal
-			this._MissionsComplete[i, 0] = PlayerPrefsWrapper.GetInt(MissionsManager.GetNameForMission(nSelectedStage, i, Difficulty.EGameDifficulty.Normal, eStageType), 0);
+			this._MissionsComplete[i, 0] = PlayerPrefsWrapper.GetInt(MissionsManager.GetNameForMission(nSelectedStage, i, EGameDifficulty.Normal, eStageType), 0);
 			// _Hard
-			this._MissionsComplete[i, 1] = PlayerPrefsWrapper.GetInt(MissionsManager.GetNameForMission(nSelectedStage, i, Difficulty.EGameDifficulty.Hard, eStageType), 0);
+			this._MissionsComplete[i, 1] = PlayerPrefsWrapper.GetInt(MissionsManager.GetNameForMission(nSelectedStage, i, EGameDifficulty.Hard, eStageType), 0);
 			// _Insane
-			this._MissionsComplete[i, 2] = PlayerPrefsWrapper.GetInt(MissionsManager.GetNameForMission(nSelectedStage, i, Difficulty.EGameDifficulty.Insane, eStageType), 0);
+			this._MissionsComplete[i, 2] = PlayerPrefsWrapper.GetInt(MissionsManager.GetNameForMission(nSelectedStage, i, EGameDifficulty.Insane, eStageType), 0);
 			// _Nightmare
-			this._MissionsComplete[i, 3] = PlayerPrefsWrapper.GetInt(MissionsManager.GetNameForMission(nSelectedStage, i, Difficulty.EGameDifficulty.Nightmare, eStageType), 0);
+			this._MissionsComplete[i, 3] = PlayerPrefsWrapper.GetInt(MissionsManager.GetNameForMission(nSelectedStage, i, EGameDifficulty.Nightmare, eStageType), 0);
 
 			if(_CardMiniature != null)
 			{
@@ -205,7 +205,7 @@ public class NormalStageData : StageData
 			Unlocked = true;
 			UnlockedButNotSelected = true;
 			
-			_StageIconMedals.SetDifficultyVisible(true, Difficulty.EGameDifficulty.Normal);
+			_StageIconMedals.SetDifficultyVisible(true, EGameDifficulty.Normal);
 			
 			PlayerPrefsWrapper.SetInt(m_sSelectedStageName, 1);
 		}
@@ -218,7 +218,7 @@ public class NormalStageData : StageData
 		_StageIconMedals.ShowNewDifficultyMedals(coDialog);
 	}
 
-	public override void ShowOneMissionJustCompleted(Difficulty.EGameDifficulty eDifficulty, GameObject goPrefabJustCompleted)
+	public override void ShowOneMissionJustCompleted(EGameDifficulty eDifficulty, GameObject goPrefabJustCompleted)
 	{
 		for (int i = 0; i < _MissionsComplete.GetLength(0); i += 1)
 		{

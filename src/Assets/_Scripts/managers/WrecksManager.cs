@@ -347,7 +347,7 @@ public class WrecksManager : MonoBehaviour
                 PlayerPrefsWrapper.SetInt(key, sub_stage);
                 key = "wreck_distance_" + postfix;
                 PlayerPrefsWrapper.SetFloat(key, d);
-                NetTransporter.SendData("send_wreck", message);
+                NetTransporter.SendData("send_wreck", message, null);
             }
         }
     }

@@ -66,7 +66,7 @@ public class LevelLoadingScreen : TSingleton<LevelLoadingScreen>
 		base.OnDestroy();
 	}
 
-	public void LoadStage( string strStageName, bool bLoadAsync, bool bShowTextLoading, bool bShowIconLoading, bool bShowHints=false ) {
+	public void LoadStage( string strStageName, bool bLoadAsync, bool bShowTextLoading=true, bool bShowIconLoading=true, bool bShowHints=false ) {
 		GameInput.IsActive = false;
 		m_strLoadingSceneName = strStageName;
 		m_bShowTextLoading = bShowTextLoading;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameInput;
 
 public class DialogMainMenuCloudProgress : TDialog
 {

@@ -437,7 +437,7 @@ public class DialogConsoleStageSummary : TDialog
 			TSingleton<IDGameCenterWrapper>.singleton.CacheAppFriends();
 			TSingleton<IDGameCenterWrapper>.singleton.ReportScore(m_nAllStagesHiScore, "SFR_GlobalHS");
 			m_bNewHiScore = true;
-			if (GameSettings.SelectedStageType == EGameStageType.Stage)
+			if (GameSettings.SelectedStageType == GameSettings.EStageType.NORMAL)
 			{
 				TSingleton<IDGameCenterWrapper>.singleton.ReportScore(m_nTotalPoints, "SFR_HS_" + GameSettings.SelectedStage.ToString("D2"));
 			}
@@ -452,7 +452,7 @@ public class DialogConsoleStageSummary : TDialog
 			m_nAllStagesHiScore = GlobalGameData.GlobalHiScore;
 			TSingleton<IDGameCenterWrapper>.singleton.CacheAppFriends();
 			TSingleton<IDGameCenterWrapper>.singleton.ReportScore(m_nAllStagesHiScore, "SFR_GlobalHS");
-			if (GameSettings.SelectedStageType == EGameStageType.Stage)
+			if (GameSettings.SelectedStageType == GameSettings.EStageType.NORMAL)
 			{
 				TSingleton<IDGameCenterWrapper>.singleton.ReportScore(m_nStageHiScore, "SFR_HS_" + GameSettings.SelectedStage.ToString("D2"));
 			}
@@ -481,7 +481,7 @@ public class DialogConsoleStageSummary : TDialog
 		_AllCardsBonusSlot.SetActive(value: false);
 		_CardRoot.SetActive(value: false);
 		_ShieldRoot.SetActive(value: false);
-		_AnimScaleMultiplier.SetVisible(value: false);
+		_AnimScaleMultiplier.SetVisible(bVisible: false);
 		_MedalsAllMissionsCompleted.SetActive(value: false);
 		switch (GameSettings.SelectedDifficulty)
 		{
@@ -535,7 +535,7 @@ public class DialogConsoleStageSummary : TDialog
 		FadeScreen.EventEndHiding -= EvFadeScreenEndHiding;
 		if (m_bShowAnimation)
 		{
-			_TextBasePointsScaleAnim.SetVisible(value: false);
+			_TextBasePointsScaleAnim.SetVisible(bVisible: false);
 			_TextBasePointsScaleAnim.Visible = true;
 			EvEndCounterBasicPoints();
 		}
@@ -884,7 +884,7 @@ public class DialogConsoleStageSummary : TDialog
 		_Multiplier.text = string.Format(m_strTextMultiplier, m_nCurrentMultiplierPoints);
 		m_nCurrentTotalPoints = m_nTotalPointsNotMultiplied * m_nCurrentMultiplierPoints;
 		_TotalPointsCounter.Init(m_nCurrentTotalPoints, m_nCurrentTotalPoints);
-		_AnimScaleMultiplier.SetVisible(value: false);
+		_AnimScaleMultiplier.SetVisible(bVisible: false);
 		_AnimScaleMultiplier.Visible = true;
 		if (!m_bSfxAwardMedalPlayed || !m_bSkipAnimation)
 		{
@@ -937,7 +937,7 @@ public class DialogConsoleStageSummary : TDialog
 	public void ShowDifficultyIcon()
 	{
 		_Multiplier.text = string.Format(m_strTextMultiplier, GetDifficultyMultiplier());
-		_AnimScaleMultiplier.SetVisible(value: true);
+		_AnimScaleMultiplier.SetVisible(bVisible: true);
 		_RendererDifficultyIcon.gameObject.SetActive(value: true);
 		_TotalPointsCounter.Init(m_nTotalPointsNotMultiplied, m_nTotalPointsNotMultiplied);
 		m_nCurrentTotalPoints = m_nTotalPointsNotMultiplied;

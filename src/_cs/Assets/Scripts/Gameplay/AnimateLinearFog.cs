@@ -27,7 +27,7 @@ public class AnimateLinearFog : MonoBehaviour
 	private void Start() 
 	{
 		Animation anim = this.GetComponent<Animation>();
-		if(anim != null && GameSettings.SelectedDifficulty > EGameDifficulty.Easy)
+		if(anim != null && GameSettings.SelectedDifficulty > EGameDifficulty.Normal)
 		{
 			DifficultyLevel dli = null;
 			switch(GameSettings.SelectedDifficulty)

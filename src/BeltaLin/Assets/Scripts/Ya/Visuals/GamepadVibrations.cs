@@ -13,7 +13,7 @@ public class GamepadVibrations : MonoBehaviour
     private float m_fEndTime;
     private int m_nFrame;
 
-    private List<Player> m_Players = new List<Player>();
+    private List<Rewired.Player> m_Players = new List<Rewired.Player>();
 
     private void Awake()
     {
@@ -53,7 +53,7 @@ public class GamepadVibrations : MonoBehaviour
 
         if (m_nFrame % _EveryNthFrame == 0)
         {
-            foreach (Player p in m_Players)
+            foreach (Rewired.Player p in m_Players)
             {
                 foreach (Joystick stick in p.controllers.Joysticks)
                 {

@@ -41,7 +41,7 @@ public class OmegaEyeController : MonoBehaviour
             return;
         }
 
-        if (GameSettings.SelectedDifficulty > EGameDifficulty.Casual)
+        if (GameSettings.SelectedDifficulty > EGameDifficulty.Normal)
         {
             m_fTimer -= Time.deltaTime;
             if (m_fTimer <= 0.0f)

@@ -36,7 +36,7 @@ public class ControlsActionBindingEntryInvertX : ControlsActionBindingEntry {
 
 
     #region PROPERTIES
-    private Player player {
+    private Rewired.Player player {
         get {
             return ReInput.players.GetPlayer(_PlayerID);
         }

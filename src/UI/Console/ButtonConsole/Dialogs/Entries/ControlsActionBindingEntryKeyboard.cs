@@ -30,7 +30,7 @@ public class ControlsActionBindingEntryKeyboard : ControlsActionBindingEntry {
     #endregion
 
     #region PROPERTIES
-    private Player player {
+    private Rewired.Player player {
         get {
             return ReInput.players.GetPlayer(_PlayerId);
         }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using GameInput;
+using static GameInput;
 
 public class BtnSelectOptionLanguage : ButtonConsoleSelectOption
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameInput;
+using static GameInput;
 using System;
 
 public class BtnSelectOptionQuality : ButtonConsoleSelectOption

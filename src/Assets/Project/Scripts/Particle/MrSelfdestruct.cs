@@ -1,7 +1,7 @@
 using UnityEngine;
  using System.Collections;
  
- public class MrSelfdestruct1 : MonoBehaviour {
+ public class MrSelfdestruct : MonoBehaviour {
      // In case you want to destroy the object after it is disabled, 
      // by default it will destroyed after KillDelay setting or after particle systems finishing
      public bool destroyOnDisable;
