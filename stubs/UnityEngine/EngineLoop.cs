@@ -55,7 +55,8 @@ namespace UnityEngine
 			get { return s_bQuitRequested; }
 		}
 
-		// Ends every object, starts a new world with a clean clock and keeps PlayerPrefs and saves in dataFolder.
+		// Ends every object, forgets registered resources, starts a new world with a clean clock and keeps PlayerPrefs
+		// and saves in dataFolder.
 		public static void Reset(string dataFolder)
 		{
 			foreach (GameObject go in s_Objects.ToArray())
@@ -70,6 +71,7 @@ namespace UnityEngine
 			s_Coroutines.Clear();
 			s_Invokes.Clear();
 			s_Destroys.Clear();
+			Resources.s_Registered.Clear();
 			s_strPendingScene = null;
 			s_PendingAsync = null;
 			s_bQuitRequested = false;
@@ -247,25 +249,31 @@ namespace UnityEngine
 			}
 		}
 
-		// Brings activeInHierarchy up to date after SetActive or a new parent, with Awake, OnEnable and OnDisable.
+		// Brings activeInHierarchy up to date after SetActive or a new parent, with Awake, OnEnable and OnDisable: first the
+		// whole hierarchy's state (a parent's Awake sees its children active), then the messages, parents first.
 		internal static void RefreshActive(GameObject go)
 		{
-			Transform parent = go.transform.m_Parent;
-			bool bActive = go.m_bActiveSelf && (parent == null || parent.gameObject.m_bActiveInHierarchy);
-			if (bActive == go.m_bActiveInHierarchy)
+			List<GameObject> changed = new List<GameObject>();
+			UpdateActiveState(go, changed);
+			if (s_nCloning > 0)
 			{
 				return;
 			}
-			go.m_bActiveInHierarchy = bActive;
-			if (!go.m_bAsset && s_nCloning == 0)
+			List<bool> states = changed.Select(g => g.m_bActiveInHierarchy).ToList();
+			for (int i = 0; i < changed.Count; i++)
 			{
-				foreach (Component co in go.m_Components.ToArray())
+				GameObject g = changed[i];
+				if (g.m_bAsset || g.m_bDestroyed || g.m_bActiveInHierarchy != states[i])
 				{
-					if (co.m_bDestroyed)
+					continue;
+				}
+				foreach (Component co in g.m_Components.ToArray())
+				{
+					if (co.m_bDestroyed || g.m_bActiveInHierarchy != states[i])
 					{
 						continue;
 					}
-					if (bActive)
+					if (states[i])
 					{
 						AwakeAndEnable(co);
 					}
@@ -275,9 +283,21 @@ namespace UnityEngine
 					}
 				}
 			}
+		}
+
+		static void UpdateActiveState(GameObject go, List<GameObject> changed)
+		{
+			Transform parent = go.transform.m_Parent;
+			bool bActive = go.m_bActiveSelf && (parent == null || parent.gameObject.m_bActiveInHierarchy);
+			if (bActive == go.m_bActiveInHierarchy)
+			{
+				return;
+			}
+			go.m_bActiveInHierarchy = bActive;
+			changed.Add(go);
 			foreach (Transform child in go.transform.m_Children.ToArray())
 			{
-				RefreshActive(child.gameObject);
+				UpdateActiveState(child.gameObject, changed);
 			}
 		}
 

@@ -33,7 +33,7 @@ namespace UnityEngine
 
 		static void CopyDeclared(Type t, object source, object target, Dictionary<object, object> map, int depth)
 		{
-			bool bEngine = t.Assembly == typeof(Object).Assembly;
+			bool bEngine = IsEngineType(t);
 			foreach (FieldInfo fi in t.GetFields(Fields))
 			{
 				if (fi.IsInitOnly || fi.IsLiteral)
@@ -52,6 +52,12 @@ namespace UnityEngine
 					fi.SetValue(target, copy);
 				}
 			}
+		}
+
+		// The engine's own types (the stand-in's), told apart by namespace
+		static bool IsEngineType(Type t)
+		{
+			return t.Namespace != null && (t.Namespace == "UnityEngine" || t.Namespace.StartsWith("UnityEngine."));
 		}
 
 		static bool IsSerialized(FieldInfo fi)
@@ -85,7 +91,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			return t.Assembly == typeof(Object).Assembly ? t.IsValueType : t.IsSerializable;
+			return IsEngineType(t) ? t.IsValueType || t == typeof(AnimationCurve) || t == typeof(Gradient) : t.IsSerializable;
 		}
 
 		static object CopyValue(object value, Type fieldType, Dictionary<object, object> map, int depth, bool bEngine, out bool bCopied)
@@ -100,12 +106,32 @@ namespace UnityEngine
 			{
 				return map.TryGetValue(value, out mapped) ? mapped : value;
 			}
+			AnimationCurve curve = value as AnimationCurve;
+			if (curve != null)
+			{
+				AnimationCurve curveCopy = new AnimationCurve(curve.keys);
+				curveCopy.preWrapMode = curve.preWrapMode;
+				curveCopy.postWrapMode = curve.postWrapMode;
+				return curveCopy;
+			}
+			Gradient gradient = value as Gradient;
+			if (gradient != null)
+			{
+				Gradient gradientCopy = new Gradient();
+				gradientCopy.colorKeys = gradient.colorKeys;
+				gradientCopy.alphaKeys = gradient.alphaKeys;
+				return gradientCopy;
+			}
 			Type t = value.GetType();
 			if (t.IsPrimitive || t.IsEnum || value is string || depth > 7)
 			{
 				return value;
 			}
 			Array array = value as Array;
+			if (array != null && array.Rank > 1)
+			{
+				return array.Clone();
+			}
 			if (array != null)
 			{
 				Array copy = Array.CreateInstance(t.GetElementType(), array.Length);
@@ -139,7 +165,7 @@ namespace UnityEngine
 				}
 				return value;
 			}
-			if (t.Assembly == typeof(Object).Assembly || t.Assembly == typeof(object).Assembly)
+			if (IsEngineType(t) || t.Assembly == typeof(object).Assembly)
 			{
 				return value;
 			}
@@ -148,7 +174,8 @@ namespace UnityEngine
 				bCopied = false;
 				return null;
 			}
-			object target = t.IsValueType ? Activator.CreateInstance(t) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			object target = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			for (Type bt = t; bt != null && bt != typeof(object) && bt != typeof(ValueType); bt = bt.BaseType)
 			{
 				CopyDeclared(bt, value, target, map, depth + 1);

@@ -220,7 +220,9 @@ namespace UnityEngine
 					}
 				}
 			}
-			return list.ToArray();
+			Object[] result = (Object[])Array.CreateInstance(type, list.Count);
+			list.CopyTo(result);
+			return result;
 		}
 	}
 }

@@ -76,7 +76,7 @@ public class SimpleConfigManager : TSingleton<SimpleConfigManager>
     IEnumerator DownloadConfig()
     {
         string timestamp = MineTra.UtilTime.GetTimeStamp();
-        string config_path = "http://config.example/news/sf_reloaded_conf_v2.json";
+        string config_path = Environment.GetEnvironmentVariable("GAME_CONFIG_URL") ?? "http://config.example/news/sf_reloaded_conf_v2.json";
 
         config_path = config_path + "?p" + timestamp;
 

@@ -10,8 +10,8 @@ namespace UnityEngine
 		{
 		}
 
-		// For the host: a clip known by name and length.
-		internal AnimationClip(string name, float length)
+		// The stand-in's own: a clip the host or a test adds, with its length in seconds
+		public AnimationClip(string name, float length)
 		{
 			this.name = name;
 			m_fLength = length < 0f ? 0f : length;

@@ -11,8 +11,8 @@ namespace UnityEngine
 		{
 		}
 
-		// For the host: a clip known by name and length.
-		internal AudioClip(string name, float length)
+		// The stand-in's own: a clip the host or a test registers, with its length in seconds
+		public AudioClip(string name, float length)
 		{
 			this.name = name;
 			m_fLength = length < 0f ? 0f : length;

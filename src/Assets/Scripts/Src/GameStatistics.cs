@@ -365,6 +365,7 @@ public class GameStatistics : TSingleton<GameStatistics>
 		Player.EventStarCollected += EvCollectedStar;
 		Human.EventCollectedVip += EventCollectedVip;
 		Stage.EventGameOver += EvGameOver;
+		Stage.EventStageCompleted += EvStageCompeted;
 		Stage.EventResetPornoPoints += EvResetPornoPoints;
 		DialogConsolePauseMenu.EventQuitStage += EvQuitStage;
 		Weapon_TripleShot.EventOnFireBullet += EvOnFireBullet;
@@ -379,6 +380,7 @@ public class GameStatistics : TSingleton<GameStatistics>
 		Player.EventStarCollected -= EvCollectedStar;
 		Human.EventCollectedVip -= EventCollectedVip;
 		Stage.EventGameOver -= EvGameOver;
+		Stage.EventStageCompleted -= EvStageCompeted;
 		Stage.EventResetPornoPoints -= EvResetPornoPoints;
 		DialogConsolePauseMenu.EventQuitStage -= EvQuitStage;
 		Weapon_TripleShot.EventOnFireBullet -= EvOnFireBullet;

@@ -22,8 +22,9 @@ public abstract class StageData : MonoBehaviour
 	public bool _CompletePrevStageToUnlock = true;
 	public bool CommingSoon;
 
-	// [mission, difficulty] -> MissionsManager.EMissionStatus
-	[HideInInspector]
+	// [mission, difficulty] -> MissionsManager.EMissionStatus; read from the prefs by Init, not serialized (as Unity
+	// does with a two-dimensional array)
+	[NonSerialized]
 	public int[,] _MissionsComplete = new int[4, 4];
 
 	protected string m_sSelectedStageName;

@@ -45,7 +45,7 @@ public class ConfigManager : TSingleton<ConfigManager>
         }
     }
 
-    static string server_url = "http://config-server.example/";
+    static string server_url { get { return Environment.GetEnvironmentVariable("GAME_CONFIG_SERVER_URL") ?? "http://config-server.example/"; } }
 
     public string GameID = "SFRel";
 

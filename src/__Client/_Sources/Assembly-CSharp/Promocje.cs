@@ -38,8 +38,8 @@ public class Promocje : TSingleton<Promocje>
         "ID_PUSH_DOUBLE_DISCOUNT", 
         "ID_PUSH_MAGNET_DISCOUNT", 
         "ID_PUSH_ROCKET_DISCOUNT", 
-        "ID_PUSH_SHIELD_DISCOUNT", 
         "ID_PUSH_LASER_DISCOUNT", 
+        "ID_PUSH_SHIELD_DISCOUNT", 
         "ID_PUSH_BOMB_DISCOUNT", 
         "ID_PUSH_VIP",
         "ID_PUSH_CARGO" 
@@ -211,8 +211,8 @@ public class Promocje : TSingleton<Promocje>
         DoublePolCeny,
         MagnetPolCeny,
         RakietyPolCeny,
-        ShieldPolCeny,
         LaserPolCeny,
+        ShieldPolCeny,
         MegaPolCeny,
         VIP,
         CARGO

@@ -13,6 +13,9 @@ public class DialogMainMenuCloudProgress : TDialog
 
         if (IDCloudWrapper.CloudEnabled)
             TSingleton<IDCloudManager>.singleton.ConsumeCloudData();
+
+        if (PlayerPrefsWrapper.GetInt("MMCheckCloudProgress", 1) != 0)
+            LevelLoadingScreen.EventEndHiding += EvFadeScreenEndHiding;
     }
 
     public override void OnDestroy()

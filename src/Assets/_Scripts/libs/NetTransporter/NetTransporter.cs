@@ -14,7 +14,7 @@ public class NetTransporter : MonoBehaviour
 	public string 			_Hash = null;
 	private Action<bool,string> _onComplete = null;
 
-	static string default_url = "https://game-server.example/";
+	static string default_url { get { return Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://game-server.example/"; } }
 
 	///////////////////////////////////////////////////
 	public NetTransporter()

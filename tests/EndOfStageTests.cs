@@ -1,0 +1,397 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs 14 (end of stage), 15 (missions and medals), 22 (prestige missions), 23 (boss trophies), 26 (statistics).
+// A stage is built as its scene holds it (managers, dialogs, the game panel, a plain ship), started as the equip-ship
+// Start does it and played through the pad; Wire below fills the prefabs' fields.
+public class EndOfStageTests
+{
+	[Fact]
+	public void GameOverShowsTheSummaryThenLoadsTheStageSelector()
+	{
+		Stage stage = LoadStage(3, EGameDifficulty.Hard, 1000f, null, Mission<MissionSaveAllHumans>(), Mission<MissionSaveAllHumans>());
+		PlayerPrefsWrapper.SetInt("MIS_3_0_1", (int)MissionsManager.EMissionStatus.COMPLETED);	// its medal, won before
+		StartStage();
+		World.Run(5f);
+		stage.AddPoints(1000);
+		stage._Stats_StarsTotal = 100;		// none collected
+		Player.singleton.TakeDamage(1000f, Vector3.zero, 0f, false, false);
+		World.Run(0.5f);
+
+		DialogConsoleStageSummary summary = LeaveThroughTheSummary();
+		// 1000 points x (6 for Hard + 1 medal)
+		Assert.Equal("7000", summary._TotalPointsCounter._TextMesh.text);
+		Assert.Equal(7000, PlayerPrefsWrapper.GetIntSecure("Stage_3_HiS", 0));
+		Assert.Equal(0, PlayerPrefsWrapper.GetInt("MIS_3_1_1", 0));	// no medal for a stage not completed
+		Assert.Equal(new[] { "Stage_3", "StageSelector" }, World.LoadedScenes);
+	}
+
+	[Fact]
+	public void CompletedStageSavesTheMedalsWonAndTellsTheFailedOnes()
+	{
+		LoadStage(3, EGameDifficulty.Normal, 0f, null, Mission<MissionTakeNoDamage>(), Mission<MissionSaveAllHumans>());
+		TMission failed = null;
+		Action<TMission> ev = m => failed = m;
+		TMission.EventMissionFailed += ev;
+		StartStage();
+		World.Run(3f);
+		Player.singleton.TakeDamage(10f, Vector3.zero, 0f, false, false);	// no more untouched
+		TMission.EventMissionFailed -= ev;
+		Assert.IsType<MissionTakeNoDamage>(failed);
+		World.Run(5f);		// past the level ender
+
+		Assert.Equal((int)EStageStatus.COMPLETED, PlayerPrefsWrapper.GetInt("Stage3Status", 0));
+		Assert.Equal((int)MissionsManager.EMissionStatus.NOT_COMPLETED, PlayerPrefsWrapper.GetInt("MIS_3_0_0", 0));
+		Assert.Equal((int)MissionsManager.EMissionStatus.JUST_COMPLETED, PlayerPrefsWrapper.GetInt("MIS_3_1_0", 0));
+	}
+
+	[Fact]
+	public void StatisticsAreCountedSavedAndShown()
+	{
+		Stage stage = LoadStage(2, EGameDifficulty.Normal, 0f, () =>
+		{
+			PlayerPrefsWrapper.SetIntSecure("Stats_IntroFinished", 1);	// as the intro left it
+			Singleton<IDAnalyticsManager>();
+			Singleton<GameStatistics>();
+		});
+		StartStage();
+		World.Run(3f);
+		stage._Stats_StarsTotal = 100;		// none collected
+		stage._Stats_UnitsTotal = 10;
+		stage._Stats_UnitsDestroyed = 4;
+		Player.singleton.TakeDamage(10f, Vector3.zero, 0f, false, false);
+		World.Run(3f);		// past the level ender
+		LeaveThroughTheSummary();
+		Assert.Equal("StageSelector", World.LoadedScenes[1]);
+		Assert.Equal(1, GameStatistics.StagesCompleted);
+		Assert.Equal(0, GameStatistics.StagesFailed);
+
+		// Options, the statistics read back: selecting their row shows them
+		Singleton<GameStatistics>();
+		DialogConsoleStatistics page = Singleton<DialogConsoleStatistics>();
+		TButtonsMover mover = Singleton<TButtonsMover>();
+		ButtonConsoleStatistics row = Singleton<ButtonConsoleStatistics>();
+		World.Frame();
+		mover.Init();
+		mover.AddButton(row.transform);
+		mover.SetFocus(row.name);
+		World.Run(1f);
+		Assert.True(page._Fader.Visible);
+		Assert.Equal("4", page._UnitsDestroyed.text);
+		Assert.Equal("40.00%", page._Efficiency.text);
+		Assert.Equal("0", page._PlanesLost.text);
+	}
+
+	[Fact]
+	public void PrestigeMissionProgressesAndItsStarIsCollectedForPrestige()
+	{
+		World.Start();
+		PrestigeMission prefab = World.Prefab("SaveHumans", go =>
+		{
+			PrestigeMission m = go.AddComponent<PrestigeMissionSaveHumans>();
+			m._MissionID = 7;
+			m._MissionsData = new[] { new PrestigeMission.MissionData { _MaxVal = 2, _PrestigeVal = 100 }, new PrestigeMission.MissionData { _MaxVal = 5, _PrestigeVal = 200 } };
+		}).GetComponent<PrestigeMission>();
+		Singleton<PrestigeManager>(m => m._PrestigeMissions = new[] { prefab.gameObject });
+		PrestigeMission completed = null;
+		Action<PrestigeMission> ev = m => completed = m;
+		PrestigeManager.EventMissionCompleted += ev;
+		Human.EventCollected(null);		// humans rescued in stages
+		Assert.Null(completed);
+		Human.EventCollected(null);
+		PrestigeManager.EventMissionCompleted -= ev;
+		Assert.Equal(7, completed._MissionID);
+
+		// main menu, prestige: Select on the mission's row collects its star
+		DialogManager dialogs = Menu(Dialog<DialogConsolePrestigeAchievements>(d =>
+		{
+			ButtonConsolePrestigeAchievement row = Child(d.gameObject, "Mission7").AddComponent<ButtonConsolePrestigeAchievement>();
+			row._PrestigeMission = prefab;
+			d._Buttons = new ButtonConsoleSelectOption[] { Wire(row) };
+		}));
+		World.Frame();
+		dialogs.ShowDialog("DialogConsolePrestigeAchievements");
+		World.Run(1f);
+		Press(RewiredConsts.Action.Select);
+		World.Run(1f);
+		Assert.Equal(100, PlayerPrefsWrapper.GetIntSecure("CurrNumPrestige", 0));
+		Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("PrestigeMissionStars7", 0));
+	}
+
+	[Fact]
+	public void KilledBossShowsItsTrophyThenTheSummaryAndJoinsTheTrophies()
+	{
+		Stage stage = LoadStage(1, EGameDifficulty.Normal, 0f, () => World.Spawn("Boss", go =>
+		{
+			Boss boss = go.AddComponent<Boss>();
+			boss.IsMainBoss = true;
+			boss.health = 1f;
+			Wire(boss).onDestroyFx = boss.onWreckedFx = boss.wreckObject = boss._OnTrajectoryFinished = null;
+		}));
+		StartStage();
+		World.Run(1f);
+		stage._Stats_StarsTotal = 100;		// none collected
+		UnityEngine.Object.FindObjectOfType<Boss>().TakeDamage(10f);
+		World.Run(6f);
+		Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("BossKills_1_0", 0));
+
+		Press(RewiredConsts.Action.Fire);
+		World.Run(2f);
+		DialogManager dialogs = TSingleton<DialogManager>.singleton;
+		DialogConsoleBossTrophy trophy = (DialogConsoleBossTrophy)dialogs["DialogConsoleBossTrophy"];
+		Assert.True(trophy.Visible);
+		Assert.False(dialogs["DialogConsoleStageSummary"].Visible);
+		trophy.ShowModel(0.25f);		// as its intro animation brings in the boss and the buttons
+		trophy.ShowButtons();
+		World.Run(1f);
+		Press(RewiredConsts.Action.Select);
+		World.Run(2f);
+		Assert.False(trophy.Visible);
+		Assert.True(dialogs["DialogConsoleStageSummary"].Visible);
+
+		// main menu, trophies: the first boss is there, the second is not beaten yet
+		LoadScene("MainMenu", () => Menu(Dialog<DialogConsoleTrophies>(d =>
+		{
+			d._Buttons = new ButtonConsoleSelectOption[2];
+			for (int i = 0; i < 2; i++)
+			{
+				ButtonConsoleSelectTrophy row = Child(d.gameObject, "Trophy" + (i + 1)).AddComponent<ButtonConsoleSelectTrophy>();
+				row._BossID = (i + 1).ToString();
+				d._Buttons[i] = Wire(row);
+			}
+			DlgTrophiesMsgNotBeaten msg = Child(d.gameObject, "MsgNotBeaten").AddComponent<DlgTrophiesMsgNotBeaten>();
+			msg._TextMeshes = new[] { Child(msg.gameObject, "Text").AddComponent<TextMesh>() };
+			Wire(msg);
+		})));
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogConsoleTrophies");
+		World.Run(1f);
+		ButtonConsoleSelectTrophy[] rows = UnityEngine.Object.FindObjectsOfType<ButtonConsoleSelectTrophy>();
+		Assert.True(Array.Find(rows, r => r._BossID == "1").IsUnlocked);
+		Assert.False(Array.Find(rows, r => r._BossID == "2").IsUnlocked);
+		Press(RewiredConsts.Action.Right);
+		World.Run(1f);
+		Assert.True(UnityEngine.Object.FindObjectOfType<DlgTrophiesMsgNotBeaten>().Visible);
+	}
+
+	// ---- the game's scenes and prefabs as these jobs need them ----
+
+	// The stage's scene (with its missions, its level ender at fLevelEnderZ and what extras adds), loaded
+	static Stage LoadStage(int nStage, EGameDifficulty eDifficulty, float fLevelEnderZ, Action extras, params TMission[] tMissions)
+	{
+		World.Start();
+		SaveGame.IsIntroPlayed = true;
+		GameSettings.SelectedStageType = GameSettings.EStageType.NORMAL;
+		GameSettings.SelectedStage = nStage;
+		GameSettings.SelectedDifficulty = eDifficulty;
+		LoadScene(GameSettings.SelectedStageName, () =>
+		{
+			BuildStage(fLevelEnderZ, tMissions);
+			if (extras != null)
+				extras();
+		});
+		return Stage.singleton;
+	}
+
+	static void LoadScene(string strScene, Action build)
+	{
+		World.SceneContents[strScene] = build;
+		SceneManager.LoadScene(strScene);
+		World.Run(0.1f);
+	}
+
+	static void BuildStage(float fLevelEnderZ, TMission[] tMissions)
+	{
+		Singleton<GlobalGameData>();
+		Singleton<LevelLoadingScreen>();
+		Singleton<IDGameCenterWrapper>();
+		Singleton<SfxManager>();
+		Singleton<DialogManagerEventListener>();
+		EngineLoop.RegisterResource("Dialogs/DialogConsoleStageFriendsToBeat", Dialog<DialogConsoleStageFriendsToBeat>());
+		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
+		Singleton<ButtonGamePanelCollect>();
+		Singleton<StageParams>(p => p._Stages = new[] { new StageParams.StageInfo { _Name = GameSettings.SelectedStageName } });
+		Singleton<CardsManager>(m =>
+		{
+			m._AllCards = new TCard[38];
+			for (int i = 0; i < m._AllCards.Length; i++)
+				(m._AllCards[i] = Child(m.gameObject, "CCard" + (i + 1)).AddComponent<TCard>())._CardID = "CCard" + (i + 1);
+		});
+		Singleton<SkinsManager>(m => (m._AllSkins = new[] { Child(m.gameObject, "Skin").AddComponent<Skin>() })[0]._SkinID = "Skin1");
+		Singleton<RadioAvatarManager>(r => r._TextMeshes = new[] { Child(r.gameObject, "Text").AddComponent<TextMesh>() });
+		Singleton<WrecksManager>();
+		Singleton<MissionsManager>(m =>
+		{
+			m._GameMissions = new MissionsManager.LevelMissionsContainer[GlobalGameData.TOTAL_NUM_STAGES];
+			for (int i = 0; i < m._GameMissions.Length; i++)
+				m._GameMissions[i] = new MissionsManager.LevelMissionsContainer { _Missions = i == GameSettings.SelectedStage - 1 ? tMissions : new TMission[0] };
+		});
+		EngineLoop.RegisterResource("PlayerShips/PlayerShip" + (GameSettings.SelectedShip + 1), World.Prefab("PlayerShip", go => go.AddComponent<Player>()));
+		Singleton<GUICamera>(c => c.gameObject.AddComponent<AudioListener>());
+		GameCamera camera = Singleton<GameCamera>(c => (c._MainCamera = Child(c.gameObject, "MainCamera").AddComponent<Camera>()).gameObject.AddComponent<AudioListener>());
+		Singleton<Stage>(s =>
+		{
+			s._GameCamera = camera.transform;
+			s.LevelEnder = Child(s.gameObject, "LevelEnder");
+			s.LevelEnder.transform.position = new Vector3(0f, 0f, fLevelEnderZ);
+		});
+	}
+
+	// Start pressed in the equip-ship dialog
+	static void StartStage()
+	{
+		FieldInfo fi = typeof(DialogConsoleEquipShip).GetField("EventStartStagePressed", BindingFlags.Static | BindingFlags.NonPublic);
+		((Action)fi.GetValue(null))();
+		World.Frame();
+	}
+
+	// A button pressed on the first pad and let go
+	static void Press(int nAction)
+	{
+		Rewired.ReInput.players.GetPlayer(0).SetButton(nAction, true);
+		World.Frame();
+		Rewired.ReInput.players.GetPlayer(0).SetButton(nAction, false);
+		World.Frame();
+	}
+
+	// The way out of a stage that has ended: collect, the summary (its tally skipped), next
+	static DialogConsoleStageSummary LeaveThroughTheSummary()
+	{
+		Press(RewiredConsts.Action.Fire);
+		World.Run(2f);
+		DialogConsoleStageSummary summary = (DialogConsoleStageSummary)TSingleton<DialogManager>.singleton["DialogConsoleStageSummary"];
+		Assert.True(summary.Visible);
+		Press(RewiredConsts.Action.Select);
+		World.Run(3f);
+		Press(RewiredConsts.Action.Select);
+		World.Run(3f);
+		return summary;
+	}
+
+	// The dialogs of a scene, with the managers they use
+	static DialogManager Menu(params GameObject[] tDialogs)
+	{
+		Singleton<FadeScreen>();
+		Singleton<LocalizationManager>();
+		Singleton<CoroutineManager>();
+		return Singleton<DialogManager>(m => m._DialogPrefab = tDialogs);
+	}
+
+	// A dialog prefab: the dialog, its fade (hidden at start, but the game-over one hides itself) and its sound
+	static GameObject Dialog<T>(Action<T> setup = null) where T : TDialog
+	{
+		return World.Prefab(typeof(T).Name, go =>
+		{
+			DialogFadeInOut fade = Wire(go.AddComponent<DialogFadeInOut>());
+			fade._HideOnAction = typeof(T) == typeof(DialogGameOver) ? DialogInOut.EHideType.DONT_HIDE : DialogInOut.EHideType.ON_START;
+			go.AddComponent<AudioSource>();
+			T dialog = go.AddComponent<T>();
+			dialog._DialogInOut = fade;
+			if (setup != null)
+				setup(dialog);
+			Wire(dialog);
+		});
+	}
+
+	// The summary, with its four medals and difficulty icons
+	static GameObject StageSummary()
+	{
+		return Dialog<DialogConsoleStageSummary>(d =>
+		{
+			d._DifficultyMaterials = new Material[4];
+			d._MedalsDataAllMissionsCompleted = new DialogConsoleStageSummary.MedalData[4];
+			for (int i = 0; i < 4; i++)
+			{
+				d._DifficultyMaterials[i] = Resources.Load<Material>("Materials/Difficulty" + i);
+				d._MedalsDataAllMissionsCompleted[i] = new DialogConsoleStageSummary.MedalData { _Renderer = Child(d.gameObject, "Medal" + i).AddComponent<MeshRenderer>() };
+			}
+		});
+	}
+
+	// The trophy dialog, with the first boss's model
+	static GameObject BossTrophy()
+	{
+		EngineLoop.RegisterResource("Trophies/Boss1", World.Prefab("Boss1", go =>
+		{
+			Wire(go.AddComponent<DialogFadeInOut>());
+			Child(go, "Model").AddComponent<RotateLocalEuler>();
+		}));
+		return Dialog<DialogConsoleBossTrophy>(d => d._Boss1Prefabs = new BossPrefabs { BossNormal = "Trophies/Boss1" });
+	}
+
+	static T Mission<T>() where T : TMission
+	{
+		return World.Prefab(typeof(T).Name, go => Wire(go.AddComponent<T>())).GetComponent<T>();
+	}
+
+	// A scene object made from its prefab
+	static T Singleton<T>(Action<T> setup = null) where T : MonoBehaviour
+	{
+		return World.Spawn(typeof(T).Name, go =>
+		{
+			T t = go.AddComponent<T>();
+			if (setup != null)
+				setup(t);
+			Wire(t);
+		}).GetComponent<T>();
+	}
+
+	// Fills a script's empty serialized fields as its prefab would hold them: a reference gets a child object carrying
+	// what it asks for (a plain kind for a base type; an animation clip where one plays), a curve runs 0..1; strings,
+	// arrays and serialized classes get Unity's serialized defaults.
+	static T Wire<T>(T o, GameObject owner = null, int nDepth = 2)
+	{
+		owner = o is Component ? (o as Component).gameObject : owner;
+		for (Type t = o.GetType(); t != null && t.Namespace != "UnityEngine" && t != typeof(object); t = t.BaseType)
+		{
+			foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if ((!fi.IsPublic && fi.GetCustomAttribute<SerializeField>() == null) || fi.IsInitOnly || IsSet(fi.GetValue(o)))
+					continue;
+				Type ft = fi.FieldType;
+				object v = null;
+				if (ft == typeof(string))
+					v = "";
+				else if (ft == typeof(AnimationCurve))
+					v = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+				else if (ft.IsArray)
+					v = Array.CreateInstance(ft.GetElementType(), 0);
+				else if (nDepth > 0 && ft == typeof(GameObject))
+					v = Child(owner, fi.Name);
+				else if (nDepth > 0 && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
+				{
+					GameObject child = Child(owner, fi.Name);
+					v = ft == typeof(Transform) ? child.transform : child.AddComponent(ft == typeof(DialogInOut) ? typeof(DialogFadeInOut) :
+						ft == typeof(Renderer) ? typeof(MeshRenderer) : ft == typeof(Collider) ? typeof(BoxCollider) : ft);
+					if (v is FocusOnButton)
+						child.AddComponent<MeshRenderer>();
+					if (v is AnimControl || v is Animation)
+						(child.GetComponent<Animation>() ?? child.AddComponent<Animation>()).clip = new AnimationClip(fi.Name, 0.5f);
+					if (v is MonoBehaviour)
+						Wire(v, null, nDepth - 1);
+				}
+				else if (typeof(ScriptableObject).IsAssignableFrom(ft))
+					v = Activator.CreateInstance(ft);
+				else if (ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null)
+					v = Wire(Activator.CreateInstance(ft), owner, nDepth - 1);
+				if (v != null)
+					fi.SetValue(o, v);
+			}
+		}
+		return o;
+	}
+
+	static bool IsSet(object v)
+	{
+		return v is UnityEngine.Object ? (UnityEngine.Object)v != null : v != null;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+}

@@ -1,0 +1,576 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Jobs 5-9: the stage map, the difficulties and the start of a stage, the hangar's ships, the upgrade shop and the
+// equip-ship dialog, driven by the first pad (Rewired -> GameInput -> DialogManager) with the dialogs, managers and
+// loading screen built as their scenes and prefabs hold them.
+public class MapAndShopTests
+{
+	const int LEFT = RewiredConsts.Action.Left, RIGHT = RewiredConsts.Action.Right, SELECT = RewiredConsts.Action.Select;
+	const int BACK = RewiredConsts.Action.Back, HANGAR = RewiredConsts.Action.Hangar;
+
+	// J5: the map opens on the stage played last; moving on to the next unlocked stage scrolls the map to it, and
+	// pressing it fades to its difficulties; J6: Back there fades to the map again
+	[Fact]
+	public void MapPicksAnUnlockedStageOpensItsDifficultiesAndComesBack()
+	{
+		LoadMap(1, () => { PlayerPrefsWrapper.SetInt("Stage1Status", 2); PlayerPrefsWrapper.SetInt("Stage2Status", 1); });
+		Press(RIGHT);
+		Assert.Equal(2, GameSettings.SelectedStage);
+		World.Run(2f);
+		Assert.Equal(-20f, Dm["DialogSelectStageConsole"].transform.Find("Map").localPosition.x, 1);
+
+		Press(SELECT);
+		World.Run(1.5f);
+		Assert.False(Dm.IsDialogVisible("DialogSelectStageConsole"));
+		Assert.True(Dm.IsDialogVisible("DialogConsoleSelectDifficulty"));
+
+		Press(BACK);
+		World.Run(1.5f);
+		Assert.True(Dm.IsDialogVisible("DialogSelectStageConsole"));
+		Assert.False(Dm.IsDialogVisible("DialogConsoleSelectDifficulty"));
+	}
+
+	// J5: a completed stage unlocks the next one on the map (kept in its status pref); a locked stage can't be
+	// started; Back leaves for the main menu
+	[Fact]
+	public void CompletedStageUnlocksTheNextLockedOneRefusesAndBackLeavesForTheMainMenu()
+	{
+		LoadMap(1, () => PlayerPrefsWrapper.SetInt("Stage1Status", 2));
+		Assert.Equal(1, PlayerPrefsWrapper.GetInt("Stage2Status", 0));
+		Assert.Equal(0, PlayerPrefsWrapper.GetInt("Stage3Status", 0));
+
+		Press(RIGHT, RIGHT, SELECT);
+		World.Run(1.5f);
+		Assert.True(Dm.IsDialogVisible("DialogSelectStageConsole"));
+		Assert.False(Dm.IsDialogVisible("DialogConsoleSelectDifficulty"));
+
+		Press(BACK);
+		World.Run(3f);
+		Assert.Equal("MainMenu", World.LoadedScenes[World.LoadedScenes.Count - 1]);
+	}
+
+	// J6: confirming the difficulty takes a ship from the hangar and loads the stage through the loading screen, which
+	// waits for Select to go on
+	[Fact]
+	public void ConfirmedDifficultyTakesAShipAndLoadsTheStage()
+	{
+		LoadMap(2, () => { PlayerPrefsWrapper.SetInt("Stage1Status", 2); PlayerPrefsWrapper.SetInt("Stage2Status", 1); });
+		Press(SELECT);
+		World.Run(1.5f);
+		int nShipsLeft = Heard<int>(h => Hangar.EventBtnStartStagePressed += h, h => Hangar.EventBtnStartStagePressed -= h, SELECT);
+		World.Run(4f);
+		Assert.Equal(1, World.LoadedScenes.Count);
+		Press(SELECT);
+		World.Run(1f);
+		Assert.Equal(20, nShipsLeft);
+		Assert.Equal("Stage_2", World.LoadedScenes[1]);
+		Assert.Equal(EGameDifficulty.Normal, GameSettings.SelectedDifficulty);
+	}
+
+	// J6: Hard comes once the 4 Normal missions are done, Insane after Hard's; Nightmare also needs stage 13 completed
+	[Fact]
+	public void HarderDifficultiesOpenWithTheMissionsAndNightmareWithStage13()
+	{
+		LoadMap(2, () => { PlayerPrefsWrapper.SetInt("Stage1Status", 2); PlayerPrefsWrapper.SetInt("Stage2Status", 1); });
+		Assert.Equal(EGameDifficulty.Normal, HighestDifficulty());
+		Missions(EGameDifficulty.Normal);
+		Assert.Equal(EGameDifficulty.Hard, HighestDifficulty());
+		Missions(EGameDifficulty.Hard);
+		Missions(EGameDifficulty.Insane);
+		Assert.Equal(EGameDifficulty.Insane, HighestDifficulty());
+		PlayerPrefsWrapper.SetInt("Stage13Status", 2);
+		Assert.Equal(EGameDifficulty.Nightmare, HighestDifficulty());
+	}
+
+	// J7: a ship missing from the hangar (a save from before) is rebuilt in its production time while the map is open,
+	// and the map's ship panel counts it; on this build the hangar then stays full: a started stage's ship is back at once
+	[Fact]
+	public void HangarRebuildsAMissingShipInItsTimeAndThenStaysFull()
+	{
+		LoadMap(1, () => PlayerPrefsWrapper.SetIntSecure("HangarNumPlanes", 19));
+		TextMesh numShips = UnityEngine.Object.FindObjectOfType<PanelConsoleStageNumShips>()._NumShips;
+		Assert.Equal("19/20", numShips.text);
+		EngineLoop.Run(100f, 0.5f);
+		Assert.Equal(19, Hangar.singleton.NumPlanesInHangar);
+		EngineLoop.Run(30f, 0.5f);
+		Assert.Equal(20, Hangar.singleton.NumPlanesInHangar);
+		Assert.Equal("20/20", numShips.text);
+
+		Press(SELECT);
+		World.Run(1.5f);
+		Press(SELECT);
+		Assert.Equal(20, Hangar.singleton.NumPlanesInHangar);
+		Assert.Equal(20, PlayerPrefsWrapper.GetIntSecure("HangarNumPlanes", 0));
+	}
+
+	// J8: the gamepad's Hangar button on the map fades to the upgrade shop; an item bought there costs its stars and,
+	// on this build, is done at once: its level rises in the save. Back fades to the map again.
+	[Fact]
+	public void UpgradeShopBuysAnUpgradeWithStarsAndBackReturnsToTheMap()
+	{
+		LoadMap(1, () => SaveGame.CurrentNumCollectedStars = 250);
+		Press(HANGAR);
+		World.Run(1.5f);
+		Assert.True(Dm.IsDialogVisible("DialogConsoleUpgradeShop"));
+		Assert.False(Dm.IsDialogVisible("DialogSelectStageConsole"));
+
+		Press(RIGHT, RIGHT, SELECT);
+		Assert.Equal(150, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(0, SaveGame.UpgradeLevelDoubleShot);
+		Assert.Equal("150", ((DialogConsoleUpgradeShop)Dm["DialogConsoleUpgradeShop"])._TextCurrentStars.text);
+
+		Press(BACK);
+		World.Run(1.5f);
+		Assert.True(Dm.IsDialogVisible("DialogSelectStageConsole"));
+		Assert.False(Dm.IsDialogVisible("DialogConsoleUpgradeShop"));
+	}
+
+	// J8: an upgrade that costs more stars than the player has is refused; an upgrade still being made (a save from
+	// before) is done when its time has passed
+	[Fact]
+	public void UpgradeWithoutEnoughStarsIsRefusedAndOneInTheMakingEndsInItsTime()
+	{
+		LoadMap(1, () =>
+		{
+			SaveGame.CurrentNumCollectedStars = 150;
+			PlayerPrefsWrapper.SetIntSecure("MissileCounterEnabled", 1);
+			PlayerPrefsWrapper.SetFloatSecure("MissileCounterProduction", 60f);
+		});
+		Press(HANGAR);
+		World.Run(1.5f);
+		BtnBuyUpgrade refused = Heard<BtnBuyUpgrade>(h => BtnBuyUpgrade.EventTriedToBuyUpgradeButNoStars += h, h => BtnBuyUpgrade.EventTriedToBuyUpgradeButNoStars -= h, SELECT);
+		Assert.Equal(UpgradeManager.EShipEquipmentType.Shield, refused._UpgradeType);
+		Assert.Equal(150, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(0, SaveGame.UpgradeLevelShield);
+
+		Assert.Equal(-1, SaveGame.UpgradeLevelMissile);
+		EngineLoop.Run(60f, 0.5f);
+		Assert.Equal(0, SaveGame.UpgradeLevelMissile);
+	}
+
+	// J9: when the stage has loaded, the equip-ship dialog sells powerup charges for stars; Start hides it and starts
+	// the stage with what was bought
+	[Fact]
+	public void EquipShipBuysALaserChargeWithStarsAndStartsTheStage()
+	{
+		LoadStage(100);
+		Press(RIGHT, RIGHT, SELECT);
+		Assert.Equal(70, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(2, SaveGame.CollectedNumLaser);
+		Press(LEFT, LEFT);
+		bool bStarted = Heard(h => DialogConsoleEquipShip.EventStartStagePressed += h, h => DialogConsoleEquipShip.EventStartStagePressed -= h, SELECT);
+		World.Run(1f);
+		Assert.True(bStarted);
+		Assert.False(Dm.IsDialogVisible("DialogConsoleEquipShip"));
+		Assert.Equal(70, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(2, SaveGame.CollectedNumLaser);
+	}
+
+	// J9: a charge the stars don't pay for is refused; Back (pressed twice: first it goes to Start) gives back the
+	// stars spent here, takes back the charges bought with them and loads the map
+	[Fact]
+	public void EquipShipRefusesWithoutStarsAndBackRefundsAndLoadsTheMap()
+	{
+		LoadStage(40);
+		Press(RIGHT, RIGHT, SELECT);
+		ButtonConsoleBuyPowerup refused = Heard<ButtonConsoleBuyPowerup>(h => ButtonConsoleBuyPowerup.EventTriedToBuyButCant += h, h => ButtonConsoleBuyPowerup.EventTriedToBuyButCant -= h, SELECT);
+		Assert.IsType<ButtonConsoleBuyPowerupLaser>(refused);
+		Assert.Equal(10, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(2, SaveGame.CollectedNumLaser);
+
+		Press(BACK, BACK);
+		World.Run(3f);
+		Assert.Equal(40, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(1, SaveGame.CollectedNumLaser);
+		Assert.Equal("StageSelector", World.LoadedScenes[World.LoadedScenes.Count - 1]);
+	}
+
+	// The 4 missions of stage 2 done at a difficulty
+	static void Missions(EGameDifficulty eDifficulty)
+	{
+		for (int i = 0; i < 4; i++)
+			PlayerPrefsWrapper.SetInt(MissionsManager.GetNameForMission(2, i, eDifficulty, GameSettings.EStageType.NORMAL), 1);
+	}
+
+	// The difficulties shown for the selected stage, and the last one Right gets to
+	static EGameDifficulty HighestDifficulty()
+	{
+		Dm.ShowDialog("DialogConsoleSelectDifficulty");
+		World.Run(0.5f);
+		Press(RIGHT, RIGHT, RIGHT);
+		return GameSettings.SelectedDifficulty;
+	}
+
+	//--------------------------------
+	// The scenes
+	//--------------------------------
+
+	static DialogManager Dm
+	{
+		get { return DialogManager.singleton; }
+	}
+
+	// A new world with the persistent managers, then the map loaded through the loading screen, its intro played
+	static void LoadMap(int nSelectedStage, Action progress)
+	{
+		Persistent(nSelectedStage, progress);
+		World.SceneContents["StageSelector"] = MapScene;
+		World.Frame();
+		LevelLoadingScreen.singleton.LoadStage("StageSelector", true);
+		World.Run(6f);
+	}
+
+	// Stage 2 loaded as a confirmed difficulty loads it (Select to go on), with a laser bought in the hangar and one
+	// charge of it on board; then the equip-ship dialog's buttons come up
+	static void LoadStage(int nStars)
+	{
+		Persistent(2, () =>
+		{
+			SaveGame.CurrentNumCollectedStars = nStars;
+			SaveGame.UpgradeLevelLaser = 0;
+			SaveGame.CollectedNumLaser = 1;
+		});
+		World.SceneContents["Stage_2"] = StageScene;
+		World.Frame();
+		LevelLoadingScreen.singleton.LoadStage("Stage_2", true, true, true, true);
+		World.Run(4f);
+		Press(SELECT);
+		World.Run(3f);
+	}
+
+	// A new world: the progress (tutorial done, a stage selected) and "Singletons/*", the fade, the loading screen, the
+	// game data, and the system with the social back-end, the texts and the cards; the hangar
+	static void Persistent(int nSelectedStage, Action progress)
+	{
+		World.Start();
+		TutorialManager.Status = TutorialManager.EStatus.COMPLETED;
+		SaveGame.IsIntroPlayed = true;
+		GameSettings.SelectedStage = nSelectedStage;
+		GameSettings.SelectedStageType = GameSettings.EStageType.NORMAL;
+		GameSettings.SelectedDifficulty = EGameDifficulty.Normal;
+		progress();
+		Singleton<FadeScreen>();
+		Singleton<LevelLoadingScreen>(l =>
+		{
+			l.gameObject.AddComponent<AudioSource>();
+			l._Hints = Wire(Child(l, "Hints").AddComponent<LevelLoadingHintsManager>());
+			l._Hints._PozostaleHintsy = new[] { "ID_HINT" };
+		});
+		Singleton<GlobalGameData>(g => g.difficultyNormal = g.difficultyHard = g.difficultyInsane = g.difficultyNightmare = new DifficultyLevel());
+		Singleton<StageParams>(p => p._Stages = new StageParams.StageInfo[0]);
+		Singleton<ConfigManager>();
+		World.Spawn("System", go =>
+		{
+			go.AddComponent<SystemManager>();
+			go.AddComponent<IDGameCenterWrapper>();
+			go.AddComponent<CoroutineManager>();
+			Wire(go.AddComponent<LocalizationManager>());
+			TCard[] cards = new TCard[40];
+			for (int i = 0; i < cards.Length; i++)
+			{
+				cards[i] = Wire(go.AddComponent<TCard>());
+				cards[i]._CardID = "CCard" + (i + 1);
+				cards[i]._CardNumber = i + 1;
+			}
+			go.AddComponent<CardsManager>()._AllCards = cards;
+		});
+		Singleton<Hangar>(h => h._UpgradeExtraTimeProduction = new[] { 600, 600, 600 });
+	}
+
+	// StageSelector: the map, the difficulties and the upgrade shop under the dialog manager, and the managers they read
+	static void MapScene()
+	{
+		World.Spawn("GUI_3DCamera", go => go.AddComponent<Camera>());
+		Singleton<PanelConsoleStageNumShips>();
+		Singleton<MissionsManager>(m =>
+		{
+			TMission[] missions = new TMission[4];
+			for (int i = 0; i < 4; i++)
+				missions[i] = Child(m, "Mission" + i).AddComponent<MissionTakeNoDamage>();
+			m._GameMissions = new MissionsManager.LevelMissionsContainer[16];
+			for (int i = 0; i < 16; i++)
+				m._GameMissions[i] = new MissionsManager.LevelMissionsContainer { _Missions = missions };
+		});
+		Singleton<UpgradeManager>(m =>
+		{
+			m._ShipEquipmentsData = new UpgradeManager.ShipEquipmentData[8];
+			for (int i = 0; i < 8; i++)
+			{
+				SOShipEquipmentPrice price = new SOShipEquipmentPrice();
+				price._ActivationPrice = 100;
+				price._LvlUpgradePrice = new[] { 200, 400 };
+				SOShipEquipmentUpgradeTime time = new SOShipEquipmentUpgradeTime();
+				time._ActivationTime = 60;
+				time._LvlUpgradeTime = new[] { 60, 120 };
+				m._ShipEquipmentsData[i] = new UpgradeManager.ShipEquipmentData { _Type = (UpgradeManager.EShipEquipmentType)i, _Price = price, _UpgradeTime = time, _MaxUpgradeLevel = 10 };
+			}
+		});
+		Singleton<GiftsManager>();
+		Singleton<DialogManagerEventListener>();
+		Singleton<DialogManager>(m => m._DialogPrefab = new[] { MapPrefab(), DifficultyPrefab(), ShopPrefab() });
+	}
+
+	// A stage's scene as far as the equip-ship dialog reads it: the ship, the skins and technicians, the dialog
+	static void StageScene()
+	{
+		World.Spawn("PlayerShip", go => go.AddComponent<Player>());
+		Singleton<SkinsManager>(m =>
+		{
+			Skin skin = m.gameObject.AddComponent<Skin>();
+			skin._SkinID = "Skin1";
+			skin._SkinNumber = 1;
+			m._AllSkins = new[] { skin };
+			m._CoopSkin = skin;
+		});
+		Singleton<TechniciansManager>(m => m._AllCopilots = new[] { m.gameObject.AddComponent<Copilot>() });
+		Singleton<DialogManager>(m => m._DialogPrefab = new[] { Dialog<DialogConsoleEquipShip>("DialogConsoleEquipShip", DialogInOut.EHideType.DONT_HIDE, d =>
+		{
+			d._ButtonsMover = Mover(d);
+			d._ButtonStart = Btn<ButtonConsoleEquipShipStartGame>(d, "BtnStart");
+			d._ButtonBuyEnergyShield = Powerup<ButtonConsoleBuyPowerupEnergyShield>(d, "BtnEnergyShield");
+			d._ButtonBuyLaser = Powerup<ButtonConsoleBuyPowerupLaser>(d, "BtnLaser");
+			d._ButtonBuyMegabomb = Powerup<ButtonConsoleBuyPowerupMegabomb>(d, "BtnMegabomb");
+			d._ButtonSelectTechnician = Btn<ButtonConsoleEquipShipTechnicians>(d, "BtnTechnician");
+			d._ButtonSelectShip = Btn<ButtonConsoleEquipShipSkins>(d, "BtnShip");
+			d.gameObject.AddComponent<AudioSource>();
+			Wire(d);
+		}) });
+	}
+
+	// A powerup's buy button: a charge costs 30 stars at upgrade level 0
+	static T Powerup<T>(Component parent, string name) where T : ButtonConsoleBuyPowerup
+	{
+		T button = Btn<T>(parent, name);
+		button._Price._LvlUpgradePrice = new[] { 30, 40 };
+		return button;
+	}
+
+	// The map: 16 stage icons along x on a scrolled root, their buttons, the tournaments and the hangar
+	static GameObject MapPrefab()
+	{
+		return Dialog<DialogConsoleSelectStage>("DialogSelectStageConsole", DialogInOut.EHideType.DONT_HIDE, d =>
+		{
+			GameObject map = Child(d, "Map");
+			StagesMover scroll = Child(d, "StagesMover").AddComponent<StagesMover>();
+			scroll._Root = map.transform;
+			scroll._MinMaxPosX = new Vector2(-200f, 0f);
+			d._StagesMover = scroll;
+			d._ButtonsMover = Mover(d);
+			d._Stages = new NormalStageData[16];
+			for (int i = 0; i < 16; i++)
+			{
+				GameObject icon = Child(map, "Stage" + (i + 1));
+				icon.transform.localPosition = new Vector3(10f * (i + 1), 0f, 0f);
+				d._Stages[i] = icon.AddComponent<NormalStageData>();
+				d._Stages[i]._Root = icon.transform;
+				Wire(d._Stages[i]);
+				Btn<BtnSelectStageNormal>(d, "BtnStage" + (i + 1))._DialogSelectStage = d;
+			}
+			d._TournamentStages = new[] { Wire(Child(map, "Tournament").AddComponent<TournamentStageData>()), Wire(Child(map, "Christmas").AddComponent<TournamentStageData>()) };
+			Btn<BtnSelectTournament>(d, "BtnTournament");
+			Btn<BtnSelectTournament>(d, "BtnTournament_Christmas");
+			d._BtnUpgradeShop = Btn<BtnSelectHomeBase>(d, "BtnHangar");
+			d._BonusStages = new BonusStageData[0];
+			Wire(d);
+			d._FxStageJustUnlocked = d._FxMissionJustCompleted = null;
+		});
+	}
+
+	// The difficulties: a button, an icon and a missions panel for each
+	static GameObject DifficultyPrefab()
+	{
+		return Dialog<DialogConsoleSelectDifficulty>("DialogConsoleSelectDifficulty", DialogInOut.EHideType.ON_START, d =>
+		{
+			d._ButtonsMover = Mover(d);
+			foreach (string name in new[] { "BtnNormal", "BtnHard", "BtnInsine", "BtnNightmare" })
+				Btn<BtnSelectDifficulty>(d, name);
+			d._DifficultyPanel = Wire(Child(d, "Panel").AddComponent<DialogDifficultyPanel>());
+			d._DifficultyPanel._Missions = Items<DialogDifficultyPanel.MissionsData>(4, d._DifficultyPanel.gameObject);
+			foreach (DialogDifficultyPanel.MissionsData m in d._DifficultyPanel._Missions)
+				m._Missions = Items<DialogDifficultyPanel.MissionSettings>(4, d._DifficultyPanel.gameObject);
+			d._IconMover = Wire(Child(d, "Icons").AddComponent<DialogConsoleDifficultyIconMover>());
+			d._IconMover._Icons = Items<DialogConsoleDifficultyIconMover.DifficultyData>(4, d._IconMover.gameObject);
+			d.gameObject.AddComponent<AudioSource>();
+			Wire(d);
+		});
+	}
+
+	// The upgrade shop: a buy button for each of the 8 items, in the order of their types
+	static GameObject ShopPrefab()
+	{
+		return Dialog<DialogConsoleUpgradeShop>("DialogConsoleUpgradeShop", DialogInOut.EHideType.DONT_HIDE, d =>
+		{
+			d._ButtonsMover = Mover(d);
+			string[] names = { "1_shield", "2_single_shot", "3_double_shot", "4_magnet", "5_missile", "6_laser", "7_energy_shield", "8_mega_bomb" };
+			for (int i = 0; i < 8; i++)
+			{
+				BtnBuyUpgrade button = Btn<BtnBuyUpgrade>(d, names[i]);
+				button._UpgradeType = (UpgradeManager.EShipEquipmentType)i;
+				button._UpgradeSlotsManager._Slots = new[] { Wire(Child(button, "Slot").AddComponent<ButtonConsoleBuyUpgradeSlot>()) };
+				typeof(DialogConsoleUpgradeShop).GetField("_BtnUpgrade" + button._UpgradeType).SetValue(d, button);
+			}
+			Wire(d);
+		});
+	}
+
+	//--------------------------------
+	// Prefab parts
+	//--------------------------------
+
+	static T Singleton<T>(Action<T> setup = null) where T : MonoBehaviour
+	{
+		return World.Spawn(typeof(T).Name, go =>
+		{
+			T t = go.AddComponent<T>();
+			if (setup != null)
+				setup(t);
+			Wire(t);
+		}).GetComponent<T>();
+	}
+
+	// A dialog prefab (DialogManager instantiates it) that fades in and out
+	static GameObject Dialog<T>(string name, DialogInOut.EHideType eHide, Action<T> setup) where T : TDialog
+	{
+		return World.Prefab(name, go =>
+		{
+			T dialog = go.AddComponent<T>();
+			dialog._DialogInOut = Wire(go.AddComponent<DialogFadeInOut>());
+			dialog._DialogInOut._HideOnAction = eHide;
+			setup(dialog);
+		});
+	}
+
+	static TButtonsMover Mover(Component parent)
+	{
+		return Wire(Child(parent, "Mover").AddComponent<TButtonsMover>());
+	}
+
+	static T Btn<T>(Component parent, string name) where T : MovingMenuButton
+	{
+		T button = Child(parent, name).AddComponent<T>();
+		button._WidthTo = 10f;
+		button.gameObject.AddComponent<AudioSource>();
+		return Wire(button);
+	}
+
+	static T[] Items<T>(int n, GameObject owner) where T : new()
+	{
+		T[] items = new T[n];
+		for (int i = 0; i < n; i++)
+			items[i] = Wire(new T(), owner);
+		return items;
+	}
+
+	static GameObject Child(Component parent, string name)
+	{
+		return Child(parent.gameObject, name);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	// Fills a script's empty serialized fields as its prefab holds them: a reference gets a child carrying what it asks
+	// for (a fader for a DialogInOut, a renderer for a focus), settings assets are made, strings, curves and arrays get
+	// Unity's defaults, serialized classes are filled in turn. Dialogs and managers are never made this way.
+	static T Wire<T>(T o, GameObject owner = null, int nDepth = 2)
+	{
+		Component c = o as Component;
+		owner = c != null ? c.gameObject : owner;
+		for (Type t = o.GetType(); t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
+		{
+			foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+			{
+				object v = fi.GetValue(o);
+				Type ft = fi.FieldType;
+				if (fi.IsInitOnly || (v is UnityEngine.Object ? (UnityEngine.Object)v != null : v != null))
+					continue;
+				if (ft == typeof(string))
+					v = "";
+				else if (ft == typeof(AnimationCurve))
+					v = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+				else if (nDepth > 0 && ft == typeof(TextMesh[]))
+					v = new[] { Child(owner, fi.Name).AddComponent<TextMesh>() };
+				else if (ft.IsArray)
+					v = Array.CreateInstance(ft.GetElementType(), 0);
+				else if (nDepth > 0 && ft == typeof(GameObject))
+					v = Child(owner, fi.Name);
+				else if (nDepth > 0 && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(TDialog).IsAssignableFrom(ft) && !IsSingleton(ft))
+				{
+					GameObject child = Child(owner, fi.Name);
+					v = ft == typeof(Transform) ? child.transform : child.AddComponent(ft == typeof(DialogInOut) ? typeof(DialogFadeInOut) : ft == typeof(Renderer) ? typeof(MeshRenderer) : ft);
+					if (v is FocusOnButton)
+						child.AddComponent<MeshRenderer>();
+					if (v is Animation)
+						((Animation)v).clip = new AnimationClip(fi.Name, 0.5f);
+					if (v is MonoBehaviour)
+						Wire(v, null, nDepth - 1);
+				}
+				else if (typeof(ScriptableObject).IsAssignableFrom(ft))
+					v = Wire(Activator.CreateInstance(ft), owner, nDepth - 1);
+				else if (ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null && nDepth > 0)
+					v = Wire(Activator.CreateInstance(ft), owner, nDepth - 1);
+				if (v != null)
+					fi.SetValue(o, v);
+			}
+		}
+		return o;
+	}
+
+	static bool IsSingleton(Type t)
+	{
+		for (; t != null; t = t.BaseType)
+		{
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TSingleton<>))
+				return true;
+		}
+		return false;
+	}
+
+	//--------------------------------
+	// The player's input
+	//--------------------------------
+
+	// The presses, with a listener on a static event of the game (taken off after): the last value it told
+	static T Heard<T>(Action<Action<T>> add, Action<Action<T>> remove, params int[] actions)
+	{
+		T heard = default(T);
+		Action<T> listener = v => heard = v;
+		add(listener);
+		try
+		{
+			Press(actions);
+		}
+		finally
+		{
+			remove(listener);
+		}
+		return heard;
+	}
+
+	// The same for an event that tells nothing: whether it was raised
+	static bool Heard(Action<Action> add, Action<Action> remove, params int[] actions)
+	{
+		Action listener = null;
+		return Heard<bool>(h => add(listener = () => h(true)), h => remove(listener), actions);
+	}
+
+	// Gamepad presses of player 1, through Rewired and GameInput
+	static void Press(params int[] actions)
+	{
+		Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
+		foreach (int action in actions)
+		{
+			player.SetButton(action, true);
+			World.Frame();
+			player.SetButton(action, false);
+			World.Frame();
+		}
+	}
+}
