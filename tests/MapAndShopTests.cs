@@ -11,17 +11,22 @@ public class MapAndShopTests
 	const int LEFT = RewiredConsts.Action.Left, RIGHT = RewiredConsts.Action.Right, SELECT = RewiredConsts.Action.Select;
 	const int BACK = RewiredConsts.Action.Back, HANGAR = RewiredConsts.Action.Hangar;
 
-	// J5: the map opens on the stage played last; moving on to the next unlocked stage scrolls the map to it, and
-	// pressing it fades to its difficulties; J6: Back there fades to the map again
+	// J5: stage 1 completed, the map's intro unlocks stage 2 (its status pref too); locked stage 3 can't be started;
+	// stage 2 scrolls the map to its icon and, pressed, fades to its difficulties (J6: Back fades to the map again);
+	// Back on the map leaves for the main menu
 	[Fact]
-	public void MapPicksAnUnlockedStageOpensItsDifficultiesAndComesBack()
+	public void MapUnlocksTheNextStagePicksItAndBackLeavesForTheMainMenu()
 	{
-		LoadMap(1, () => { PlayerPrefsWrapper.SetInt("Stage1Status", 2); PlayerPrefsWrapper.SetInt("Stage2Status", 1); });
-		Press(RIGHT);
+		LoadMap(1, 0);
+		Assert.Equal(1, PlayerPrefsWrapper.GetInt("Stage2Status", 0));
+		Press(RIGHT, RIGHT, SELECT);
+		World.Run(1.5f);
+		Assert.False(Dm.IsDialogVisible("DialogConsoleSelectDifficulty"));
+
+		Press(LEFT);
 		Assert.Equal(2, GameSettings.SelectedStage);
 		World.Run(2f);
 		Assert.Equal(-20f, Dm["DialogSelectStageConsole"].transform.Find("Map").localPosition.x, 1);
-
 		Press(SELECT);
 		World.Run(1.5f);
 		Assert.False(Dm.IsDialogVisible("DialogSelectStageConsole"));
@@ -31,38 +36,22 @@ public class MapAndShopTests
 		World.Run(1.5f);
 		Assert.True(Dm.IsDialogVisible("DialogSelectStageConsole"));
 		Assert.False(Dm.IsDialogVisible("DialogConsoleSelectDifficulty"));
-	}
-
-	// J5: a completed stage unlocks the next one on the map (kept in its status pref); a locked stage can't be
-	// started; Back leaves for the main menu
-	[Fact]
-	public void CompletedStageUnlocksTheNextLockedOneRefusesAndBackLeavesForTheMainMenu()
-	{
-		LoadMap(1, () => PlayerPrefsWrapper.SetInt("Stage1Status", 2));
-		Assert.Equal(1, PlayerPrefsWrapper.GetInt("Stage2Status", 0));
-		Assert.Equal(0, PlayerPrefsWrapper.GetInt("Stage3Status", 0));
-
-		Press(RIGHT, RIGHT, SELECT);
-		World.Run(1.5f);
-		Assert.True(Dm.IsDialogVisible("DialogSelectStageConsole"));
-		Assert.False(Dm.IsDialogVisible("DialogConsoleSelectDifficulty"));
-
 		Press(BACK);
 		World.Run(3f);
 		Assert.Equal("MainMenu", World.LoadedScenes[World.LoadedScenes.Count - 1]);
 	}
 
-	// J6: confirming the difficulty takes a ship from the hangar and loads the stage through the loading screen, which
-	// waits for Select to go on
+	// J6: confirming the difficulty takes a ship from the hangar (on this build it is back at once: 20 left) and loads
+	// the stage through the loading screen, which waits for Select to go on
 	[Fact]
 	public void ConfirmedDifficultyTakesAShipAndLoadsTheStage()
 	{
-		LoadMap(2, () => { PlayerPrefsWrapper.SetInt("Stage1Status", 2); PlayerPrefsWrapper.SetInt("Stage2Status", 1); });
+		LoadMap(2, 1);
 		Press(SELECT);
 		World.Run(1.5f);
 		int nShipsLeft = Heard<int>(h => Hangar.EventBtnStartStagePressed += h, h => Hangar.EventBtnStartStagePressed -= h, SELECT);
 		World.Run(4f);
-		Assert.Equal(1, World.LoadedScenes.Count);
+		Assert.Single(World.LoadedScenes);
 		Press(SELECT);
 		World.Run(1f);
 		Assert.Equal(20, nShipsLeft);
@@ -74,13 +63,10 @@ public class MapAndShopTests
 	[Fact]
 	public void HarderDifficultiesOpenWithTheMissionsAndNightmareWithStage13()
 	{
-		LoadMap(2, () => { PlayerPrefsWrapper.SetInt("Stage1Status", 2); PlayerPrefsWrapper.SetInt("Stage2Status", 1); });
+		LoadMap(2, 1);
 		Assert.Equal(EGameDifficulty.Normal, HighestDifficulty());
-		Missions(EGameDifficulty.Normal);
-		Assert.Equal(EGameDifficulty.Hard, HighestDifficulty());
-		Missions(EGameDifficulty.Hard);
-		Missions(EGameDifficulty.Insane);
-		Assert.Equal(EGameDifficulty.Insane, HighestDifficulty());
+		Assert.Equal(EGameDifficulty.Hard, HighestDifficulty(EGameDifficulty.Normal));
+		Assert.Equal(EGameDifficulty.Insane, HighestDifficulty(EGameDifficulty.Hard, EGameDifficulty.Insane));
 		PlayerPrefsWrapper.SetInt("Stage13Status", 2);
 		Assert.Equal(EGameDifficulty.Nightmare, HighestDifficulty());
 	}
@@ -90,7 +76,7 @@ public class MapAndShopTests
 	[Fact]
 	public void HangarRebuildsAMissingShipInItsTimeAndThenStaysFull()
 	{
-		LoadMap(1, () => PlayerPrefsWrapper.SetIntSecure("HangarNumPlanes", 19));
+		LoadMap(1, 1, () => PlayerPrefsWrapper.SetIntSecure("HangarNumPlanes", 19));
 		TextMesh numShips = UnityEngine.Object.FindObjectOfType<PanelConsoleStageNumShips>()._NumShips;
 		Assert.Equal("19/20", numShips.text);
 		EngineLoop.Run(100f, 0.5f);
@@ -111,7 +97,7 @@ public class MapAndShopTests
 	[Fact]
 	public void UpgradeShopBuysAnUpgradeWithStarsAndBackReturnsToTheMap()
 	{
-		LoadMap(1, () => SaveGame.CurrentNumCollectedStars = 250);
+		LoadMap(1, 1, () => SaveGame.CurrentNumCollectedStars = 250);
 		Press(HANGAR);
 		World.Run(1.5f);
 		Assert.True(Dm.IsDialogVisible("DialogConsoleUpgradeShop"));
@@ -133,7 +119,7 @@ public class MapAndShopTests
 	[Fact]
 	public void UpgradeWithoutEnoughStarsIsRefusedAndOneInTheMakingEndsInItsTime()
 	{
-		LoadMap(1, () =>
+		LoadMap(1, 1, () =>
 		{
 			SaveGame.CurrentNumCollectedStars = 150;
 			PlayerPrefsWrapper.SetIntSecure("MissileCounterEnabled", 1);
@@ -146,13 +132,14 @@ public class MapAndShopTests
 		Assert.Equal(150, SaveGame.CurrentNumCollectedStars);
 		Assert.Equal(0, SaveGame.UpgradeLevelShield);
 
+		EngineLoop.Run(50f, 0.5f);
 		Assert.Equal(-1, SaveGame.UpgradeLevelMissile);
-		EngineLoop.Run(60f, 0.5f);
+		EngineLoop.Run(10f, 0.5f);
 		Assert.Equal(0, SaveGame.UpgradeLevelMissile);
 	}
 
-	// J9: when the stage has loaded, the equip-ship dialog sells powerup charges for stars; Start hides it and starts
-	// the stage with what was bought
+	// J9: when the stage has loaded, the equip-ship dialog sells powerup charges for stars and puts the next collected
+	// skin on the ship; Start hides it and starts the stage with what was bought
 	[Fact]
 	public void EquipShipBuysALaserChargeWithStarsAndStartsTheStage()
 	{
@@ -160,10 +147,11 @@ public class MapAndShopTests
 		Press(RIGHT, RIGHT, SELECT);
 		Assert.Equal(70, SaveGame.CurrentNumCollectedStars);
 		Assert.Equal(2, SaveGame.CollectedNumLaser);
-		Press(LEFT, LEFT);
-		bool bStarted = Heard(h => DialogConsoleEquipShip.EventStartStagePressed += h, h => DialogConsoleEquipShip.EventStartStagePressed -= h, SELECT);
+		Press(LEFT, LEFT, LEFT, SELECT);
+		Assert.Equal(2, Player.singleton.SelectedSkin._SkinNumber);
+		Press(RIGHT);
+		Assert.True(Heard(h => DialogConsoleEquipShip.EventStartStagePressed += h, h => DialogConsoleEquipShip.EventStartStagePressed -= h, SELECT));
 		World.Run(1f);
-		Assert.True(bStarted);
 		Assert.False(Dm.IsDialogVisible("DialogConsoleEquipShip"));
 		Assert.Equal(70, SaveGame.CurrentNumCollectedStars);
 		Assert.Equal(2, SaveGame.CollectedNumLaser);
@@ -188,50 +176,54 @@ public class MapAndShopTests
 		Assert.Equal("StageSelector", World.LoadedScenes[World.LoadedScenes.Count - 1]);
 	}
 
-	// The 4 missions of stage 2 done at a difficulty
-	static void Missions(EGameDifficulty eDifficulty)
+	// With the 4 missions of stage 2 done at the difficulties given, the difficulties shown for it (as the map's
+	// listener shows them), and the last one Right gets to
+	static EGameDifficulty HighestDifficulty(params EGameDifficulty[] completed)
 	{
-		for (int i = 0; i < 4; i++)
-			PlayerPrefsWrapper.SetInt(MissionsManager.GetNameForMission(2, i, eDifficulty, GameSettings.EStageType.NORMAL), 1);
-	}
-
-	// The difficulties shown for the selected stage, and the last one Right gets to
-	static EGameDifficulty HighestDifficulty()
-	{
+		foreach (EGameDifficulty eDifficulty in completed)
+		{
+			for (int i = 0; i < 4; i++)
+				PlayerPrefsWrapper.SetInt(MissionsManager.GetNameForMission(2, i, eDifficulty, GameSettings.EStageType.NORMAL), 1);
+		}
 		Dm.ShowDialog("DialogConsoleSelectDifficulty");
 		World.Run(0.5f);
 		Press(RIGHT, RIGHT, RIGHT);
 		return GameSettings.SelectedDifficulty;
 	}
 
-	//--------------------------------
-	// The scenes
-	//--------------------------------
+	//-------------------------------- The scenes
 
 	static DialogManager Dm
 	{
 		get { return DialogManager.singleton; }
 	}
 
-	// A new world with the persistent managers, then the map loaded through the loading screen, its intro played
-	static void LoadMap(int nSelectedStage, Action progress)
+	// Stage 1 completed, stage 2 at the status given; the map loaded through the loading screen, its intro played
+	static void LoadMap(int nSelectedStage, int nStage2Status, Action progress = null)
 	{
-		Persistent(nSelectedStage, progress);
+		NewWorld(nSelectedStage, () =>
+		{
+			PlayerPrefsWrapper.SetInt("Stage1Status", 2);
+			PlayerPrefsWrapper.SetInt("Stage2Status", nStage2Status);
+			if (progress != null)
+				progress();
+		});
 		World.SceneContents["StageSelector"] = MapScene;
 		World.Frame();
 		LevelLoadingScreen.singleton.LoadStage("StageSelector", true);
 		World.Run(6f);
 	}
 
-	// Stage 2 loaded as a confirmed difficulty loads it (Select to go on), with a laser bought in the hangar and one
-	// charge of it on board; then the equip-ship dialog's buttons come up
+	// Stage 2 loaded as a confirmed difficulty loads it (Select to go on), with the laser bought in the hangar and one
+	// charge of it on board, and a second skin collected; the equip-ship dialog's buttons come up
 	static void LoadStage(int nStars)
 	{
-		Persistent(2, () =>
+		NewWorld(2, () =>
 		{
 			SaveGame.CurrentNumCollectedStars = nStars;
 			SaveGame.UpgradeLevelLaser = 0;
 			SaveGame.CollectedNumLaser = 1;
+			PlayerPrefsWrapper.SetIntSecure("Skin2Parts", 31);
 		});
 		World.SceneContents["Stage_2"] = StageScene;
 		World.Frame();
@@ -241,9 +233,10 @@ public class MapAndShopTests
 		World.Run(3f);
 	}
 
-	// A new world: the progress (tutorial done, a stage selected) and "Singletons/*", the fade, the loading screen, the
-	// game data, and the system with the social back-end, the texts and the cards; the hangar
-	static void Persistent(int nSelectedStage, Action progress)
+	// A new world: the progress (tutorial done, a stage selected, what the test adds) and the persistent managers of
+	// "Singletons/*": the fade, the config, the system with the social back-end, texts and cards, the game data, the
+	// stages' settings, the loading screen (one hint) and the hangar
+	static void NewWorld(int nSelectedStage, Action progress)
 	{
 		World.Start();
 		TutorialManager.Status = TutorialManager.EStatus.COMPLETED;
@@ -252,22 +245,10 @@ public class MapAndShopTests
 		GameSettings.SelectedStageType = GameSettings.EStageType.NORMAL;
 		GameSettings.SelectedDifficulty = EGameDifficulty.Normal;
 		progress();
-		Singleton<FadeScreen>();
-		Singleton<LevelLoadingScreen>(l =>
+		World.Spawn("Singletons", go =>
 		{
-			l.gameObject.AddComponent<AudioSource>();
-			l._Hints = Wire(Child(l, "Hints").AddComponent<LevelLoadingHintsManager>());
-			l._Hints._PozostaleHintsy = new[] { "ID_HINT" };
-		});
-		Singleton<GlobalGameData>(g => g.difficultyNormal = g.difficultyHard = g.difficultyInsane = g.difficultyNightmare = new DifficultyLevel());
-		Singleton<StageParams>(p => p._Stages = new StageParams.StageInfo[0]);
-		Singleton<ConfigManager>();
-		World.Spawn("System", go =>
-		{
-			go.AddComponent<SystemManager>();
-			go.AddComponent<IDGameCenterWrapper>();
-			go.AddComponent<CoroutineManager>();
-			Wire(go.AddComponent<LocalizationManager>());
+			foreach (Type t in new[] { typeof(FadeScreen), typeof(ConfigManager), typeof(SystemManager), typeof(IDGameCenterWrapper), typeof(CoroutineManager), typeof(LocalizationManager) })
+				Wire(go.AddComponent(t));
 			TCard[] cards = new TCard[40];
 			for (int i = 0; i < cards.Length; i++)
 			{
@@ -276,11 +257,18 @@ public class MapAndShopTests
 				cards[i]._CardNumber = i + 1;
 			}
 			go.AddComponent<CardsManager>()._AllCards = cards;
+			GlobalGameData data = go.AddComponent<GlobalGameData>();
+			data.difficultyNormal = data.difficultyHard = data.difficultyInsane = data.difficultyNightmare = new DifficultyLevel();
+			go.AddComponent<StageParams>()._Stages = new StageParams.StageInfo[0];
+			go.AddComponent<AudioSource>();
+			LevelLoadingScreen loading = Wire(go.AddComponent<LevelLoadingScreen>());
+			loading._Hints._PozostaleHintsy = new[] { "ID_HINT" };
+			Wire(go.AddComponent<Hangar>())._UpgradeExtraTimeProduction = new[] { 600, 600, 600 };
 		});
-		Singleton<Hangar>(h => h._UpgradeExtraTimeProduction = new[] { 600, 600, 600 });
 	}
 
-	// StageSelector: the map, the difficulties and the upgrade shop under the dialog manager, and the managers they read
+	// StageSelector: the map, the difficulties and the upgrade shop under the dialog manager, the ships panel, and the
+	// managers they read (4 missions for each stage; 8 upgrades, bought for 100 stars and made in 60 s)
 	static void MapScene()
 	{
 		World.Spawn("GUI_3DCamera", go => go.AddComponent<Camera>());
@@ -299,12 +287,8 @@ public class MapAndShopTests
 			m._ShipEquipmentsData = new UpgradeManager.ShipEquipmentData[8];
 			for (int i = 0; i < 8; i++)
 			{
-				SOShipEquipmentPrice price = new SOShipEquipmentPrice();
-				price._ActivationPrice = 100;
-				price._LvlUpgradePrice = new[] { 200, 400 };
-				SOShipEquipmentUpgradeTime time = new SOShipEquipmentUpgradeTime();
-				time._ActivationTime = 60;
-				time._LvlUpgradeTime = new[] { 60, 120 };
+				SOShipEquipmentPrice price = new SOShipEquipmentPrice { _ActivationPrice = 100, _LvlUpgradePrice = new[] { 200, 400 } };
+				SOShipEquipmentUpgradeTime time = new SOShipEquipmentUpgradeTime { _ActivationTime = 60, _LvlUpgradeTime = new[] { 60, 120 } };
 				m._ShipEquipmentsData[i] = new UpgradeManager.ShipEquipmentData { _Type = (UpgradeManager.EShipEquipmentType)i, _Price = price, _UpgradeTime = time, _MaxUpgradeLevel = 10 };
 			}
 		});
@@ -313,39 +297,38 @@ public class MapAndShopTests
 		Singleton<DialogManager>(m => m._DialogPrefab = new[] { MapPrefab(), DifficultyPrefab(), ShopPrefab() });
 	}
 
-	// A stage's scene as far as the equip-ship dialog reads it: the ship, the skins and technicians, the dialog
+	// A stage's scene as far as the equip-ship dialog reads it: the ship, two skins, the technicians (none unlocked), the
+	// dialog with its buttons; a powerup's charge costs 30 stars at upgrade level 0
 	static void StageScene()
 	{
 		World.Spawn("PlayerShip", go => go.AddComponent<Player>());
 		Singleton<SkinsManager>(m =>
 		{
-			Skin skin = m.gameObject.AddComponent<Skin>();
-			skin._SkinID = "Skin1";
-			skin._SkinNumber = 1;
-			m._AllSkins = new[] { skin };
-			m._CoopSkin = skin;
+			m._AllSkins = new Skin[2];
+			for (int i = 0; i < 2; i++)
+			{
+				m._AllSkins[i] = m.gameObject.AddComponent<Skin>();
+				m._AllSkins[i]._SkinID = "Skin" + (i + 1);
+				m._AllSkins[i]._SkinNumber = i + 1;
+				m._AllSkins[i]._AvailableAtStage = new bool[0];
+			}
+			m._CoopSkin = m._AllSkins[0];
 		});
 		Singleton<TechniciansManager>(m => m._AllCopilots = new[] { m.gameObject.AddComponent<Copilot>() });
 		Singleton<DialogManager>(m => m._DialogPrefab = new[] { Dialog<DialogConsoleEquipShip>("DialogConsoleEquipShip", DialogInOut.EHideType.DONT_HIDE, d =>
 		{
 			d._ButtonsMover = Mover(d);
 			d._ButtonStart = Btn<ButtonConsoleEquipShipStartGame>(d, "BtnStart");
-			d._ButtonBuyEnergyShield = Powerup<ButtonConsoleBuyPowerupEnergyShield>(d, "BtnEnergyShield");
-			d._ButtonBuyLaser = Powerup<ButtonConsoleBuyPowerupLaser>(d, "BtnLaser");
-			d._ButtonBuyMegabomb = Powerup<ButtonConsoleBuyPowerupMegabomb>(d, "BtnMegabomb");
+			d._ButtonBuyEnergyShield = Btn<ButtonConsoleBuyPowerupEnergyShield>(d, "BtnEnergyShield");
+			d._ButtonBuyLaser = Btn<ButtonConsoleBuyPowerupLaser>(d, "BtnLaser");
+			d._ButtonBuyMegabomb = Btn<ButtonConsoleBuyPowerupMegabomb>(d, "BtnMegabomb");
+			foreach (ButtonConsoleBuyPowerup b in new[] { d._ButtonBuyEnergyShield, d._ButtonBuyLaser, d._ButtonBuyMegabomb })
+				b._Price._LvlUpgradePrice = new[] { 30, 40 };
 			d._ButtonSelectTechnician = Btn<ButtonConsoleEquipShipTechnicians>(d, "BtnTechnician");
 			d._ButtonSelectShip = Btn<ButtonConsoleEquipShipSkins>(d, "BtnShip");
 			d.gameObject.AddComponent<AudioSource>();
 			Wire(d);
 		}) });
-	}
-
-	// A powerup's buy button: a charge costs 30 stars at upgrade level 0
-	static T Powerup<T>(Component parent, string name) where T : ButtonConsoleBuyPowerup
-	{
-		T button = Btn<T>(parent, name);
-		button._Price._LvlUpgradePrice = new[] { 30, 40 };
-		return button;
 	}
 
 	// The map: 16 stage icons along x on a scrolled root, their buttons, the tournaments and the hangar
@@ -362,18 +345,17 @@ public class MapAndShopTests
 			d._Stages = new NormalStageData[16];
 			for (int i = 0; i < 16; i++)
 			{
-				GameObject icon = Child(map, "Stage" + (i + 1));
+				GameObject icon = Child(map.transform, "Stage" + (i + 1));
 				icon.transform.localPosition = new Vector3(10f * (i + 1), 0f, 0f);
 				d._Stages[i] = icon.AddComponent<NormalStageData>();
 				d._Stages[i]._Root = icon.transform;
 				Wire(d._Stages[i]);
 				Btn<BtnSelectStageNormal>(d, "BtnStage" + (i + 1))._DialogSelectStage = d;
 			}
-			d._TournamentStages = new[] { Wire(Child(map, "Tournament").AddComponent<TournamentStageData>()), Wire(Child(map, "Christmas").AddComponent<TournamentStageData>()) };
+			d._TournamentStages = new[] { Wire(Child(d, "Tournament").AddComponent<TournamentStageData>()), Wire(Child(d, "Christmas").AddComponent<TournamentStageData>()) };
 			Btn<BtnSelectTournament>(d, "BtnTournament");
 			Btn<BtnSelectTournament>(d, "BtnTournament_Christmas");
 			d._BtnUpgradeShop = Btn<BtnSelectHomeBase>(d, "BtnHangar");
-			d._BonusStages = new BonusStageData[0];
 			Wire(d);
 			d._FxStageJustUnlocked = d._FxMissionJustCompleted = null;
 		});
@@ -388,11 +370,11 @@ public class MapAndShopTests
 			foreach (string name in new[] { "BtnNormal", "BtnHard", "BtnInsine", "BtnNightmare" })
 				Btn<BtnSelectDifficulty>(d, name);
 			d._DifficultyPanel = Wire(Child(d, "Panel").AddComponent<DialogDifficultyPanel>());
-			d._DifficultyPanel._Missions = Items<DialogDifficultyPanel.MissionsData>(4, d._DifficultyPanel.gameObject);
+			d._DifficultyPanel._Missions = Items<DialogDifficultyPanel.MissionsData>(4, d._DifficultyPanel);
 			foreach (DialogDifficultyPanel.MissionsData m in d._DifficultyPanel._Missions)
-				m._Missions = Items<DialogDifficultyPanel.MissionSettings>(4, d._DifficultyPanel.gameObject);
+				m._Missions = Items<DialogDifficultyPanel.MissionSettings>(4, d._DifficultyPanel);
 			d._IconMover = Wire(Child(d, "Icons").AddComponent<DialogConsoleDifficultyIconMover>());
-			d._IconMover._Icons = Items<DialogConsoleDifficultyIconMover.DifficultyData>(4, d._IconMover.gameObject);
+			d._IconMover._Icons = Items<DialogConsoleDifficultyIconMover.DifficultyData>(4, d._IconMover);
 			d.gameObject.AddComponent<AudioSource>();
 			Wire(d);
 		});
@@ -416,9 +398,7 @@ public class MapAndShopTests
 		});
 	}
 
-	//--------------------------------
-	// Prefab parts
-	//--------------------------------
+	//-------------------------------- Prefab parts
 
 	static T Singleton<T>(Action<T> setup = null) where T : MonoBehaviour
 	{
@@ -456,7 +436,8 @@ public class MapAndShopTests
 		return Wire(button);
 	}
 
-	static T[] Items<T>(int n, GameObject owner) where T : new()
+	// A script's serialized array of classes, each filled as Wire does
+	static T[] Items<T>(int n, Component owner) where T : new()
 	{
 		T[] items = new T[n];
 		for (int i = 0; i < n; i++)
@@ -466,23 +447,18 @@ public class MapAndShopTests
 
 	static GameObject Child(Component parent, string name)
 	{
-		return Child(parent.gameObject, name);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
 		return go;
 	}
 
 	// Fills a script's empty serialized fields as its prefab holds them: a reference gets a child carrying what it asks
-	// for (a fader for a DialogInOut, a renderer for a focus), settings assets are made, strings, curves and arrays get
-	// Unity's defaults, serialized classes are filled in turn. Dialogs and managers are never made this way.
-	static T Wire<T>(T o, GameObject owner = null, int nDepth = 2)
+	// for (a fader for a DialogInOut, a renderer for a focus, a clip for an animation), settings assets are made,
+	// strings, curves and arrays get Unity's defaults (text arrays one text), serialized classes are filled in turn.
+	// Dialogs and singletons are never made this way.
+	static T Wire<T>(T o, Component owner = null, int nDepth = 2)
 	{
-		Component c = o as Component;
-		owner = c != null ? c.gameObject : owner;
+		owner = o is Component ? (Component)(object)o : owner;
 		for (Type t = o.GetType(); t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
 		{
 			foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
@@ -501,7 +477,8 @@ public class MapAndShopTests
 					v = Array.CreateInstance(ft.GetElementType(), 0);
 				else if (nDepth > 0 && ft == typeof(GameObject))
 					v = Child(owner, fi.Name);
-				else if (nDepth > 0 && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(TDialog).IsAssignableFrom(ft) && !IsSingleton(ft))
+				else if (nDepth > 0 && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(TDialog).IsAssignableFrom(ft)
+					&& ft.GetMember("singleton", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).Length == 0)
 				{
 					GameObject child = Child(owner, fi.Name);
 					v = ft == typeof(Transform) ? child.transform : child.AddComponent(ft == typeof(DialogInOut) ? typeof(DialogFadeInOut) : ft == typeof(Renderer) ? typeof(MeshRenderer) : ft);
@@ -512,9 +489,7 @@ public class MapAndShopTests
 					if (v is MonoBehaviour)
 						Wire(v, null, nDepth - 1);
 				}
-				else if (typeof(ScriptableObject).IsAssignableFrom(ft))
-					v = Wire(Activator.CreateInstance(ft), owner, nDepth - 1);
-				else if (ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null && nDepth > 0)
+				else if (nDepth > 0 && (typeof(ScriptableObject).IsAssignableFrom(ft) || (ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null)))
 					v = Wire(Activator.CreateInstance(ft), owner, nDepth - 1);
 				if (v != null)
 					fi.SetValue(o, v);
@@ -523,19 +498,20 @@ public class MapAndShopTests
 		return o;
 	}
 
-	static bool IsSingleton(Type t)
-	{
-		for (; t != null; t = t.BaseType)
-		{
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(TSingleton<>))
-				return true;
-		}
-		return false;
-	}
+	//-------------------------------- The player's input
 
-	//--------------------------------
-	// The player's input
-	//--------------------------------
+	// Gamepad presses of player 1, through Rewired and GameInput
+	static void Press(params int[] actions)
+	{
+		Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
+		foreach (int action in actions)
+		{
+			player.SetButton(action, true);
+			World.Frame();
+			player.SetButton(action, false);
+			World.Frame();
+		}
+	}
 
 	// The presses, with a listener on a static event of the game (taken off after): the last value it told
 	static T Heard<T>(Action<Action<T>> add, Action<Action<T>> remove, params int[] actions)
@@ -559,18 +535,5 @@ public class MapAndShopTests
 	{
 		Action listener = null;
 		return Heard<bool>(h => add(listener = () => h(true)), h => remove(listener), actions);
-	}
-
-	// Gamepad presses of player 1, through Rewired and GameInput
-	static void Press(params int[] actions)
-	{
-		Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
-		foreach (int action in actions)
-		{
-			player.SetButton(action, true);
-			World.Frame();
-			player.SetButton(action, false);
-			World.Frame();
-		}
 	}
 }
