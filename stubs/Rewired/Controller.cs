@@ -48,11 +48,5 @@ namespace Rewired
 			m_dictVibration[motorIndex] = motorLevel;
 		}
 
-		// Level last set on a motor, 0 if never set
-		public float GetVibration(int motorIndex)
-		{
-			float fLevel;
-			return m_dictVibration.TryGetValue(motorIndex, out fLevel) ? fLevel : 0.0f;
-		}
 	}
 }

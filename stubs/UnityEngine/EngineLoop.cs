@@ -112,12 +112,6 @@ namespace UnityEngine
 			Resources.s_Registered[path] = asset;
 		}
 
-		public static void SetScreenSize(int width, int height)
-		{
-			Screen.s_nWidth = width;
-			Screen.s_nHeight = height;
-		}
-
 		// Runs the player loop for the given game seconds; returns the frames run.
 		public static int Run(float seconds, float deltaTime)
 		{
@@ -191,11 +185,6 @@ namespace UnityEngine
 		internal static IEnumerable<GameObject> SceneObjects()
 		{
 			return s_Objects.Where(go => !go.m_bDestroyed).ToArray();
-		}
-
-		internal static IEnumerable<MonoBehaviour> Behaviours()
-		{
-			return s_Behaviours.ToArray();
 		}
 
 		internal static void Register(GameObject go)

@@ -271,9 +271,5 @@ namespace UnityEngine
 			return EngineLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
 		}
 
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineLoop.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-		}
 	}
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 		internal bool m_bAwoken;
 		internal bool m_bStarted;
 
-		public bool useGUILayout { get; set; }
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return EngineLoop.StartCoroutine(this, routine, null);

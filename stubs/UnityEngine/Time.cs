@@ -24,11 +24,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; }
 		public static float maximumDeltaTime { get; set; }
 
-		public static float smoothDeltaTime
-		{
-			get { return s_fDeltaTime; }
-		}
-
 		public static float timeScale
 		{
 			get { return s_fTimeScale; }

@@ -41,14 +41,5 @@ namespace UnityEngine
 			return s_nNextUserLayer++;
 		}
 
-		// "" for a layer with no name.
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= s_LayerNames.Length)
-			{
-				return "";
-			}
-			return s_LayerNames[layer] ?? "";
-		}
 	}
 }

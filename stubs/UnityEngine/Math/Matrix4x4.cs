@@ -93,16 +93,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector4 GetColumn(int index)
-		{
-			return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-		}
-
-		public Vector4 GetRow(int index)
-		{
-			return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-		}
-
 		public void SetColumn(int index, Vector4 column)
 		{
 			this[0, index] = column.x;
@@ -254,31 +244,12 @@ namespace UnityEngine
 			return m;
 		}
 
-		// Point with the projective divide.
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			float fX = m00 * p.x + m01 * p.y + m02 * p.z + m03;
-			float fY = m10 * p.x + m11 * p.y + m12 * p.z + m13;
-			float fZ = m20 * p.x + m21 * p.y + m22 * p.z + m23;
-			float fW = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			fW = 1f / fW;
-			return new Vector3(fX * fW, fY * fW, fZ * fW);
-		}
-
 		public Vector3 MultiplyPoint3x4(Vector3 p)
 		{
 			return new Vector3(
 				m00 * p.x + m01 * p.y + m02 * p.z + m03,
 				m10 * p.x + m11 * p.y + m12 * p.z + m13,
 				m20 * p.x + m21 * p.y + m22 * p.z + m23);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)

@@ -31,11 +31,6 @@ namespace UnityEngine
 			get { return m_Collider; }
 		}
 
-		public Rigidbody rigidbody
-		{
-			get { return m_Collider != null ? m_Collider.attachedRigidbody : null; }
-		}
-
 		// The Rigidbody's transform when the collider has one, else the collider's, as in Unity.
 		public Transform transform
 		{

@@ -107,12 +107,6 @@ namespace UnityEngine
 			set { SetTextureOffset("_MainTex", value); }
 		}
 
-		public Vector2 mainTextureScale
-		{
-			get { return GetTextureScale("_MainTex"); }
-			set { SetTextureScale("_MainTex", value); }
-		}
-
 		public bool HasProperty(string name)
 		{
 			return Array.IndexOf(s_CommonProperties, name) >= 0 || m_Floats.ContainsKey(name) || m_Vectors.ContainsKey(name)
@@ -190,21 +184,9 @@ namespace UnityEngine
 			m_TextureST[name] = new Vector4(value.x, value.y, v.z, v.w);
 		}
 
-		public Vector2 GetTextureScale(string name)
-		{
-			Vector4 v = GetST(name);
-			return new Vector2(v.x, v.y);
-		}
-
 		public void SetMatrix(string name, Matrix4x4 value)
 		{
 			m_Matrices[name] = value;
-		}
-
-		public Matrix4x4 GetMatrix(string name)
-		{
-			Matrix4x4 m;
-			return m_Matrices.TryGetValue(name, out m) ? m : Matrix4x4.identity;
 		}
 
 		public void EnableKeyword(string keyword)
