@@ -426,7 +426,7 @@ namespace UnityEngine
 			}
 			if (!mb.m_GameObject.m_bActiveInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
 			Coroutine co = new Coroutine(mb, routine, methodName);
