@@ -79,6 +79,7 @@ namespace UnityEngine
 			ErrorCount = 0;
 			Time.ResetClock();
 			RenderingGlobals.Reset();
+			Camera.s_nViewsFrame = -1;
 			AudioListener.volume = 1f;
 			Directory.CreateDirectory(dataFolder);
 			Application.s_strPersistentDataPath = Path.GetFullPath(dataFolder);
@@ -147,6 +148,7 @@ namespace UnityEngine
 			ResumeCoroutines(WaitKind.Normal);
 			StepAsyncLoad();
 			SendToAll("LateUpdate", true);
+			SendVisibility();
 			ResumeCoroutines(WaitKind.EndOfFrame);
 			RunDestroys();
 			if (s_strPendingScene != null)
@@ -160,6 +162,36 @@ namespace UnityEngine
 				SendToAll("OnApplicationQuit", false);
 			}
 			InFrame = false;
+		}
+
+		// As the frame is drawn: OnBecameVisible and OnBecameInvisible to the scripts of a renderer whose visibility changed.
+		static void SendVisibility()
+		{
+			foreach (GameObject go in SceneObjects())
+			{
+				foreach (Component co in go.m_Components.ToArray())
+				{
+					Renderer renderer = co as Renderer;
+					if (renderer == null || renderer.m_bDestroyed)
+					{
+						continue;
+					}
+					bool bVisible = renderer.isVisible;
+					if (bVisible == renderer.m_bWasVisible)
+					{
+						continue;
+					}
+					renderer.m_bWasVisible = bVisible;
+					foreach (Component target in go.m_Components.ToArray())
+					{
+						MonoBehaviour mb = target as MonoBehaviour;
+						if (mb != null && mb.m_bAwoken && !mb.m_bDestroyed)
+						{
+							Send(mb, bVisible ? "OnBecameVisible" : "OnBecameInvisible", null);
+						}
+					}
+				}
+			}
 		}
 
 		// Trigger overlaps, when the physics stand-in is built in.

@@ -3,6 +3,7 @@
 // fieldOfView (vertical) or orthographicSize, the clip planes, the aspect and the viewport rect. The rendering
 // settings are state only; Render and RenderToCubemap draw nothing.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -25,6 +26,44 @@ namespace UnityEngine
 		TransparencySortMode m_eTransparencySortMode = TransparencySortMode.Default;
 		RenderingPath m_eRenderingPath = RenderingPath.UsePlayerSettings;
 		DepthTextureMode m_eDepthTextureMode = DepthTextureMode.None;
+
+		// The views of the enabled cameras of active objects, taken once a frame as Unity culls: planes and culling mask
+		static readonly List<KeyValuePair<Plane[], int>> s_Views = new List<KeyValuePair<Plane[], int>>();
+		internal static int s_nViewsFrame = -1;
+
+		// Whether a camera has the renderer's bounds in its view and its layer in its mask.
+		internal static bool Sees(Renderer renderer)
+		{
+			if (s_nViewsFrame != Time.frameCount)
+			{
+				s_nViewsFrame = Time.frameCount;
+				s_Views.Clear();
+				foreach (GameObject go in EngineLoop.SceneObjects())
+				{
+					if (!go.activeInHierarchy)
+					{
+						continue;
+					}
+					foreach (Camera cam in go.GetComponents<Camera>())
+					{
+						if (cam.enabled)
+						{
+							s_Views.Add(new KeyValuePair<Plane[], int>(GeometryUtility.CalculateFrustumPlanes(cam), cam.cullingMask));
+						}
+					}
+				}
+			}
+			int nLayerBit = 1 << (renderer.gameObject.layer & 31);
+			Bounds bounds = renderer.bounds;
+			foreach (KeyValuePair<Plane[], int> view in s_Views)
+			{
+				if ((view.Value & nLayerBit) != 0 && GeometryUtility.TestPlanesAABB(view.Key, bounds))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
 
 		// The first enabled camera on an active object tagged "MainCamera".
 		public static Camera main

@@ -9,10 +9,8 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		// Set by whoever can tell what the cameras see; without it, an enabled renderer of an active object is visible.
-		internal static Func<Renderer, bool> s_IsSeen;
-
 		bool m_bEnabled = true;
+		internal bool m_bWasVisible;
 		Material[] m_Materials;
 		internal MaterialPropertyBlock m_PropertyBlock;
 
@@ -40,7 +38,7 @@ namespace UnityEngine
 
 		public bool isVisible
 		{
-			get { return m_bEnabled && gameObject.activeInHierarchy && (s_IsSeen == null || s_IsSeen(this)); }
+			get { return m_bEnabled && gameObject.activeInHierarchy && Camera.Sees(this); }
 		}
 
 		Material[] Slots()
