@@ -33,6 +33,7 @@ static class Program
 					pad.SetButton(press.Value, bDown);
 				}
 			}
+			Rewired.ReInput.Tick();
 			EngineLoop.Step(FrameTime);
 			nFrames++;
 		}
