@@ -17,6 +17,14 @@ static class Program
 	{
 		float fSeconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
 		List<KeyValuePair<float, int>> presses = ParsePresses(args);
+		foreach (string strSetting in new[] { "GAME_SERVER_URL", "GAME_CONFIG_SERVER_URL", "GAME_CONFIG_URL" })
+		{
+			// the game's servers are not here: unless set, their addresses point at this machine (offline)
+			if (Environment.GetEnvironmentVariable(strSetting) == null)
+			{
+				Environment.SetEnvironmentVariable(strSetting, "http://127.0.0.1:9/");
+			}
+		}
 		EngineLoop.Reset(Path.Combine(Directory.GetCurrentDirectory(), "Save"));
 		EngineLoop.SceneBuilder = Scenes.Build;
 		SceneManager.LoadScene("Boot");

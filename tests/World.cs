@@ -17,12 +17,21 @@ static class World
 
 	public static string Folder { get; private set; }
 
+	// The game's servers are not here: their settings point at this machine, where nothing answers (a test that
+	// needs one starts its own and points the setting at it)
+	static readonly string[] ServerSettings = { "GAME_SERVER_URL", "GAME_CONFIG_SERVER_URL", "GAME_CONFIG_URL" };
+	const string NoServer = "http://127.0.0.1:9/";
+
 	public static void Start()
 	{
 		Folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Path.Combine(Folder, "Save"));
 		Directory.SetCurrentDirectory(Folder);
 		EngineLoop.Reset(Folder);
+		foreach (string strSetting in ServerSettings)
+		{
+			Environment.SetEnvironmentVariable(strSetting, NoServer);
+		}
 		Rewired.ReInput.Reset();
 		LoadedScenes.Clear();
 		SceneContents.Clear();
