@@ -425,11 +425,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static bool SendMessageTo(MonoBehaviour mb, string methodName, object value)
-		{
-			return Send(mb, methodName, value);
-		}
-
 		internal static IEnumerator CallForRoutine(MonoBehaviour mb, string methodName, object value)
 		{
 			MethodInfo mi = FindMethod(mb.GetType(), methodName);

@@ -220,7 +220,7 @@ namespace UnityEngine
 				MonoBehaviour mb = co as MonoBehaviour;
 				if (mb != null && !mb.m_bDestroyed)
 				{
-					bReceived |= EngineLoop.SendMessageTo(mb, methodName, value);
+					bReceived |= EngineLoop.Send(mb, methodName, value);
 				}
 			}
 			if (!bReceived && options == SendMessageOptions.RequireReceiver)

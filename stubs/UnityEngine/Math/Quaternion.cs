@@ -170,22 +170,7 @@ namespace UnityEngine
 
 		public static Vector3 operator *(Quaternion q, Vector3 v)
 		{
-			float fX2 = q.x * 2f;
-			float fY2 = q.y * 2f;
-			float fZ2 = q.z * 2f;
-			float fXX = q.x * fX2;
-			float fYY = q.y * fY2;
-			float fZZ = q.z * fZ2;
-			float fXY = q.x * fY2;
-			float fXZ = q.x * fZ2;
-			float fYZ = q.y * fZ2;
-			float fWX = q.w * fX2;
-			float fWY = q.w * fY2;
-			float fWZ = q.w * fZ2;
-			return new Vector3(
-				(1f - (fYY + fZZ)) * v.x + (fXY - fWZ) * v.y + (fXZ + fWY) * v.z,
-				(fXY + fWZ) * v.x + (1f - (fXX + fZZ)) * v.y + (fYZ - fWX) * v.z,
-				(fXZ - fWY) * v.x + (fYZ + fWX) * v.y + (1f - (fXX + fYY)) * v.z);
+			return Matrix4x4.Rotate(q).MultiplyPoint3x4(v);
 		}
 
 		// Unity's == compares rotations: equal when their dot is ~1.
