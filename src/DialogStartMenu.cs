@@ -15,6 +15,7 @@ public class DialogStartMenu : TDialog
     public override void OnDestroy()
     {
         FadeScreen.EventEndShowing -= EvFadeScreenToQuitEndShowing;
+        DialogConsoleOptions.EventEndFadingToMainMenu -= EvDialogOptionsEndFadingToMainMenu;
         base.OnDestroy();
     }
 
@@ -25,6 +26,7 @@ public class DialogStartMenu : TDialog
         TSingleton<FadeScreen>.singleton.Visible = false;
         ShowDialog();
         GameInput.IsActive = true;
+        DialogConsoleOptions.EventEndFadingToMainMenu += EvDialogOptionsEndFadingToMainMenu;
     }
 
 
@@ -105,11 +107,22 @@ public class DialogStartMenu : TDialog
                 TSingleton<DialogManager>.singleton.ShowDialog("DialogConsoleOptions");
                 break;
             case "BtnStartGame":
+                if (EventStartIntro != null)
+                {
+                    EventStartIntro();
+                }
+                TSingleton<LevelLoadingScreen>.singleton.LoadStage("MainMenu", true, true, true);
                 break;
         }
 
 
 
+        TSingleton<FadeScreen>.singleton.Visible = false;
+    }
+
+    void EvDialogOptionsEndFadingToMainMenu()
+    {
+        ShowDialog();
         TSingleton<FadeScreen>.singleton.Visible = false;
     }
 

@@ -12,10 +12,11 @@ public class MenuTests
 	const int UP = RewiredConsts.Action.Up, DOWN = RewiredConsts.Action.Down, LEFT = RewiredConsts.Action.Left;
 	const int RIGHT = RewiredConsts.Action.Right, SELECT = RewiredConsts.Action.Select, BACK = RewiredConsts.Action.Back;
 
-	// Job 2: on the title screen (mouse clicks) Options fades to the options dialog; More games opens the game's
-	// URL; Back, like Exit, fades out and quits the application
+	// Job 2: on the title screen (mouse clicks) Options fades to the options dialog, and Back there fades back to the
+	// title; More games opens the game's URL; Back, like Exit, fades out and quits; Start loads the main menu through
+	// the loading screen
 	[Fact]
-	public void TitleScreenOpensOptionsAndMoreGamesAndQuits()
+	public void TitleScreenOpensOptionsAndMoreGamesQuitsAndStarts()
 	{
 		Camera cam = TitleScreen();
 		Click(cam, "BtnOptions");
@@ -23,8 +24,12 @@ public class MenuTests
 		Assert.False(Dm.IsDialogVisible("DialogStartMenu"));
 		Assert.True(Dm.IsDialogVisible("DialogConsoleOptions"));
 		Assert.False(FadeScreen.singleton.Visible);
+		Press(BACK);
+		World.Run(1.5f);
+		Assert.True(Dm.IsDialogVisible("DialogStartMenu"));
+		Assert.False(Dm.IsDialogVisible("DialogConsoleOptions"));
+		Assert.False(FadeScreen.singleton.Visible);
 
-		cam = TitleScreen();
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
@@ -35,6 +40,11 @@ public class MenuTests
 		Press(BACK);
 		World.Run(1f);
 		Assert.True(EngineLoop.QuitRequested);
+
+		cam = TitleScreen();
+		Click(cam, "BtnStartGame");
+		World.Run(3f);
+		Assert.Equal(new[] { "MainMenu" }, World.LoadedScenes);
 	}
 
 	// Job 3: the main menu's Options fades to the options (the listener shows them, see Options), Back comes back,
