@@ -98,10 +98,16 @@ public class SystemManager : TSingleton<SystemManager>
 
 	private void OnApplicationQuit()
 	{
-		if (singleton == this && EventOnApplicationQuit != null)
+		if (singleton != this)
+		{
+			return;
+		}
+
+		if (EventOnApplicationQuit != null)
 		{
 			EventOnApplicationQuit();
 		}
+		PlayerPrefsWrapper.SaveRepository(PlayerPrefsWrapper.SAVE_GAME_FILE_NAME);
 	}
 
 	// Checks the connection again; tells the listeners at start and on resume, else only when it changed

@@ -25,20 +25,26 @@ public class CollectionTests
 		Assert.False(CardsManager.singleton.IsTimedMaxFirerate);
 	}
 
-	// J19: in the bestiary the radar spends stars on a search. Stopped at once it finds nothing: "searching failed"
-	// comes up and a new search can start; let it turn long enough and it finds where a card waits, and that stage
-	// and difficulty are chosen for the next game.
+	// J19: in the bestiary the radar spends stars on a search, refused while they don't pay for it. Stopped at once it
+	// finds nothing: "searching failed" comes up and a new search can start; let it turn long enough and it finds where
+	// a card waits, and that stage and difficulty are chosen for the next game (Normal: two medals just won don't open
+	// Hard).
 	[Fact]
 	public void RadarSearchFailsOrFindsTheStageWhereACardWaits()
 	{
 		World.Start();
 		StageWorld(OnDemand("DialogConsoleBestiary", Bestiary));
-		SaveGame.CurrentNumCollectedStars = 1000;
+		SaveGame.CurrentNumCollectedStars = 40;
 		GameSettings.SelectedStage = 3;
+		PlayerPrefsWrapper.SetInt(MissionsManager.GetNameForMission(1, 0, EGameDifficulty.Normal, GameSettings.EStageType.NORMAL), 2);
+		PlayerPrefsWrapper.SetInt(MissionsManager.GetNameForMission(1, 1, EGameDifficulty.Normal, GameSettings.EStageType.NORMAL), 2);
 		DialogManager.singleton.ShowDialog("DialogConsoleBestiary");
 		World.Frame();
 		Press(RewiredConsts.Action.Left);		// the radar
 		Press(RewiredConsts.Action.Select);
+		Press(RewiredConsts.Action.Select);		// search: 100 stars at the narrowest
+		Assert.Equal(40, SaveGame.CurrentNumCollectedStars);
+		SaveGame.CurrentNumCollectedStars = 1000;
 		Press(RewiredConsts.Action.Up);			// a wider search costs more
 		Press(RewiredConsts.Action.Select);		// search
 		Assert.Equal(860, SaveGame.CurrentNumCollectedStars);
@@ -57,6 +63,7 @@ public class CollectionTests
 		World.Run(0.2f);
 		Assert.Equal(21, PlayerPrefsWrapper.GetIntSecure("ForceCardOnStage"));
 		Assert.Equal(1, GameSettings.SelectedStage);
+		Assert.Equal(EGameDifficulty.Normal, GameSettings.SelectedDifficulty);
 		Assert.True(CardsManager.singleton.IsPlayingRadarStage());
 	}
 

@@ -139,10 +139,20 @@ public class MapAndShopTests
 	}
 
 	// J9: when the stage has loaded, the equip-ship dialog sells powerup charges for stars and puts the next collected
-	// skin on the ship; Start hides it and starts the stage with what was bought
+	// skin on the ship; Start hides it and starts the stage with what was bought. With the card of a random powerup at
+	// start, the lottery draws from the powerups with room left (here only the megabomb)
 	[Fact]
 	public void EquipShipBuysALaserChargeWithStarsAndStartsTheStage()
 	{
+		LoadStage(0, () =>
+		{
+			PlayerPrefsWrapper.SetIntSecure("CCard30", 1);
+			SaveGame.CollectedNumLaser = SaveGame.CollectedNumEnergyShield = 5;
+			SaveGame.CollectedNumMegaBomb = 2;
+		});
+		Assert.Equal(3, SaveGame.CollectedNumMegaBomb);
+		Assert.Equal(5, SaveGame.CollectedNumEnergyShield);
+
 		LoadStage(100);
 		Press(RIGHT, RIGHT, SELECT);
 		Assert.Equal(70, SaveGame.CurrentNumCollectedStars);
@@ -216,7 +226,7 @@ public class MapAndShopTests
 
 	// Stage 2 loaded as a confirmed difficulty loads it (Select to go on), with the laser bought in the hangar and one
 	// charge of it on board, and a second skin collected; the equip-ship dialog's buttons come up
-	static void LoadStage(int nStars)
+	static void LoadStage(int nStars, Action progress = null)
 	{
 		NewWorld(2, () =>
 		{
@@ -224,6 +234,8 @@ public class MapAndShopTests
 			SaveGame.UpgradeLevelLaser = 0;
 			SaveGame.CollectedNumLaser = 1;
 			PlayerPrefsWrapper.SetIntSecure("Skin2Parts", 31);
+			if (progress != null)
+				progress();
 		});
 		World.SceneContents["Stage_2"] = StageScene;
 		World.Frame();
@@ -298,7 +310,7 @@ public class MapAndShopTests
 	}
 
 	// A stage's scene as far as the equip-ship dialog reads it: the ship, two skins, the technicians (none unlocked), the
-	// dialog with its buttons; a powerup's charge costs 30 stars at upgrade level 0
+	// powerup lottery, the dialog with its buttons; a powerup's charge costs 30 stars at upgrade level 0
 	static void StageScene()
 	{
 		World.Spawn("PlayerShip", go => go.AddComponent<Player>());
@@ -315,6 +327,12 @@ public class MapAndShopTests
 			m._CoopSkin = m._AllSkins[0];
 		});
 		Singleton<TechniciansManager>(m => m._AllCopilots = new[] { m.gameObject.AddComponent<Copilot>() });
+		World.Spawn("PowerupLottery", go =>
+		{
+			DlgEquipShipPowerupLottery lottery = Wire(go.AddComponent<DlgEquipShipPowerupLottery>());
+			lottery._Icons = new Texture[3];
+			lottery._AnimLotteryCompleted = null;
+		});
 		Singleton<DialogManager>(m => m._DialogPrefab = new[] { Dialog<DialogConsoleEquipShip>("DialogConsoleEquipShip", DialogInOut.EHideType.DONT_HIDE, d =>
 		{
 			d._ButtonsMover = Mover(d);

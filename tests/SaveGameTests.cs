@@ -1,19 +1,22 @@
 using UnityEngine;
 using Xunit;
 
-// Job 28: progress is kept in the save file and read back; what was not saved is lost.
+// Job 28: progress is kept in the save file (on a scene load, and when the game quits) and read back; what was not
+// saved is lost.
 public class SaveGameTests
 {
 	[Fact]
 	public void ProgressSurvivesSaveAndReload()
 	{
 		World.Start();
+		World.Spawn("System", go => go.AddComponent<SystemManager>());
 		SaveGame.Init();
 		Assert.Equal(-1, SaveGame.UpgradeLevelLaser);
 		SaveGame.CurrentNumCollectedStars = 120;
 		SaveGame.UpgradeLevelLaser = 2;
 		SaveGame.IsIntroPlayed = true;
-		PlayerPrefsWrapper.SaveRepository(PlayerPrefsWrapper.SAVE_GAME_FILE_NAME);
+		Application.Quit();
+		World.Frame();
 
 		SaveGame.CurrentNumCollectedStars = 5;
 		PlayerPrefsWrapper.LoadRepository(PlayerPrefsWrapper.SAVE_GAME_FILE_NAME);

@@ -179,10 +179,10 @@ public class MissionsManager : TSingleton<MissionsManager>
         int nMedals = 0;
         for (int nMissionIndex = 0; nMissionIndex < 4; nMissionIndex++)
         {
-            nMedals += PlayerPrefsWrapper.GetInt(GetNameForMission(nStageNr, nMissionIndex, EGameDifficulty.Normal, eStageType), 0);
-            nMedals += PlayerPrefsWrapper.GetInt(GetNameForMission(nStageNr, nMissionIndex, EGameDifficulty.Hard, eStageType), 0);
-            nMedals += PlayerPrefsWrapper.GetInt(GetNameForMission(nStageNr, nMissionIndex, EGameDifficulty.Insane, eStageType), 0);
-            nMedals += PlayerPrefsWrapper.GetInt(GetNameForMission(nStageNr, nMissionIndex, EGameDifficulty.Nightmare, eStageType), 0);
+            nMedals += Mathf.Min(1, PlayerPrefsWrapper.GetInt(GetNameForMission(nStageNr, nMissionIndex, EGameDifficulty.Normal, eStageType), 0));
+            nMedals += Mathf.Min(1, PlayerPrefsWrapper.GetInt(GetNameForMission(nStageNr, nMissionIndex, EGameDifficulty.Hard, eStageType), 0));
+            nMedals += Mathf.Min(1, PlayerPrefsWrapper.GetInt(GetNameForMission(nStageNr, nMissionIndex, EGameDifficulty.Insane, eStageType), 0));
+            nMedals += Mathf.Min(1, PlayerPrefsWrapper.GetInt(GetNameForMission(nStageNr, nMissionIndex, EGameDifficulty.Nightmare, eStageType), 0));
         }
 
         return nMedals;

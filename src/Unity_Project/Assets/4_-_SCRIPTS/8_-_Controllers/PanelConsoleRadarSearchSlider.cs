@@ -48,6 +48,11 @@ public class PanelConsoleRadarSearchSlider : MonoBehaviour
 		{
 			_Slider.SetValueNow(0);
 		}
+
+		if (EventSliderValueChanged != null)
+		{
+			EventSliderValueChanged(m_fValue);
+		}
 	}
 
 	void EvSearchSelected(ButtonConsoleRadarSearch pButton)

@@ -207,7 +207,7 @@ public class DialogConsoleEquipShip : TDialog
                 }
             break;
 
-            case 1:
+            case 2:
                 SaveGame.CollectedNumEnergyShield++;
                 Player.singleton.EnergyShiedUpgradeLvl = Mathf.Max(0, SaveGame.UpgradeLevelEnergyShield);
                 m_EnumeratorDemoPowerupEnergyShield = ShowDemoEnergyShield(_DelayToHideDemoExtraPowerup);
@@ -218,7 +218,7 @@ public class DialogConsoleEquipShip : TDialog
                 }
             break;
 
-            case 2:
+            case 1:
                 SaveGame.CollectedNumMegaBomb++;
                 Player.singleton.MegaBombUpgradeLvl = Mathf.Max(0, SaveGame.UpgradeLevelMegaBomb);
                 GameObject demoMegabomb = GameObject.Instantiate(_MegabombDemo) as GameObject;
