@@ -152,7 +152,8 @@ public class MenuTests
 	}
 
 	// Job 25: Options -> Controls; the keyboard panel shows the bindings, its autofire row toggles and keeps the
-	// setting, Reset puts Rewired's maps and the autofire back to their defaults, Back returns to the options
+	// setting, its Invert X row inverts the move's binding, Reset puts Rewired's maps and the autofire back to their
+	// defaults, Back returns to the options
 	[Fact]
 	public void ControlsToggleAutofireAndResetToDefaults()
 	{
@@ -163,8 +164,7 @@ public class MenuTests
 			ControllerMap map = player.controllers.maps.GetMap(ControllerType.Keyboard, player.controllers.Keyboard.id, RewiredConsts.Category.InGame, 0);
 			fire = map.AddElementMap(RewiredConsts.Action.Fire, Pole.Positive, "Space");
 			move = map.AddElementMap(RewiredConsts.Action.Move_Horizontal, Pole.Positive, "D");
-			fire.elementIdentifierName = "X";		// rebound and inverted in an earlier session
-			move.invert = true;
+			fire.elementIdentifierName = "X";		// rebound in an earlier session
 		});
 		Press(LEFT, LEFT, SELECT);
 		World.Run(1.5f);
@@ -174,6 +174,9 @@ public class MenuTests
 		Press(SELECT, DOWN, SELECT);
 		Assert.False(GameInput.P1Autofire);
 		Assert.Equal("Off", Find("Autofire").GetComponent<ControlsActionBindingEntryAutofire>()._Value.text);
+		Press(DOWN, SELECT);
+		Assert.True(move.invert);
+		Assert.Equal("On", Find("InvertX").GetComponent<ControlsActionBindingEntryInvertX>()._Value.text);
 
 		Press(BACK, RIGHT, SELECT);
 		Assert.Equal("Space", fire.elementIdentifierName);
@@ -328,7 +331,8 @@ public class MenuTests
 		});
 	}
 
-	// Controls: the player 1 keyboard button, the reset button, the keyboard panel with the Fire and autofire rows
+	// Controls: the player 1 keyboard button, the reset button, the keyboard panel with the Fire, autofire and Invert X
+	// rows
 	static GameObject ControlsPrefab()
 	{
 		return Dialog<DialogConsoleControls>("DialogConsoleControls", DialogInOut.EHideType.ON_START, d =>
@@ -348,7 +352,13 @@ public class MenuTests
 			autofire._Name = Text(autofire, "Name");
 			autofire._Value = Text(autofire, "Value");
 			autofire._ColorNameSelected = autofire._ColorNameNotSelected = autofire._ColorValueSelected = autofire._ColorValueNotSelected = s_Color;
-			panel._Entries = new ControlsActionBindingEntry[] { fire, autofire };
+			ControlsActionBindingEntryInvertX invertX = Child(panel, "InvertX").AddComponent<ControlsActionBindingEntryInvertX>();
+			invertX._Name = Text(invertX, "Name");
+			invertX._Value = Text(invertX, "Value");
+			invertX._ColorNameSelected = invertX._ColorNameNotSelected = invertX._ColorValueSelected = invertX._ColorValueNotSelected = s_Color;
+			invertX._RewiredAction = RewiredConsts.Action.Move_Horizontal;
+			invertX._RewiredCategory = RewiredConsts.Category.InGame;
+			panel._Entries = new ControlsActionBindingEntry[] { fire, autofire, invertX };
 			d._Panels = new[] { panel };
 		});
 	}

@@ -273,8 +273,8 @@ public class OnlineTests
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Job 29: a refund from the game's server is applied to the save: upgrades, cards and stages only where better,
-	// stars added
+	// Job 29: the refundator asks the game's server when it starts; the refund is applied to the save: upgrades,
+	// cards and stages only where better, stars added
 	[Fact]
 	public void RefundFromTheServerIsAppliedToTheSave()
 	{
@@ -291,7 +291,7 @@ public class OnlineTests
 		};
 		using (LocalServer server = new LocalServer((strPath, strData) => strPath == "get_refund" && strData.Contains("uid") ? Json.encode(refund) : null))
 		{
-			Spawn<IDRefundator>("Refundator").StartDownloadingData();
+			Spawn<IDRefundator>("Refundator");
 			RunUntil(() => SaveGame.CurrentNumCollectedStars != 100);
 		}
 		Assert.Equal(600, SaveGame.CurrentNumCollectedStars);

@@ -346,6 +346,11 @@ public class GameCamera : TSingleton<GameCamera>
 			GUICamera.singleton._GUICamera.backgroundColor = Color.black;
 			GUICamera.singleton._GUICamera.clearFlags = CameraClearFlags.Color;
 		}
+
+		if (EventGameCameraEnabled != null)
+		{
+			EventGameCameraEnabled(bEnable);
+		}
 	}
 
 	public virtual void CleanupScene()

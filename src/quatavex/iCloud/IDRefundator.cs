@@ -128,6 +128,11 @@ public class IDRefundator : MonoBehaviour
 		m_vKeys.Add(SecurePrefs.Encrypt("ExtraStars"), EKeyType.STARS);
 		// ~STARS
 	}
+
+	void Start()
+	{
+		StartDownloadingData();
+	}
 	
 	#region PUBLIC PROPERTIES
 	public bool HasDataFromCloud

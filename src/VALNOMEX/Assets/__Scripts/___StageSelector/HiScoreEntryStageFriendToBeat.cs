@@ -246,6 +246,7 @@ public class HiScoreEntryStageFriendToBeat : MonoBehaviour
 	{
 		if (m_nStarsToHarvest > 0)
 		{
+			SaveGame.CurrentNumCollectedStars += m_nStarsToHarvest;
 			m_nStarsToHarvest = 0;
 
 			if (!string.IsNullOrEmpty(m_strFriendID))

@@ -154,8 +154,11 @@ public class ControlsActionBindingEntryInvertX : ControlsActionBindingEntry {
         base.EvButtonControlsPressed(eControlType);
 
         m_bEnabled = !m_bEnabled;
-        _Value.text = m_bEnabled ? TSingleton<LocalizationManager>.singleton.GetText(_LID_ON) : TSingleton<LocalizationManager>.singleton.GetText(_LID_OFF);
-        TextMeshExtension.SetColorKeepAlpha(_Value, m_bEnabled ? _ColorValueSelected : _ColorValueNotSelected);
+        var senseBtnMap = actionElementMap;
+        if (senseBtnMap != null) {
+            senseBtnMap.invert = m_bEnabled;
+        }
+        UpdateValue();
 
         if (EventValueChanged != null)
             EventValueChanged.Invoke(this);
