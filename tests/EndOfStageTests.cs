@@ -14,6 +14,7 @@ public class EndOfStageTests
 	{
 		Stage stage = LoadStage(3, EGameDifficulty.Hard, 1000f, null, Mission<MissionSaveAllHumans>(), Mission<MissionSaveAllHumans>());
 		PlayerPrefsWrapper.SetInt("MIS_3_0_1", (int)MissionsManager.EMissionStatus.COMPLETED);	// its medal, won before
+		SteamSocial.SignIn("me", "Me");
 		StartStage();
 		World.Run(5f);
 		stage.AddPoints(1000);
@@ -25,6 +26,8 @@ public class EndOfStageTests
 		// 1000 points x (6 for Hard + 1 medal)
 		Assert.Equal("7000", summary._TotalPointsCounter._TextMesh.text);
 		Assert.Equal(7000, PlayerPrefsWrapper.GetIntSecure("Stage_3_HiS", 0));
+		long lScore;
+		Assert.True(SteamSocial.GetScore("SFR_HS_03", "me", out lScore) && lScore == 7000);	// the stage's hi-score on Steam
 		Assert.Equal(0, PlayerPrefsWrapper.GetInt("MIS_3_1_1", 0));	// no medal for a stage not completed
 		Assert.Equal(new[] { "Stage_3", "StageSelector" }, World.LoadedScenes);
 	}
@@ -206,7 +209,7 @@ public class EndOfStageTests
 	{
 		Singleton<GlobalGameData>();
 		Singleton<LevelLoadingScreen>();
-		Singleton<IDGameCenterWrapper>();
+		Singleton<IDGameCenterWrapperSteam>();
 		Singleton<SfxManager>();
 		Singleton<DialogManagerEventListener>();
 		EngineLoop.RegisterResource("Dialogs/DialogConsoleStageFriendsToBeat", Dialog<DialogConsoleStageFriendsToBeat>());

@@ -247,7 +247,7 @@ public class MapAndShopTests
 		progress();
 		World.Spawn("Singletons", go =>
 		{
-			foreach (Type t in new[] { typeof(FadeScreen), typeof(ConfigManager), typeof(SystemManager), typeof(IDGameCenterWrapper), typeof(CoroutineManager), typeof(LocalizationManager) })
+			foreach (Type t in new[] { typeof(FadeScreen), typeof(ConfigManager), typeof(SystemManager), typeof(IDGameCenterWrapperSteam), typeof(CoroutineManager), typeof(LocalizationManager) })
 				Wire(go.AddComponent(t));
 			TCard[] cards = new TCard[40];
 			for (int i = 0; i < cards.Length; i++)

@@ -243,7 +243,7 @@ public class MenuTests
 		World.Spawn("System", go =>
 		{
 			go.AddComponent<SystemManager>();
-			go.AddComponent<IDGameCenterWrapper>();
+			go.AddComponent<IDGameCenterWrapperSteam>();
 			go.AddComponent<IDCloudManagerSteam>();
 			go.AddComponent<PrestigeManager>()._PrestigeMissions = new GameObject[0];
 			go.AddComponent<TechniciansManager>()._AllCopilots = new Copilot[0];

@@ -1,7 +1,7 @@
 // Jobs 16, 17, 18, 29, 30, 31: the game's outside services. The game's HTTP server and its config servers are a
 // small stand-in here on 127.0.0.1 (the game reads their URLs from GAME_SERVER_URL, GAME_CONFIG_URL and
-// GAME_CONFIG_SERVER_URL); the platform is the game's own IDGameCenterWrapper (no one is ever signed in) or, where a
-// job needs a signed-in player, a test platform that says he is.
+// GAME_CONFIG_SERVER_URL); the platform is the Steam build's IDGameCenterWrapperSteam over the Steam stand-in, where
+// no one is signed in unless the test signs a player in, with his friends and their scores.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -66,20 +66,12 @@ public class OnlineTests
 		}
 	}
 
-	// A platform the player is signed in to (or not), with friends who play the game; it keeps what it is told
-	class TestPlatform : IDGameCenterWrapper
+	// The player signed in to Steam, with friends who play the game (a score on the global hi-score leaderboard)
+	static void SignIn(params string[] tFriends)
 	{
-		public bool SignedIn = true;
-		public readonly List<string> Reported = new List<string>();
-
-		public override bool IsLoggedIn { get { return SignedIn; } }
-		public override string PlayerIdentifier { get { return "me"; } }
-		public override void ReportAchievement(string strAchievementID, float fPercent) { Reported.Add(strAchievementID); }
-
-		public void AddAppFriend(string strId, string strAlias)
-		{
-			m_vAppFriends[strId] = new IDSocialUserData(strId, strAlias, true);
-		}
+		SteamSocial.SignIn("me", "Me");
+		for (int i = 0; i < tFriends.Length; i++)
+			SteamSocial.AddFriend("f" + (i + 1), tFriends[i], "SFR_GlobalHS", 1000 * (i + 1));
 	}
 
 	// Runs frames until done: requests complete on other threads
@@ -132,8 +124,8 @@ public class OnlineTests
 			: strPath == "get_highscores" && strData.Contains("steam:3:GLOB") ? "[{\"id\":\"f1\",\"val\":\"900\"}]" : null))
 		{
 			GameSettings.SelectedTournamentType = Tournament.ETourtnamentType.NORMAL;
-			TestPlatform platform = Spawn<TestPlatform>("GameCenter");
-			platform.AddAppFriend("f1", "Alice");
+			SignIn("Alice");
+			IDGameCenterWrapper platform = Spawn<IDGameCenterWrapperSteam>("GameCenter");
 			Tournament tournament = Spawn<Tournament>("TournamentManager");
 			TournamentTimer timer = Spawn<TournamentTimer>("Timer", co => co._TextMeshTimer = co.gameObject.AddComponent<TextMesh>());
 			TournamentStageData normal = new GameObject("Tournament").AddComponent<TournamentStageData>();
@@ -143,6 +135,7 @@ public class OnlineTests
 			Assert.Equal(string.Empty, timer._TextMeshTimer.text);
 
 			platform.LogIn();
+			platform.RetrieveAppFriends("SFR_GlobalHS");
 			RunUntil(() => tournament.IsReady);
 			World.Run(1.1f);
 			normal.Init(1, null, GameSettings.EStageType.TOURNAMENT);
@@ -173,7 +166,7 @@ public class OnlineTests
 		World.Start();
 		using (LocalServer server = new LocalServer((strPath, strData) => null))
 		{
-			TestPlatform platform = Spawn<TestPlatform>("GameCenter", co => co.SignedIn = false);
+			Spawn<IDGameCenterWrapperSteam>("GameCenter");
 			Tournament tournament = Spawn<Tournament>("TournamentManager");
 			TournamentStageData normal = new GameObject("Tournament").AddComponent<TournamentStageData>();
 			World.Frame();
@@ -181,7 +174,7 @@ public class OnlineTests
 			World.Run(0.5f);
 			Assert.Empty(server.Requests);
 
-			platform.SignedIn = true;
+			SignIn();
 			tournament.RefreshServerData();
 			RunUntil(() => !tournament.IsDownloading);
 			normal.Init(1, null, GameSettings.EStageType.TOURNAMENT);
@@ -223,7 +216,7 @@ public class OnlineTests
 	public void LeaderboardsWithoutSignInShowNotLoggedInAndSignInFails()
 	{
 		World.Start();
-		Spawn<IDGameCenterWrapper>("GameCenter");
+		Spawn<IDGameCenterWrapperSteam>("GameCenter");
 		Spawn<DialogManager>("DialogManager", co => co._DialogPrefab = new[] { LeaderboardsPrefab() });
 		string strError = null;
 		Action<string> evFailed = e => strError = e;
@@ -247,29 +240,33 @@ public class OnlineTests
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Job 18: collecting the last card earns the platform achievement "all cards", reported through the platform
-	// wrapper once; one the wrapper keeps as completed from before is not reported again
+	// Job 18: collecting the last card earns the platform achievement "all cards", set in Steam through the platform
+	// wrapper once; one the wrapper keeps as completed from before is not set again
 	[Fact]
 	public void CollectingAllCardsEarnsItsAchievementOnce()
 	{
 		World.Start();
 		PlayerPrefsWrapper.SetStringSecure("CompletedAchievements", Json.encode(new Dictionary<string, float> { { "SFRA_06", 100f } }));
-		TestPlatform platform = Spawn<TestPlatform>("GameCenter");
+		SignIn();
+		Spawn<IDGameCenterWrapperSteam>("GameCenter");
 		CardsManager cards = Spawn<CardsManager>("Cards", co =>
 		{
 			co._AllCards = new TCard[] { Child<TCard>(co.gameObject, "Card1"), Child<TCard>(co.gameObject, "Card2") };
 			co._AllCards[0]._CardID = "CCard1";
 			co._AllCards[1]._CardID = "CCard2";
 		});
+		Spawn<MissionsManager>("Missions", co => co._GameMissions = new MissionsManager.LevelMissionsContainer[0]);
 		Spawn<AchievementsManager>("Achievements");
 		World.Frame();
 
 		cards.AwardCard("CCard1", false);
-		Assert.Empty(platform.Reported);
+		Assert.False(SteamSocial.GetAchievement("SFRA_07"));
 		cards.AwardCard("CCard2", false);
 		cards.AwardCard("CCard2", false);
+		TSingleton<AchievementsManager>.singleton.ReportAllCompletedAchievements();	// as the main menu does
 
-		Assert.Equal(new[] { "SFRA_07" }, platform.Reported);
+		Assert.True(SteamSocial.GetAchievement("SFRA_07"));
+		Assert.False(SteamSocial.GetAchievement("SFRA_06"));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -310,7 +307,7 @@ public class OnlineTests
 		PlayerPrefsWrapper.SetInt("Stage3Status", 2);
 		PlayerPrefsWrapper.SetIntSecure(strHiScore, 5000);
 		Spawn<SystemManager>("System");
-		Spawn<IDGameCenterWrapper>("GameCenter");
+		Spawn<IDGameCenterWrapperSteam>("GameCenter");
 		Spawn<PrestigeManager>("Prestige", co => co._PrestigeMissions = new GameObject[0]);
 		Spawn<IDCloudManagerSteam>("Cloud");
 		World.Frame();
@@ -393,9 +390,10 @@ public class OnlineTests
 		using (LocalServer server = new LocalServer((strPath, strData) => strPath == "get_wrecks" && strData.Contains("f1")
 			? "[" + wreck("f1", 3) + "," + wreck("f2", 2) + "," + wreck("x", 3) + "]" : null))
 		{
-			TestPlatform platform = Spawn<TestPlatform>("GameCenter");
-			platform.AddAppFriend("f1", "Alice");
-			platform.AddAppFriend("f2", "Bob");
+			SignIn("Alice", "Bob");
+			IDGameCenterWrapper platform = Spawn<IDGameCenterWrapperSteam>("GameCenter");
+			platform.RetrieveAppFriends("SFR_GlobalHS");
+			RunUntil(() => platform.NumAppFriends == 2);
 			GameObject prefab = World.Prefab("Wreck", go =>
 			{
 				FriendWreck co = go.AddComponent<FriendWreck>();
@@ -424,11 +422,12 @@ public class OnlineTests
 		string strStats = "[{\"user\":\"me\",\"value\":\"{\\\"SC\\\":100}\"},{\"user\":\"f1\",\"value\":\"{\\\"SC\\\":300,\\\"HR\\\":7}\"}]";
 		using (LocalServer server = new LocalServer((strPath, strData) => strPath == "get_stats" && strData.Contains("f1") ? strStats : null))
 		{
-			TestPlatform platform = Spawn<TestPlatform>("GameCenter");
-			platform.AddAppFriend("f1", "Alice");
+			SignIn("Alice");
+			IDGameCenterWrapper platform = Spawn<IDGameCenterWrapperSteam>("GameCenter");
 			HerokuStatistics stats = Spawn<HerokuStatistics>("Heroku");
 			World.Frame();
 			platform.LogIn();
+			platform.RetrieveAppFriends("SFR_GlobalHS");
 			RunUntil(() => stats.GetFriendStat("f1", "SC") == 300);
 			stats.PrepareNextStatistics();
 

@@ -319,7 +319,7 @@ public class PlayTests
 		World.Spawn("TechniciansManager", go => go.AddComponent<TechniciansManager>()._AllCopilots = new[] { go.AddComponent<Copilot>() });
 		World.Spawn("PrestigeManager", go => go.AddComponent<PrestigeManager>()._PrestigeMissions = new GameObject[0]);
 		World.Spawn("PoolManager", go => go.AddComponent<PoolManager>()._PoolObjects = new PoolNode[0]);
-		World.Spawn("IDGameCenterWrapper", go => go.AddComponent<IDGameCenterWrapper>());
+		World.Spawn("IDGameCenterWrapper", go => go.AddComponent<IDGameCenterWrapperSteam>());
 		World.Spawn("MissionsManager", go => go.AddComponent<MissionsManager>()._GameMissions = new[] { new MissionsManager.LevelMissionsContainer { _Missions = new TMission[0] } });
 		World.Spawn("WrecksManager", go => go.AddComponent<WrecksManager>());
 		World.Spawn("RadioAvatarManager", go =>

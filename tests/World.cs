@@ -33,6 +33,7 @@ static class World
 			Environment.SetEnvironmentVariable(strSetting, NoServer);
 		}
 		Rewired.ReInput.Reset();
+		SteamSocial.Reset();
 		LoadedScenes.Clear();
 		SceneContents.Clear();
 		EngineLoop.SceneBuilder = name =>

@@ -1,12 +1,28 @@
+using System.Collections;
 using System.Collections.Generic;
 
 // Base of the game-center actions: a system action (queued by IDSystemActionManager) that asks the platform's
-// social service for something and tells its listeners, with itself, whether it succeeded or failed.
+// social service for something and tells its listeners, with itself, whether it succeeded or failed. The answer
+// comes on a later frame, as Steam's callbacks do.
 // T is the action's own class, so that the events hand it over typed.
 public abstract class IDGCAction<T> : IDSystemAction where T : IDGCAction<T>
 {
 	public IDEvent<T> EventSuccess;
 	public IDEvent<T> EventFailed;
+
+	protected override void ActionStartedTypeSpecific()
+	{
+		TSingleton<IDGameCenterWrapper>.singleton.StartCoroutine(AskNextFrame());
+	}
+
+	private IEnumerator AskNextFrame()
+	{
+		yield return null;
+		Ask();
+	}
+
+	// Asks the platform and answers with EvActionSuccess or EvActionFailed
+	protected abstract void Ask();
 
 	protected override void ActionSuccessTypeSpecific()
 	{

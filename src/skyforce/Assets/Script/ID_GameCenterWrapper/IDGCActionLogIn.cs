@@ -8,6 +8,11 @@ public class IDGCActionLogIn : IDGCAction<IDGCActionLogIn>
 	{
 		EventStartLoggingIn.FastInvoke(this);
 
+		base.ActionStartedTypeSpecific();
+	}
+
+	protected override void Ask()
+	{
 		if (CheckSignedIn())
 		{
 			EvActionSuccess();

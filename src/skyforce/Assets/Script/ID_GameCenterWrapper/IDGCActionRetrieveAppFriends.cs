@@ -22,7 +22,7 @@ public class IDGCActionRetrieveAppFriends : IDGCAction<IDGCActionRetrieveAppFrie
 		get { return m_vAppFriendsData; }
 	}
 
-	protected override void ActionStartedTypeSpecific()
+	protected override void Ask()
 	{
 		m_vAppFriendsData.Clear();
 

@@ -18,7 +18,7 @@ public class IDGCActionRetrieveAvatars : IDGCAction<IDGCActionRetrieveAvatars>
 		get { return m_vUsers; }
 	}
 
-	protected override void ActionStartedTypeSpecific()
+	protected override void Ask()
 	{
 		m_vUsers.Clear();
 

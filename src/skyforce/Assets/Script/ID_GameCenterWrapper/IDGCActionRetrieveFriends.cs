@@ -10,7 +10,7 @@ public class IDGCActionRetrieveFriends : IDGCAction<IDGCActionRetrieveFriends>
 		get { return m_vFriendsData; }
 	}
 
-	protected override void ActionStartedTypeSpecific()
+	protected override void Ask()
 	{
 		m_vFriendsData.Clear();
 

@@ -18,7 +18,7 @@ public class IDGCActionRetrieveScores : IDGCAction<IDGCActionRetrieveScores>
 		get { return m_vUsersScores; }
 	}
 
-	protected override void ActionStartedTypeSpecific()
+	protected override void Ask()
 	{
 		m_vUsersScores.Clear();
 

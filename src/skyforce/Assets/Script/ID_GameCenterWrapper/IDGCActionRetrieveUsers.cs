@@ -19,7 +19,7 @@ public class IDGCActionRetrieveUsers : IDGCAction<IDGCActionRetrieveUsers>
 		get { return m_vUsersData; }
 	}
 
-	protected override void ActionStartedTypeSpecific()
+	protected override void Ask()
 	{
 		m_vUsersData.Clear();
 

@@ -1,7 +1,7 @@
 // Shows the platform's own achievements panel to the signed-in player.
 public class IDGCActionShowPanelAchievements : IDGCAction<IDGCActionShowPanelAchievements>
 {
-	protected override void ActionStartedTypeSpecific()
+	protected override void Ask()
 	{
 		if (!CheckSignedIn())
 			return;

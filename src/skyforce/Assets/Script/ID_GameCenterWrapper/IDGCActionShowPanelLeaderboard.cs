@@ -8,7 +8,7 @@ public class IDGCActionShowPanelLeaderboard : IDGCAction<IDGCActionShowPanelLead
 		m_strLeaderboardID = strLeaderboardID ?? string.Empty;
 	}
 
-	protected override void ActionStartedTypeSpecific()
+	protected override void Ask()
 	{
 		if (!CheckSignedIn())
 			return;
