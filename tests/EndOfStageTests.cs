@@ -15,6 +15,9 @@ public class EndOfStageTests
 		Stage stage = LoadStage(3, EGameDifficulty.Hard, 1000f, null, Mission<MissionSaveAllHumans>(), Mission<MissionSaveAllHumans>());
 		PlayerPrefsWrapper.SetInt("MIS_3_0_1", (int)MissionsManager.EMissionStatus.COMPLETED);	// its medal, won before
 		SteamSocial.SignIn("me", "Me");
+		SteamSocial.AddFriend("f1", "Alice", "SFR_GlobalHS", 100);
+		PlayerPrefsWrapper.SetInt("harvest_f1", 8);		// stars Alice left to harvest
+		TutorialManager.Status = TutorialManager.EStatus.COMPLETED;
 		StartStage();
 		World.Run(5f);
 		stage.AddPoints(1000);
@@ -23,6 +26,12 @@ public class EndOfStageTests
 		World.Run(0.5f);
 
 		DialogConsoleStageSummary summary = LeaveThroughTheSummary();
+		// the friends to beat: Select harvests the stars Alice left, Select again goes on to the stage selector
+		Press(RewiredConsts.Action.Select);
+		World.Run(1f);
+		Assert.Equal(8, SaveGame.CurrentNumCollectedStars);
+		Press(RewiredConsts.Action.Select);
+		World.Run(3f);
 		// 1000 points x (6 for Hard + 1 medal)
 		Assert.Equal("7000", summary._TotalPointsCounter._TextMesh.text);
 		Assert.Equal(7000, PlayerPrefsWrapper.GetIntSecure("Stage_3_HiS", 0));
@@ -212,7 +221,11 @@ public class EndOfStageTests
 		Singleton<IDGameCenterWrapperSteam>();
 		Singleton<SfxManager>();
 		Singleton<DialogManagerEventListener>();
-		EngineLoop.RegisterResource("Dialogs/DialogConsoleStageFriendsToBeat", Dialog<DialogConsoleStageFriendsToBeat>());
+		EngineLoop.RegisterResource("Dialogs/DialogConsoleStageFriendsToBeat", Dialog<DialogConsoleStageFriendsToBeat>(d =>
+		{
+			d._Components = new[] { Child(d.gameObject, "BtnNext").AddComponent<TDialogComponent>() };
+			d._FriendPrefab = World.Prefab("Friend", go => Wire(go.AddComponent<HiScoreEntryStageFriendToBeat>()));
+		}));
 		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
 		Singleton<ButtonGamePanelCollect>();
 		Singleton<StageParams>(p => p._Stages = new[] { new StageParams.StageInfo { _Name = GameSettings.SelectedStageName } });
