@@ -27,9 +27,10 @@ public class EndOfStageTests
 
 		DialogConsoleStageSummary summary = LeaveThroughTheSummary();
 		// the friends to beat: Select harvests the stars Alice left, Select again goes on to the stage selector
+		int nStars = SaveGame.CurrentNumCollectedStars;
 		Press(RewiredConsts.Action.Select);
 		World.Run(1f);
-		Assert.Equal(8, SaveGame.CurrentNumCollectedStars);
+		Assert.Equal(nStars + 8, SaveGame.CurrentNumCollectedStars);
 		Press(RewiredConsts.Action.Select);
 		World.Run(3f);
 		// 1000 points x (6 for Hard + 1 medal)
