@@ -1,6 +1,6 @@
 // The program's start: plays Unity's part. It starts the engine stand-in, builds the boot scene (one object carrying
-// the game's DebugSceneLoad, with the persistent managers), runs the player loop for the game seconds given on the
-// command line, feeds the scripted input to the input stand-in and prints the log.
+// the game's DebugSceneLoad), runs the player loop for the game seconds given on the command line, feeds the scripted
+// input to the input stand-in and prints the log.
 // Usage: dotnet run --project host [seconds] [time:Action ...]   e.g. 5 2.5:Select 3:Back (RewiredConsts.Action names)
 using System;
 using System.Collections.Generic;
