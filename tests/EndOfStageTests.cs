@@ -6,7 +6,7 @@ using Xunit;
 
 // Jobs 14 (end of stage), 15 (missions and medals), 22 (prestige missions), 23 (boss trophies), 26 (statistics).
 // A stage is built as its scene holds it (managers, dialogs, the game panel, a plain ship), started as the equip-ship
-// Start does it and played through the pad; Wire below fills the prefabs' fields.
+// Start does it and played through the pad; World.Wire fills the prefabs' fields.
 public class EndOfStageTests
 {
 	[Fact]
@@ -123,7 +123,7 @@ public class EndOfStageTests
 		{
 			ButtonConsolePrestigeAchievement row = Child(d.gameObject, "Mission7").AddComponent<ButtonConsolePrestigeAchievement>();
 			row._PrestigeMission = prefab;
-			d._Buttons = new ButtonConsoleSelectOption[] { Wire(row) };
+			d._Buttons = new ButtonConsoleSelectOption[] { World.Wire(row) };
 		}));
 		World.Frame();
 		dialogs.ShowDialog("DialogConsolePrestigeAchievements");
@@ -142,7 +142,7 @@ public class EndOfStageTests
 			Boss boss = go.AddComponent<Boss>();
 			boss.IsMainBoss = true;
 			boss.health = 1f;
-			Wire(boss).onDestroyFx = boss.onWreckedFx = boss.wreckObject = boss._OnTrajectoryFinished = null;
+			World.Wire(boss).onDestroyFx = boss.onWreckedFx = boss.wreckObject = boss._OnTrajectoryFinished = null;
 		}));
 		StartStage();
 		World.Run(1f);
@@ -173,11 +173,11 @@ public class EndOfStageTests
 			{
 				ButtonConsoleSelectTrophy row = Child(d.gameObject, "Trophy" + (i + 1)).AddComponent<ButtonConsoleSelectTrophy>();
 				row._BossID = (i + 1).ToString();
-				d._Buttons[i] = Wire(row);
+				d._Buttons[i] = World.Wire(row);
 			}
 			DlgTrophiesMsgNotBeaten msg = Child(d.gameObject, "MsgNotBeaten").AddComponent<DlgTrophiesMsgNotBeaten>();
 			msg._TextMeshes = new[] { Child(msg.gameObject, "Text").AddComponent<TextMesh>() };
-			Wire(msg);
+			World.Wire(msg);
 		})));
 		TSingleton<DialogManager>.singleton.ShowDialog("DialogConsoleTrophies");
 		World.Run(1f);
@@ -225,7 +225,7 @@ public class EndOfStageTests
 		EngineLoop.RegisterResource("Dialogs/DialogConsoleStageFriendsToBeat", Dialog<DialogConsoleStageFriendsToBeat>(d =>
 		{
 			d._Components = new[] { Child(d.gameObject, "BtnNext").AddComponent<TDialogComponent>() };
-			d._FriendPrefab = World.Prefab("Friend", go => Wire(go.AddComponent<HiScoreEntryStageFriendToBeat>()));
+			d._FriendPrefab = World.Prefab("Friend", go => World.Wire(go.AddComponent<HiScoreEntryStageFriendToBeat>()));
 		}));
 		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
 		Singleton<ButtonGamePanelCollect>();
@@ -301,14 +301,14 @@ public class EndOfStageTests
 	{
 		return World.Prefab(typeof(T).Name, go =>
 		{
-			DialogFadeInOut fade = Wire(go.AddComponent<DialogFadeInOut>());
+			DialogFadeInOut fade = World.Wire(go.AddComponent<DialogFadeInOut>());
 			fade._HideOnAction = typeof(T) == typeof(DialogGameOver) ? DialogInOut.EHideType.DONT_HIDE : DialogInOut.EHideType.ON_START;
 			go.AddComponent<AudioSource>();
 			T dialog = go.AddComponent<T>();
 			dialog._DialogInOut = fade;
 			if (setup != null)
 				setup(dialog);
-			Wire(dialog);
+			World.Wire(dialog);
 		});
 	}
 
@@ -332,7 +332,7 @@ public class EndOfStageTests
 	{
 		EngineLoop.RegisterResource("Trophies/Boss1", World.Prefab("Boss1", go =>
 		{
-			Wire(go.AddComponent<DialogFadeInOut>());
+			World.Wire(go.AddComponent<DialogFadeInOut>());
 			Child(go, "Model").AddComponent<RotateLocalEuler>();
 		}));
 		return Dialog<DialogConsoleBossTrophy>(d => d._Boss1Prefabs = new BossPrefabs { BossNormal = "Trophies/Boss1" });
@@ -340,7 +340,7 @@ public class EndOfStageTests
 
 	static T Mission<T>() where T : TMission
 	{
-		return World.Prefab(typeof(T).Name, go => Wire(go.AddComponent<T>())).GetComponent<T>();
+		return World.Prefab(typeof(T).Name, go => World.Wire(go.AddComponent<T>())).GetComponent<T>();
 	}
 
 	// A scene object made from its prefab
@@ -351,58 +351,8 @@ public class EndOfStageTests
 			T t = go.AddComponent<T>();
 			if (setup != null)
 				setup(t);
-			Wire(t);
+			World.Wire(t);
 		}).GetComponent<T>();
-	}
-
-	// Fills a script's empty serialized fields as its prefab would hold them: a reference gets a child object carrying
-	// what it asks for (a plain kind for a base type; an animation clip where one plays), a curve runs 0..1; strings,
-	// arrays and serialized classes get Unity's serialized defaults.
-	static T Wire<T>(T o, GameObject owner = null, int nDepth = 2)
-	{
-		owner = o is Component ? (o as Component).gameObject : owner;
-		for (Type t = o.GetType(); t != null && t.Namespace != "UnityEngine" && t != typeof(object); t = t.BaseType)
-		{
-			foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if ((!fi.IsPublic && fi.GetCustomAttribute<SerializeField>() == null) || fi.IsInitOnly || IsSet(fi.GetValue(o)))
-					continue;
-				Type ft = fi.FieldType;
-				object v = null;
-				if (ft == typeof(string))
-					v = "";
-				else if (ft == typeof(AnimationCurve))
-					v = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-				else if (ft.IsArray)
-					v = Array.CreateInstance(ft.GetElementType(), 0);
-				else if (nDepth > 0 && ft == typeof(GameObject))
-					v = Child(owner, fi.Name);
-				else if (nDepth > 0 && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-				{
-					GameObject child = Child(owner, fi.Name);
-					v = ft == typeof(Transform) ? child.transform : child.AddComponent(ft == typeof(DialogInOut) ? typeof(DialogFadeInOut) :
-						ft == typeof(Renderer) ? typeof(MeshRenderer) : ft == typeof(Collider) ? typeof(BoxCollider) : ft);
-					if (v is FocusOnButton)
-						child.AddComponent<MeshRenderer>();
-					if (v is AnimControl || v is Animation)
-						(child.GetComponent<Animation>() ?? child.AddComponent<Animation>()).clip = new AnimationClip(fi.Name, 0.5f);
-					if (v is MonoBehaviour)
-						Wire(v, null, nDepth - 1);
-				}
-				else if (typeof(ScriptableObject).IsAssignableFrom(ft))
-					v = Activator.CreateInstance(ft);
-				else if (ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null)
-					v = Wire(Activator.CreateInstance(ft), owner, nDepth - 1);
-				if (v != null)
-					fi.SetValue(o, v);
-			}
-		}
-		return o;
-	}
-
-	static bool IsSet(object v)
-	{
-		return v is UnityEngine.Object ? (UnityEngine.Object)v != null : v != null;
 	}
 
 	static GameObject Child(GameObject parent, string name)

@@ -260,11 +260,11 @@ public class MapAndShopTests
 		World.Spawn("Singletons", go =>
 		{
 			foreach (Type t in new[] { typeof(FadeScreen), typeof(ConfigManager), typeof(SystemManager), typeof(IDGameCenterWrapperSteam), typeof(CoroutineManager), typeof(LocalizationManager) })
-				Wire(go.AddComponent(t));
+				World.Wire(go.AddComponent(t));
 			TCard[] cards = new TCard[40];
 			for (int i = 0; i < cards.Length; i++)
 			{
-				cards[i] = Wire(go.AddComponent<TCard>());
+				cards[i] = World.Wire(go.AddComponent<TCard>());
 				cards[i]._CardID = "CCard" + (i + 1);
 				cards[i]._CardNumber = i + 1;
 			}
@@ -273,9 +273,9 @@ public class MapAndShopTests
 			data.difficultyNormal = data.difficultyHard = data.difficultyInsane = data.difficultyNightmare = new DifficultyLevel();
 			go.AddComponent<StageParams>()._Stages = new StageParams.StageInfo[0];
 			go.AddComponent<AudioSource>();
-			LevelLoadingScreen loading = Wire(go.AddComponent<LevelLoadingScreen>());
+			LevelLoadingScreen loading = World.Wire(go.AddComponent<LevelLoadingScreen>());
 			loading._Hints._PozostaleHintsy = new[] { "ID_HINT" };
-			Wire(go.AddComponent<Hangar>())._UpgradeExtraTimeProduction = new[] { 600, 600, 600 };
+			World.Wire(go.AddComponent<Hangar>())._UpgradeExtraTimeProduction = new[] { 600, 600, 600 };
 		});
 	}
 
@@ -329,7 +329,7 @@ public class MapAndShopTests
 		Singleton<TechniciansManager>(m => m._AllCopilots = new[] { m.gameObject.AddComponent<Copilot>() });
 		World.Spawn("PowerupLottery", go =>
 		{
-			DlgEquipShipPowerupLottery lottery = Wire(go.AddComponent<DlgEquipShipPowerupLottery>());
+			DlgEquipShipPowerupLottery lottery = World.Wire(go.AddComponent<DlgEquipShipPowerupLottery>());
 			lottery._Icons = new Texture[3];
 			lottery._AnimLotteryCompleted = null;
 		});
@@ -345,7 +345,7 @@ public class MapAndShopTests
 			d._ButtonSelectTechnician = Btn<ButtonConsoleEquipShipTechnicians>(d, "BtnTechnician");
 			d._ButtonSelectShip = Btn<ButtonConsoleEquipShipSkins>(d, "BtnShip");
 			d.gameObject.AddComponent<AudioSource>();
-			Wire(d);
+			World.Wire(d);
 		}) });
 	}
 
@@ -367,14 +367,14 @@ public class MapAndShopTests
 				icon.transform.localPosition = new Vector3(10f * (i + 1), 0f, 0f);
 				d._Stages[i] = icon.AddComponent<NormalStageData>();
 				d._Stages[i]._Root = icon.transform;
-				Wire(d._Stages[i]);
+				World.Wire(d._Stages[i]);
 				Btn<BtnSelectStageNormal>(d, "BtnStage" + (i + 1))._DialogSelectStage = d;
 			}
-			d._TournamentStages = new[] { Wire(Child(d, "Tournament").AddComponent<TournamentStageData>()), Wire(Child(d, "Christmas").AddComponent<TournamentStageData>()) };
+			d._TournamentStages = new[] { World.Wire(Child(d, "Tournament").AddComponent<TournamentStageData>()), World.Wire(Child(d, "Christmas").AddComponent<TournamentStageData>()) };
 			Btn<BtnSelectTournament>(d, "BtnTournament");
 			Btn<BtnSelectTournament>(d, "BtnTournament_Christmas");
 			d._BtnUpgradeShop = Btn<BtnSelectHomeBase>(d, "BtnHangar");
-			Wire(d);
+			World.Wire(d);
 			d._FxStageJustUnlocked = d._FxMissionJustCompleted = null;
 		});
 	}
@@ -387,14 +387,14 @@ public class MapAndShopTests
 			d._ButtonsMover = Mover(d);
 			foreach (string name in new[] { "BtnNormal", "BtnHard", "BtnInsine", "BtnNightmare" })
 				Btn<BtnSelectDifficulty>(d, name);
-			d._DifficultyPanel = Wire(Child(d, "Panel").AddComponent<DialogDifficultyPanel>());
+			d._DifficultyPanel = World.Wire(Child(d, "Panel").AddComponent<DialogDifficultyPanel>());
 			d._DifficultyPanel._Missions = Items<DialogDifficultyPanel.MissionsData>(4, d._DifficultyPanel);
 			foreach (DialogDifficultyPanel.MissionsData m in d._DifficultyPanel._Missions)
 				m._Missions = Items<DialogDifficultyPanel.MissionSettings>(4, d._DifficultyPanel);
-			d._IconMover = Wire(Child(d, "Icons").AddComponent<DialogConsoleDifficultyIconMover>());
+			d._IconMover = World.Wire(Child(d, "Icons").AddComponent<DialogConsoleDifficultyIconMover>());
 			d._IconMover._Icons = Items<DialogConsoleDifficultyIconMover.DifficultyData>(4, d._IconMover);
 			d.gameObject.AddComponent<AudioSource>();
-			Wire(d);
+			World.Wire(d);
 		});
 	}
 
@@ -409,10 +409,10 @@ public class MapAndShopTests
 			{
 				BtnBuyUpgrade button = Btn<BtnBuyUpgrade>(d, names[i]);
 				button._UpgradeType = (UpgradeManager.EShipEquipmentType)i;
-				button._UpgradeSlotsManager._Slots = new[] { Wire(Child(button, "Slot").AddComponent<ButtonConsoleBuyUpgradeSlot>()) };
+				button._UpgradeSlotsManager._Slots = new[] { World.Wire(Child(button, "Slot").AddComponent<ButtonConsoleBuyUpgradeSlot>()) };
 				typeof(DialogConsoleUpgradeShop).GetField("_BtnUpgrade" + button._UpgradeType).SetValue(d, button);
 			}
-			Wire(d);
+			World.Wire(d);
 		});
 	}
 
@@ -425,7 +425,7 @@ public class MapAndShopTests
 			T t = go.AddComponent<T>();
 			if (setup != null)
 				setup(t);
-			Wire(t);
+			World.Wire(t);
 		}).GetComponent<T>();
 	}
 
@@ -435,7 +435,7 @@ public class MapAndShopTests
 		return World.Prefab(name, go =>
 		{
 			T dialog = go.AddComponent<T>();
-			dialog._DialogInOut = Wire(go.AddComponent<DialogFadeInOut>());
+			dialog._DialogInOut = World.Wire(go.AddComponent<DialogFadeInOut>());
 			dialog._DialogInOut._HideOnAction = eHide;
 			setup(dialog);
 		});
@@ -443,7 +443,7 @@ public class MapAndShopTests
 
 	static TButtonsMover Mover(Component parent)
 	{
-		return Wire(Child(parent, "Mover").AddComponent<TButtonsMover>());
+		return World.Wire(Child(parent, "Mover").AddComponent<TButtonsMover>());
 	}
 
 	static T Btn<T>(Component parent, string name) where T : MovingMenuButton
@@ -451,7 +451,7 @@ public class MapAndShopTests
 		T button = Child(parent, name).AddComponent<T>();
 		button._WidthTo = 10f;
 		button.gameObject.AddComponent<AudioSource>();
-		return Wire(button);
+		return World.Wire(button);
 	}
 
 	// A script's serialized array of classes, each filled as Wire does
@@ -459,7 +459,7 @@ public class MapAndShopTests
 	{
 		T[] items = new T[n];
 		for (int i = 0; i < n; i++)
-			items[i] = Wire(new T(), owner);
+			items[i] = World.Wire(new T(), owner.gameObject);
 		return items;
 	}
 
@@ -468,52 +468,6 @@ public class MapAndShopTests
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);
 		return go;
-	}
-
-	// Fills a script's empty serialized fields as its prefab holds them: a reference gets a child carrying what it asks
-	// for (a fader for a DialogInOut, a renderer for a focus, a clip for an animation), settings assets are made,
-	// strings, curves and arrays get Unity's defaults (text arrays one text), serialized classes are filled in turn.
-	// Dialogs and singletons are never made this way.
-	static T Wire<T>(T o, Component owner = null, int nDepth = 2)
-	{
-		owner = o is Component ? (Component)(object)o : owner;
-		for (Type t = o.GetType(); t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
-		{
-			foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-			{
-				object v = fi.GetValue(o);
-				Type ft = fi.FieldType;
-				if (fi.IsInitOnly || (v is UnityEngine.Object ? (UnityEngine.Object)v != null : v != null))
-					continue;
-				if (ft == typeof(string))
-					v = "";
-				else if (ft == typeof(AnimationCurve))
-					v = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-				else if (nDepth > 0 && ft == typeof(TextMesh[]))
-					v = new[] { Child(owner, fi.Name).AddComponent<TextMesh>() };
-				else if (ft.IsArray)
-					v = Array.CreateInstance(ft.GetElementType(), 0);
-				else if (nDepth > 0 && ft == typeof(GameObject))
-					v = Child(owner, fi.Name);
-				else if (nDepth > 0 && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(TDialog).IsAssignableFrom(ft)
-					&& ft.GetMember("singleton", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).Length == 0)
-				{
-					GameObject child = Child(owner, fi.Name);
-					v = ft == typeof(Transform) ? child.transform : child.AddComponent(ft == typeof(DialogInOut) ? typeof(DialogFadeInOut) : ft == typeof(Renderer) ? typeof(MeshRenderer) : ft);
-					if (v is FocusOnButton)
-						child.AddComponent<MeshRenderer>();
-					if (v is Animation)
-						((Animation)v).clip = new AnimationClip(fi.Name, 0.5f);
-					if (v is MonoBehaviour)
-						Wire(v, null, nDepth - 1);
-				}
-				else if (nDepth > 0 && (typeof(ScriptableObject).IsAssignableFrom(ft) || (ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null)))
-					v = Wire(Activator.CreateInstance(ft), owner, nDepth - 1);
-				if (v != null)
-					fi.SetValue(o, v);
-			}
-		}
-		return o;
 	}
 
 	//-------------------------------- The player's input

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -74,6 +75,60 @@ static class World
 	{
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Prefab(name, setup));
 		go.name = name;
+		return go;
+	}
+
+	// Fills a script's empty serialized fields as its prefab holds them: a reference gets a child carrying what it asks
+	// for (a plain kind for a base type, a renderer for a focus, a clip where one plays; no dialog or singleton of its
+	// own), settings assets are made, strings, curves and arrays get Unity's defaults (text arrays one text), serialized
+	// classes are filled in turn.
+	public static T Wire<T>(T o, GameObject owner = null, int nDepth = 2)
+	{
+		owner = o is Component ? (o as Component).gameObject : owner;
+		for (Type t = o.GetType(); t != null && t.Namespace != "UnityEngine" && t != typeof(object); t = t.BaseType)
+		{
+			foreach (FieldInfo fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				object v = fi.GetValue(o);
+				if ((!fi.IsPublic && fi.GetCustomAttribute<SerializeField>() == null) || fi.IsInitOnly || (v is UnityEngine.Object ? (UnityEngine.Object)v != null : v != null))
+					continue;
+				Type ft = fi.FieldType;
+				if (ft == typeof(string))
+					v = "";
+				else if (ft == typeof(AnimationCurve))
+					v = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+				else if (nDepth > 0 && ft == typeof(TextMesh[]))
+					v = new[] { Child(owner, fi.Name).AddComponent<TextMesh>() };
+				else if (ft.IsArray)
+					v = Array.CreateInstance(ft.GetElementType(), 0);
+				else if (nDepth > 0 && ft == typeof(GameObject))
+					v = Child(owner, fi.Name);
+				else if (nDepth > 0 && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(TDialog).IsAssignableFrom(ft)
+					&& ft.GetMember("singleton", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy).Length == 0)
+				{
+					GameObject child = Child(owner, fi.Name);
+					v = ft == typeof(Transform) ? child.transform : child.AddComponent(ft == typeof(DialogInOut) ? typeof(DialogFadeInOut) :
+						ft == typeof(Renderer) ? typeof(MeshRenderer) : ft == typeof(Collider) ? typeof(BoxCollider) : ft);
+					if (v is FocusOnButton)
+						child.AddComponent<MeshRenderer>();
+					if (v is AnimControl || v is Animation)
+						(child.GetComponent<Animation>() ?? child.AddComponent<Animation>()).clip = new AnimationClip(fi.Name, 0.5f);
+					if (v is MonoBehaviour)
+						Wire(v, null, nDepth - 1);
+				}
+				else if (typeof(ScriptableObject).IsAssignableFrom(ft) || (ft.IsClass && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null))
+					v = Wire(Activator.CreateInstance(ft), owner, nDepth - 1);
+				if (v != null)
+					fi.SetValue(o, v);
+			}
+		}
+		return o;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
 		return go;
 	}
 }
