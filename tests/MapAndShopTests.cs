@@ -11,14 +11,22 @@ public class MapAndShopTests
 	const int LEFT = RewiredConsts.Action.Left, RIGHT = RewiredConsts.Action.Right, SELECT = RewiredConsts.Action.Select;
 	const int BACK = RewiredConsts.Action.Back, HANGAR = RewiredConsts.Action.Hangar;
 
-	// J5: stage 1 completed, the map's intro unlocks stage 2 (its status pref too); locked stage 3 can't be started;
-	// stage 2 scrolls the map to its icon and, pressed, fades to its difficulties (J6: Back fades to the map again);
-	// Back on the map leaves for the main menu
+	// J5: stage 1 completed, the map's intro unlocks stage 2 (its status pref too) and awards stage 1's medal just won:
+	// its icon shows the Normal medals won; locked stage 3 can't be started; stage 2 scrolls the map to its icon and,
+	// pressed, fades to its difficulties (J6: Back fades to the map again); Back on the map leaves for the main menu
 	[Fact]
 	public void MapUnlocksTheNextStagePicksItAndBackLeavesForTheMainMenu()
 	{
-		LoadMap(1, 0);
+		LoadMap(1, 0, () =>
+		{
+			PlayerPrefsWrapper.SetInt(MissionsManager.GetNameForMission(1, 0, EGameDifficulty.Normal, GameSettings.EStageType.NORMAL), 1);
+			PlayerPrefsWrapper.SetInt(MissionsManager.GetNameForMission(1, 2, EGameDifficulty.Normal, GameSettings.EStageType.NORMAL), 2);
+		});
 		Assert.Equal(1, PlayerPrefsWrapper.GetInt("Stage2Status", 0));
+		StageIconMedals medals = Dm["DialogSelectStageConsole"].transform.Find("Map/Stage1/Medals").GetComponent<StageIconMedals>();
+		Assert.Equal(new[] { s_Won, s_NotWon, s_Won, s_NotWon }, Array.ConvertAll(medals._Difficulties[0]._Medals, r => r.sharedMaterial));
+		Assert.True(medals._Difficulties[0]._Root.activeSelf);
+		Assert.False(medals._Difficulties[1]._Root.activeSelf);
 		Press(RIGHT, RIGHT, SELECT);
 		World.Run(1.5f);
 		Assert.False(Dm.IsDialogVisible("DialogConsoleSelectDifficulty"));
@@ -367,6 +375,8 @@ public class MapAndShopTests
 				icon.transform.localPosition = new Vector3(10f * (i + 1), 0f, 0f);
 				d._Stages[i] = icon.AddComponent<NormalStageData>();
 				d._Stages[i]._Root = icon.transform;
+				if (i == 0)
+					d._Stages[i]._StageIconMedals = Medals(icon.transform);
 				World.Wire(d._Stages[i]);
 				Btn<BtnSelectStageNormal>(d, "BtnStage" + (i + 1))._DialogSelectStage = d;
 			}
@@ -377,6 +387,24 @@ public class MapAndShopTests
 			World.Wire(d);
 			d._FxStageJustUnlocked = d._FxMissionJustCompleted = null;
 		});
+	}
+
+	// A stage icon's medals: a row of 4 for each difficulty; a medal won shows in its own material
+	static readonly Material s_Won = new Material((Shader)null), s_NotWon = new Material((Shader)null);
+
+	static StageIconMedals Medals(Component icon)
+	{
+		StageIconMedals medals = Child(icon, "Medals").AddComponent<StageIconMedals>();
+		medals._Difficulties = Items<StageIconMedals.DifficultyMedals>(4, medals);
+		foreach (StageIconMedals.DifficultyMedals row in medals._Difficulties)
+		{
+			row._Medals = new Renderer[4];
+			for (int i = 0; i < 4; i++)
+				row._Medals[i] = Child(row._Root.transform, "Medal" + i).AddComponent<MeshRenderer>();
+		}
+		medals._MaterialCompleted = medals._MaterialCompletedNotSelected = s_Won;
+		medals._MaterialNotCompleted = medals._MaterialNotCompletedNotSelected = s_NotWon;
+		return medals;
 	}
 
 	// The difficulties: a button, an icon and a missions panel for each
