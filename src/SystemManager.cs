@@ -44,6 +44,7 @@ public class SystemManager : TSingleton<SystemManager>
 		if (singleton == this)
 		{
 			DontDestroyOnLoad(gameObject);
+			ScreenManager.Init();
 			m_eScreenOrientation = ScreenOrientationNow;
 		}
 	}

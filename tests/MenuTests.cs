@@ -115,18 +115,25 @@ public class MenuTests
 		Assert.True(IDCloudWrapper.CloudEnabled);
 	}
 
-	// Job 24: in the options, Up/Down on the volume rows and the quality row change and keep the settings
+	// Job 24: in the options, Up/Down on the volume rows and the quality row change and keep the settings; the
+	// resolution row marks the size kept from an earlier run (applied at start), and Down then Select there sets the
+	// screen to the next mode and keeps it
 	[Fact]
-	public void OptionsChangeAndKeepVolumesAndQuality()
+	public void OptionsChangeAndKeepVolumesQualityAndResolution()
 	{
 		Options(() =>
 		{
 			GameSettings.SfxVolume = 0.5f;
 			GameSettings.MusicVolume = 0.5f;
+			PlayerPrefsWrapper.SetString("cfg_ScreenResolution", "1280x720");
 		});
-		Press(RIGHT, DOWN, RIGHT, UP, RIGHT, RIGHT);
+		Press(RIGHT, DOWN, RIGHT, UP, RIGHT);
+		World.Run(0.5f);
+		Press(DOWN, SELECT, RIGHT);
 		World.Run(0.5f);
 		Press(DOWN);
+		Assert.Equal(new[] { 1600, 900 }, new[] { Screen.width, Screen.height });
+		Assert.Equal("1600x900", PlayerPrefsWrapper.GetString("cfg_ScreenResolution"));
 		Assert.Equal(0.4f, PlayerPrefsWrapper.GetFloat("SfxVolume"), 3);
 		Assert.Equal(0.6f, PlayerPrefsWrapper.GetFloat("MusicVolume"), 3);
 		Assert.Equal(0.6f, GameSettings.MusicVolume, 3);
@@ -139,6 +146,7 @@ public class MenuTests
 	[Fact]
 	public void LanguageRowSwitchesTheTextsAndKeepsTheLanguage()
 	{
+		System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("en-GB");	// an English system
 		Options(null);
 		TextMesh text = World.Spawn("Title", go => go.AddComponent<LocalizationTextMesh>()._TextID = "ID_PLAY").GetComponent<TextMesh>();
 		World.Frame();
@@ -151,8 +159,9 @@ public class MenuTests
 		Assert.Equal((int)LocalizationManager.ELanguageID.FRENCH, PlayerPrefsWrapper.GetInt("SelectedLanguage"));
 	}
 
-	// Job 25: Options -> Controls; the keyboard panel shows the bindings, its autofire row toggles and keeps the
-	// setting, Reset puts Rewired's maps and the autofire back to their defaults, Back returns to the options
+	// Job 25: Options -> Controls; the keyboard panel shows the bindings, Fire takes the next key pressed (shown, and
+	// the key fires), its autofire row toggles and keeps the setting, Reset puts Rewired's maps and the autofire back to
+	// their defaults, Back returns to the options
 	[Fact]
 	public void ControlsToggleAutofireAndResetToDefaults()
 	{
@@ -171,7 +180,15 @@ public class MenuTests
 		Assert.True(Dm.IsDialogVisible("DialogConsoleControls"));
 		Assert.Equal("X", Find("Fire").GetComponent<ControlsActionBindingEntryKeyboard>()._Value.text);
 
-		Press(SELECT, DOWN, SELECT);
+		Press(SELECT, SELECT);
+		World.Run(0.1f);
+		Input.SetKey(KeyCode.F, true);
+		World.Run(0.1f);
+		Assert.Equal("F", Find("Fire").GetComponent<ControlsActionBindingEntryKeyboard>()._Value.text);
+		Assert.True(GameInput.GetVirtualKey(GameInput.EVirtualButton.Fire));
+		Input.SetKey(KeyCode.F, false);
+
+		Press(DOWN, SELECT);
 		Assert.False(GameInput.P1Autofire);
 		Assert.Equal("Off", Find("Autofire").GetComponent<ControlsActionBindingEntryAutofire>()._Value.text);
 
@@ -321,7 +338,7 @@ public class MenuTests
 			Btn<BtnSelectOptionSfx>(d._ButtonsMover, "Btn_Options_Sfx")._VolumeSlider = Slider(d);
 			Btn<BtnSelectOptionMusic>(d._ButtonsMover, "Btn_Options_Music")._VolumeSlider = Slider(d);
 			d._BtnResolutions = Btn<BtnSelectOptionResolution>(d._ButtonsMover, "Btn_Options_Resolution");
-			d._BtnResolutions._ItemSlider = Strings(d, 1);
+			d._BtnResolutions._ItemSlider = Strings(d, 3);
 			Btn<BtnSelectOptionQuality>(d._ButtonsMover, "Btn_Options_Quality")._ItemSlider = Strings(d, 3);
 			Btn<BtnSelectOptionLanguage>(d._ButtonsMover, "Btn_Options_Language")._ItemSlider = Strings(d, 14);
 			Btn<ButtonConsoleSelectOption>(d._ButtonsMover, "Btn_Options_Credits");

@@ -169,7 +169,6 @@ public class PlayTests
 				t._ButtonPad = t._ButtonKbd = Child<BorderedGUI>(go, "Button");
 				t._ButtonKbd.gameObject.AddComponent<MeshFilter>();
 				t._TextPad = t._TextKbd = Child<TextMesh>(go, "Text");
-				t._TextKbd.gameObject.AddComponent<MeshRenderer>();
 				t._DescriptionPivot = go.transform;
 			}));
 			World.Spawn("CoroutineManager", go => go.AddComponent<CoroutineManager>());
@@ -248,7 +247,6 @@ public class PlayTests
 		T b = Child<T>(mover.gameObject, typeof(T).Name);
 		b._Name = b.gameObject.AddComponent<TextMesh>();
 		b.gameObject.AddComponent<MeshFilter>();
-		b.gameObject.AddComponent<MeshRenderer>();
 		b._BorderGUI = b.gameObject.AddComponent<BorderedGUI>();
 		b._ColorSelected = b._ColorNotSelected = b._ColorNameSelected = b._ColorNameNotSelected = new SOColor();
 		VerticalSliderConsole slider = b is ButtonPauseMenuMusic || b is ButtonPauseMenuSfx ? Child<VerticalSliderConsole>(b.gameObject, "Slider") : null;

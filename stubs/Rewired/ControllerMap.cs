@@ -2,6 +2,7 @@
 // A map binds a controller's elements to actions. Rewired loads them from its editor data, which
 // is not here: maps start empty and the host or a test fills them with AddElementMap.
 
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -29,25 +30,26 @@ namespace Rewired
 			return m_listElements.FindAll(e => e.actionId == actionId).ToArray();
 		}
 
-		// Host API: binds an element (e.g. "Space", "A") to an action; set keyCode/invert on the result
+		// Host API: binds an element (e.g. "Space", "A": on a keyboard, the key of that name) to an action; set invert on the result
 		public ActionElementMap AddElementMap(int actionId, Pole axisContribution, string elementIdentifierName)
 		{
 			ActionElementMap element = new ActionElementMap();
 			element.actionId = actionId;
 			element.axisContribution = axisContribution;
-			element.elementIdentifierName = elementIdentifierName;
+			element.SetElement(elementIdentifierName);
 			element.m_strDefaultName = elementIdentifierName;
 			m_listElements.Add(element);
 			return element;
 		}
 
-		// The defaults are the bindings as added, not inverted
+		// The defaults are the bindings as added, not inverted; those the InputMapper added (no default name) go
 		internal void RestoreDefaults()
 		{
+			m_listElements.RemoveAll(e => e.m_strDefaultName == null);
 			foreach (ActionElementMap element in m_listElements)
 			{
 				element.invert = false;
-				element.elementIdentifierName = element.m_strDefaultName;
+				element.SetElement(element.m_strDefaultName);
 			}
 		}
 	}
@@ -60,5 +62,12 @@ namespace Rewired
 		public string elementIdentifierName;
 		public KeyCode keyCode;
 		internal string m_strDefaultName;
+
+		// The element and its key (None for a name that is no key's)
+		internal void SetElement(string strName)
+		{
+			elementIdentifierName = strName;
+			Enum.TryParse(strName, out keyCode);
+		}
 	}
 }

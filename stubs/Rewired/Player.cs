@@ -1,6 +1,7 @@
 // Stands in for Rewired (the input plugin can't be had here); written from its callers in src/.
 // A player's actions are plain state set by the host or a test (SetButton, SetAxis), like a
-// virtual pad and keyboard. Edges are told apart by UnityEngine.Time.frameCount.
+// virtual pad and keyboard; a button is also held by the keys (UnityEngine.Input) bound to it in
+// the player's keyboard maps. Edges are told apart by UnityEngine.Time.frameCount.
 
 using System;
 using System.Collections.Generic;
@@ -50,21 +51,21 @@ namespace Rewired
 		public bool GetButton(int actionId)
 		{
 			ActionState state = FindState(actionId);
-			return state != null && state.m_bPressed;
+			return (state != null && state.m_bPressed) || m_Controllers.maps.AnyKey(actionId, Input.GetKey);
 		}
 
 		// Went down in this frame
 		public bool GetButtonDown(int actionId)
 		{
 			ActionState state = FindState(actionId);
-			return state != null && state.m_bPressed && state.m_nChangedFrame == Time.frameCount;
+			return (state != null && state.m_bPressed && state.m_nChangedFrame == Time.frameCount) || m_Controllers.maps.AnyKey(actionId, Input.GetKeyDown);
 		}
 
 		// Went up in this frame
 		public bool GetButtonUp(int actionId)
 		{
 			ActionState state = FindState(actionId);
-			return state != null && !state.m_bPressed && state.m_nChangedFrame == Time.frameCount;
+			return (state != null && !state.m_bPressed && state.m_nChangedFrame == Time.frameCount) || m_Controllers.maps.AnyKey(actionId, Input.GetKeyUp);
 		}
 
 		public float GetAxis(int actionId)

@@ -1,7 +1,9 @@
 // Stands in for Rewired (the input plugin can't be had here); written from its callers in src/.
 // A player's controllers: its own keyboard, the joysticks assigned to it, and its maps.
 
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Rewired
 {
@@ -103,6 +105,13 @@ namespace Rewired
 					ControllerMap newMap = new ControllerMap(controllerType, controllerId, categoryId, layoutId);
 					m_listMaps.Add(newMap);
 					return newMap;
+				}
+
+				// A key bound to the action in a keyboard map passes the test (held, went down, went up)
+				internal bool AnyKey(int nActionId, Predicate<KeyCode> test)
+				{
+					return m_listMaps.Exists(m => m.m_eControllerType == ControllerType.Keyboard &&
+						Array.Exists(m.GetElementMapsWithAction(nActionId), e => test(e.keyCode)));
 				}
 
 				// Puts the maps of that controller type back as the host first bound them

@@ -55,8 +55,8 @@ namespace UnityEngine
 			get { return s_bQuitRequested; }
 		}
 
-		// Ends every object, forgets registered resources, starts a new world with a clean clock and keeps PlayerPrefs
-		// and saves in dataFolder.
+		// Ends every object, forgets registered resources, starts a new world with a clean clock and the screen at the
+		// display's size, and keeps PlayerPrefs and saves in dataFolder.
 		public static void Reset(string dataFolder)
 		{
 			foreach (GameObject go in s_Objects.ToArray())
@@ -78,6 +78,7 @@ namespace UnityEngine
 			s_fFixedAccumulator = 0f;
 			ErrorCount = 0;
 			Time.ResetClock();
+			Screen.SetResolution(Screen.kDisplayWidth, Screen.kDisplayHeight, true);
 			RenderingGlobals.Reset();
 			Camera.s_nViewsFrame = -1;
 			AudioListener.volume = 1f;

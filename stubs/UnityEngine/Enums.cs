@@ -37,7 +37,8 @@ namespace UnityEngine
 		Spanish = 34,
 		Turkish = 37,
 		Vietnamese = 39,
-		ChineseTraditional = 41
+		ChineseTraditional = 41,
+		Unknown = 42
 	}
 
 	public static class SleepTimeout

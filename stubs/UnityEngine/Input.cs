@@ -126,6 +126,11 @@ namespace UnityEngine
 			return Changed(s_Keys, key, true);
 		}
 
+		internal static bool GetKeyUp(KeyCode key)
+		{
+			return Changed(s_Keys, key, false);
+		}
+
 		public static bool GetMouseButton(int button)
 		{
 			return Held(s_MouseButtons, button);

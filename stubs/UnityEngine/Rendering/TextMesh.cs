@@ -1,10 +1,11 @@
 // Stand-in for UnityEngine.TextMesh (Unity's engine can't be had here): the text and its settings kept as state, no
-// glyphs. Its MeshRenderer's bounds come from LocalBounds, an estimate of the text's size so that layout code gets
-// sizes that grow with the text, its characterSize and fontSize.
+// glyphs. As in Unity it comes with a MeshRenderer, whose bounds come from LocalBounds, an estimate of the text's size
+// so that layout code gets sizes that grow with the text, its characterSize and fontSize.
 using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
+	[RequireComponent(typeof(MeshRenderer))]
 	public sealed class TextMesh : Component
 	{
 		// Unity's default size of a dynamic font, used when fontSize is 0 (the font's own size).

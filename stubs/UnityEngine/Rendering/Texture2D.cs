@@ -1,19 +1,15 @@
 // Stand-in for UnityEngine.Texture2D (Unity's engine can't be had here): a size only; no pixel data is kept,
-// so every pixel reads clear and EncodeToPNG gives a tiny blank PNG.
+// so every pixel reads clear and EncodeToPNG gives a blank PNG of the texture's size.
+using System;
+using System.Buffers.Binary;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+
 namespace UnityEngine
 {
 	public sealed class Texture2D : Texture
 	{
-		// A 1x1 transparent RGBA PNG.
-		static readonly byte[] s_abBlankPng =
-		{
-			0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0x00, 0x00, 0x0D, 0x49, 0x48, 0x44, 0x52,
-			0x00, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00, 0x01, 0x08, 0x06, 0x00, 0x00, 0x00, 0x1F, 0x15, 0xC4,
-			0x89, 0x00, 0x00, 0x00, 0x0B, 0x49, 0x44, 0x41, 0x54, 0x78, 0xDA, 0x63, 0x60, 0x00, 0x02, 0x00,
-			0x00, 0x05, 0x00, 0x01, 0xE9, 0xFA, 0xDC, 0xD8, 0x00, 0x00, 0x00, 0x00, 0x49, 0x45, 0x4E, 0x44,
-			0xAE, 0x42, 0x60, 0x82
-		};
-
 		// The blank placeholder for a texture asset (the art isn't here): 4x4, the size of Unity's built-in blank textures.
 		internal Texture2D() : this(4, 4, TextureFormat.ARGB32, false)
 		{
@@ -45,7 +41,48 @@ namespace UnityEngine
 
 		public byte[] EncodeToPNG()
 		{
-			return (byte[])s_abBlankPng.Clone();
+			return BlankPng(width, height);
+		}
+
+		// A transparent RGBA PNG: each row a filter byte and clear pixels, all zero
+		internal static byte[] BlankPng(int width, int height)
+		{
+			MemoryStream png = new MemoryStream();
+			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
+			byte[] header = new byte[13];
+			BinaryPrimitives.WriteInt32BigEndian(header, width);
+			BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+			header[8] = 8;
+			header[9] = 6;
+			WriteChunk(png, "IHDR", header);
+			MemoryStream pixels = new MemoryStream();
+			using (ZLibStream zlib = new ZLibStream(pixels, CompressionLevel.Optimal, true))
+			{
+				zlib.Write(new byte[(width * 4 + 1) * height], 0, (width * 4 + 1) * height);
+			}
+			WriteChunk(png, "IDAT", pixels.ToArray());
+			WriteChunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		// Length, type, data and the CRC-32 of type and data
+		static void WriteChunk(Stream png, string type, byte[] data)
+		{
+			byte[] chunk = new byte[data.Length + 12];
+			BinaryPrimitives.WriteInt32BigEndian(chunk, data.Length);
+			Encoding.ASCII.GetBytes(type, 0, 4, chunk, 4);
+			data.CopyTo(chunk, 8);
+			uint crc = 0xFFFFFFFF;
+			for (int i = 4; i < chunk.Length - 4; i++)
+			{
+				crc ^= chunk[i];
+				for (int k = 0; k < 8; k++)
+				{
+					crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+				}
+			}
+			BinaryPrimitives.WriteUInt32BigEndian(chunk.AsSpan(chunk.Length - 4), ~crc);
+			png.Write(chunk, 0, chunk.Length);
 		}
 	}
 }

@@ -1,32 +1,20 @@
 using System;
 using UnityEngine;
 
-// The game's resolution over UnityEngine.Screen: the size chosen in the options (kept in the "cfg_ScreenResolution"
-// option as "WxH"), else the screen's own. Width/Height is what the game draws at; ScreenWidth/ScreenHeight is the screen.
+// The game's resolution over UnityEngine.Screen: the size chosen in the options sets the screen's and is kept in the
+// "cfg_ScreenResolution" option as "WxH"; Init applies it again at start. Width/Height, like ScreenWidth/ScreenHeight, is the screen's.
 public static class ScreenManager
 {
 	public static event Action<int, int>	ResolutionChangedEvent;
 
-	private static bool						m_bInitPerformed	= false;
-	private static int						m_nWidth			= 0;			// chosen size, 0 when none
-	private static int						m_nHeight			= 0;
-
 	public static int Width
 	{
-		get
-		{
-			Init();
-			return m_nWidth > 0 ? m_nWidth : Screen.width;
-		}
+		get { return Screen.width; }
 	}
 
 	public static int Height
 	{
-		get
-		{
-			Init();
-			return m_nHeight > 0 ? m_nHeight : Screen.height;
-		}
+		get { return Screen.height; }
 	}
 
 	public static float Aspect
@@ -46,12 +34,10 @@ public static class ScreenManager
 
 	public static void SetResolution(int nWidth, int nHeight)
 	{
-		Init();
 		if (nWidth <= 0 || nHeight <= 0 || (nWidth == Width && nHeight == Height))
 			return;
 
-		m_nWidth	= nWidth;
-		m_nHeight	= nHeight;
+		Screen.SetResolution(nWidth, nHeight, true);
 
 		// kept for the next run in the option GameSettings.ScreenResolution writes
 		PlayerPrefsWrapper.SetString("cfg_ScreenResolution", string.Format("{0}x{1}", nWidth, nHeight));
@@ -60,20 +46,12 @@ public static class ScreenManager
 			ResolutionChangedEvent(nWidth, nHeight);
 	}
 
-	// Takes the size chosen in an earlier run
-	private static void Init()
+	// At start (SystemManager): the size chosen in an earlier run
+	public static void Init()
 	{
-		if (m_bInitPerformed)
-			return;
-
-		m_bInitPerformed = true;
-
 		string[] tSize = PlayerPrefsWrapper.GetString("cfg_ScreenResolution", string.Empty).Split('x');
 		int nWidth, nHeight;
 		if (tSize.Length == 2 && int.TryParse(tSize[0], out nWidth) && int.TryParse(tSize[1], out nHeight) && nWidth > 0 && nHeight > 0)
-		{
-			m_nWidth	= nWidth;
-			m_nHeight	= nHeight;
-		}
+			Screen.SetResolution(nWidth, nHeight, true);
 	}
 }
