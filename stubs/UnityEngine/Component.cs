@@ -29,12 +29,6 @@ namespace UnityEngine
 			get { return m_GameObject.transform; }
 		}
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
 		internal override string GetName()
 		{
 			return m_GameObject != null ? m_GameObject.name : base.GetName();
@@ -63,11 +57,6 @@ namespace UnityEngine
 		}
 
 		public Component GetComponent(Type type)
-		{
-			return m_GameObject.GetComponent(type);
-		}
-
-		public Component GetComponent(string type)
 		{
 			return m_GameObject.GetComponent(type);
 		}
@@ -102,34 +91,9 @@ namespace UnityEngine
 			return m_GameObject.GetComponentInParent<T>();
 		}
 
-		public T[] GetComponentsInParent<T>()
-		{
-			return m_GameObject.GetComponentsInParent<T>();
-		}
-
-		public void SendMessage(string methodName)
-		{
-			m_GameObject.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			m_GameObject.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_GameObject.SendMessage(methodName, value, options);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			m_GameObject.SendMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_GameObject.BroadcastMessage(methodName, value, options);
 		}
 	}
 }

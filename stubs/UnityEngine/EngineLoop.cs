@@ -610,9 +610,9 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool IsInvoking(MonoBehaviour mb, string methodName)
+		internal static bool IsInvoking(MonoBehaviour mb)
 		{
-			return s_Invokes.Any(e => e.m_Owner == mb && (methodName == null || e.m_strMethod == methodName));
+			return s_Invokes.Any(e => e.m_Owner == mb);
 		}
 
 		static void RunInvokes()

@@ -128,11 +128,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			return m_Components.FirstOrDefault(co => co.GetType().Name == type && !co.m_bDestroyed);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_Components.Where(co => co is T && !co.m_bDestroyed).Cast<T>().ToArray();
@@ -186,26 +181,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public T[] GetComponentsInParent<T>()
-		{
-			List<T> list = new List<T>();
-			for (Transform tr = transform; tr != null; tr = tr.parent)
-			{
-				list.AddRange(tr.gameObject.GetComponents<T>());
-			}
-			return list.ToArray();
-		}
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			SendMessage(methodName, null, options);
@@ -226,15 +201,6 @@ namespace UnityEngine
 			if (!bReceived && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.m_Children.ToArray())
-			{
-				child.gameObject.BroadcastMessage(methodName, value, options);
 			}
 		}
 
@@ -262,11 +228,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			return EngineLoop.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
 		}

@@ -67,12 +67,7 @@ namespace UnityEngine
 
 		public bool IsInvoking()
 		{
-			return EngineLoop.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.IsInvoking(this, methodName);
+			return EngineLoop.IsInvoking(this);
 		}
 
 		public static void print(object message)

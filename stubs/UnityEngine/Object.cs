@@ -119,11 +119,6 @@ namespace UnityEngine
 			EngineLoop.DestroyNow(obj);
 		}
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -144,11 +139,6 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original, Transform parent)
-		{
-			return EngineLoop.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
 		{
 			return EngineLoop.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
 		}

@@ -235,11 +235,6 @@ namespace UnityEngine
 			Translate(translation, Space.Self);
 		}
 
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
@@ -266,11 +261,6 @@ namespace UnityEngine
 			{
 				rotation = q * rotation;
 			}
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 		}
 
 		public void LookAt(Transform target)

@@ -34,8 +34,6 @@ namespace UnityEngine
 
 		public int length { get { return m_Keys.Count; } }
 
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
 		public WrapMode preWrapMode { get { return m_PreWrapMode; } set { m_PreWrapMode = value; } }
 		public WrapMode postWrapMode { get { return m_PostWrapMode; } set { m_PostWrapMode = value; } }
 

@@ -35,20 +35,6 @@ namespace UnityEngine
 				new Vector3(Mathf.Max(vMax.x, point.x), Mathf.Max(vMax.y, point.y), Mathf.Max(vMax.z, point.z)));
 		}
 
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.min);
-			Encapsulate(bounds.max);
-		}
-
-		// Faces count as inside.
-		public bool Contains(Vector3 point)
-		{
-			Vector3 vMin = min;
-			Vector3 vMax = max;
-			return point.x >= vMin.x && point.x <= vMax.x && point.y >= vMin.y && point.y <= vMax.y && point.z >= vMin.z && point.z <= vMax.z;
-		}
-
 		// Touching counts as intersecting.
 		public bool Intersects(Bounds bounds)
 		{

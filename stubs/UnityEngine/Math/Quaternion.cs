@@ -173,17 +173,6 @@ namespace UnityEngine
 			return Matrix4x4.Rotate(q).MultiplyPoint3x4(v);
 		}
 
-		// Unity's == compares rotations: equal when their dot is ~1.
-		public static bool operator ==(Quaternion a, Quaternion b)
-		{
-			return Dot(a, b) > 1f - kEpsilon;
-		}
-
-		public static bool operator !=(Quaternion a, Quaternion b)
-		{
-			return !(a == b);
-		}
-
 		public bool Equals(Quaternion other)
 		{
 			return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);

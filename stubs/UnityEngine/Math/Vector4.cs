@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public struct Vector4 : IEquatable<Vector4>
 	{
-		public const float kEpsilon = 0.00001f;
-
 		public float x;
 		public float y;
 		public float z;
@@ -20,8 +18,6 @@ namespace UnityEngine
 			this.z = z;
 			this.w = w;
 		}
-
-		public float sqrMagnitude { get { return x * x + y * y + z * z + w * w; } }
 
 		public static implicit operator Vector4(Vector2 v)
 		{
@@ -36,32 +32,6 @@ namespace UnityEngine
 		public static implicit operator Vector3(Vector4 v)
 		{
 			return new Vector3(v.x, v.y, v.z);
-		}
-
-		public static Vector4 operator +(Vector4 a, Vector4 b)
-		{
-			return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
-		}
-
-		public static Vector4 operator -(Vector4 a, Vector4 b)
-		{
-			return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-		}
-
-		public static Vector4 operator *(Vector4 a, float d)
-		{
-			return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-		}
-
-		// Unity's == is approximate: equal when closer than 1e-5.
-		public static bool operator ==(Vector4 a, Vector4 b)
-		{
-			return (a - b).sqrMagnitude < kEpsilon * kEpsilon;
-		}
-
-		public static bool operator !=(Vector4 a, Vector4 b)
-		{
-			return !(a == b);
 		}
 
 		public bool Equals(Vector4 other)

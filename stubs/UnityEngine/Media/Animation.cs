@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animation (Unity's legacy animation component; Unity's engine can't be had here): state
-// only, nothing moves. It keeps an AnimationState per clip it knows (the default clip and those added with
-// AddClip), which play on the loop's clock (see AnimationState). playAutomatically plays the default clip when the
+// only, nothing moves. It keeps an AnimationState per clip it was given (clip), which play on the loop's clock
+// (see AnimationState). playAutomatically plays the default clip when the
 // component is awoken, unless a script turns it off before the animation is first used (Unity plays it after the
 // scripts' Awake).
 using System.Collections;
@@ -101,22 +101,6 @@ namespace UnityEngine
 		{
 			PlayPending();
 			return m_States.ToArray().GetEnumerator();
-		}
-
-		// Unity's way to give the animation more clips (the host's too).
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			if (clip == null)
-			{
-				return;
-			}
-			AnimationState state = Find(newName);
-			if (state != null)
-			{
-				state.m_bRemoved = true;
-				m_States.Remove(state);
-			}
-			m_States.Add(new AnimationState(this, clip, newName));
 		}
 
 		public bool Play()

@@ -9,7 +9,6 @@ namespace UnityEngine
 		internal Animation m_Animation;
 		internal AnimationClip m_Clip;
 		internal string m_strName;
-		internal bool m_bRemoved;
 
 		float m_fSpeed = 1f;
 		float m_fTime;
@@ -29,32 +28,12 @@ namespace UnityEngine
 
 		internal override bool IsGone()
 		{
-			return m_bRemoved || m_Animation == null;
-		}
-
-		public string name
-		{
-			get { return m_strName; }
-		}
-
-		public AnimationClip clip
-		{
-			get { return m_Clip; }
+			return m_Animation == null;
 		}
 
 		public float length
 		{
 			get { return m_Clip != null ? m_Clip.length : 0f; }
-		}
-
-		public WrapMode wrapMode
-		{
-			get { return m_eWrapMode; }
-			set
-			{
-				Advance();
-				m_eWrapMode = value;
-			}
 		}
 
 		public float speed

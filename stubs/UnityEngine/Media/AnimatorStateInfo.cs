@@ -7,12 +7,6 @@ namespace UnityEngine
 		float m_fNormalizedTime;
 		float m_fLength;
 
-		internal AnimatorStateInfo(float normalizedTime, float length)
-		{
-			m_fNormalizedTime = normalizedTime;
-			m_fLength = length;
-		}
-
 		public float normalizedTime
 		{
 			get { return m_fNormalizedTime; }

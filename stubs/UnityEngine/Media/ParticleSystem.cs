@@ -174,12 +174,6 @@ namespace UnityEngine
 			set { m_fStartSpeed = value; }
 		}
 
-		public float startSize
-		{
-			get { return m_fStartSize; }
-			set { m_fStartSize = value; }
-		}
-
 		public Color startColor
 		{
 			get { return m_StartColor; }
@@ -227,15 +221,6 @@ namespace UnityEngine
 			{
 				Simulate();
 				return m_bPlaying;
-			}
-		}
-
-		public int particleCount
-		{
-			get
-			{
-				Simulate();
-				return m_Particles.Count;
 			}
 		}
 

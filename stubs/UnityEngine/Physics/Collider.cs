@@ -51,13 +51,10 @@ namespace UnityEngine
 		{
 			PhysicsShape shape;
 			float fDistance;
-			Vector3 vNormal;
-			if (!GetWorldShape(out shape) || !shape.Raycast(ray, out fDistance, out vNormal) || fDistance > maxDistance)
+			if (!GetWorldShape(out shape) || !shape.Raycast(ray, out fDistance) || fDistance > maxDistance)
 			{
 				return false;
 			}
-			hitInfo.m_vPoint = ray.GetPoint(fDistance);
-			hitInfo.m_vNormal = vNormal;
 			hitInfo.m_fDistance = fDistance;
 			hitInfo.m_Collider = this;
 			return true;

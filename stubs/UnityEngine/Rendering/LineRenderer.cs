@@ -30,10 +30,5 @@ namespace UnityEngine
 				m_vPositions[index] = position;
 			}
 		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return index >= 0 && index < m_vPositions.Length ? m_vPositions[index] : Vector3.zero;
-		}
 	}
 }

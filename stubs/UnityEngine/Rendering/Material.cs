@@ -142,12 +142,6 @@ namespace UnityEngine
 			m_Vectors[name] = value;
 		}
 
-		public Vector4 GetVector(string name)
-		{
-			Vector4 v;
-			return m_Vectors.TryGetValue(name, out v) ? v : new Vector4(0f, 0f, 0f, 0f);
-		}
-
 		public void SetTexture(string name, Texture value)
 		{
 			m_Textures[name] = value;
@@ -197,11 +191,6 @@ namespace UnityEngine
 		public void DisableKeyword(string keyword)
 		{
 			m_Keywords.Remove(keyword);
-		}
-
-		public bool IsKeywordEnabled(string keyword)
-		{
-			return m_Keywords.Contains(keyword);
 		}
 	}
 }

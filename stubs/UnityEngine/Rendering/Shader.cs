@@ -39,11 +39,6 @@ namespace UnityEngine
 			s_GlobalKeywords.Remove(keyword);
 		}
 
-		public static bool IsKeywordEnabled(string keyword)
-		{
-			return s_GlobalKeywords.Contains(keyword);
-		}
-
 		public static void SetGlobalVector(string name, Vector4 value)
 		{
 			s_GlobalVectors[name] = value;
