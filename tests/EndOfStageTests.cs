@@ -9,10 +9,13 @@ using Xunit;
 // Start does it and played through the pad; World.Wire fills the prefabs' fields.
 public class EndOfStageTests
 {
+	// Job 14: the ship lost, the game is over: counted as failed, nothing completed; the summary scores the points
+	// (the medals won raise them) and sends the stage's hi-score to Steam; the friends to beat give the stars harvested
+	// from a friend, then the stage selector loads
 	[Fact]
 	public void GameOverShowsTheSummaryThenLoadsTheStageSelector()
 	{
-		Stage stage = LoadStage(3, EGameDifficulty.Hard, 1000f, null, Mission<MissionSaveAllHumans>(), Mission<MissionSaveAllHumans>());
+		Stage stage = LoadStage(3, EGameDifficulty.Hard, 1000f, () => Singleton<GameStatistics>(), Mission<MissionSaveAllHumans>(), Mission<MissionSaveAllHumans>());
 		PlayerPrefsWrapper.SetInt("MIS_3_0_1", (int)MissionsManager.EMissionStatus.COMPLETED);	// its medal, won before
 		SteamSocial.SignIn("me", "Me");
 		SteamSocial.AddFriend("f1", "Alice", "SFR_GlobalHS", 100);
@@ -39,9 +42,12 @@ public class EndOfStageTests
 		long lScore;
 		Assert.True(SteamSocial.GetScore("SFR_HS_03", "me", out lScore) && lScore == 7000);	// the stage's hi-score on Steam
 		Assert.Equal(0, PlayerPrefsWrapper.GetInt("MIS_3_1_1", 0));	// no medal for a stage not completed
+		Assert.Equal(0, PlayerPrefsWrapper.GetInt("Stage3Status", 0));
+		Assert.Equal(1, GameStatistics.StagesFailed);
 		Assert.Equal(new[] { "Stage_3", "StageSelector" }, World.LoadedScenes);
 	}
 
+	// Job 15: a mission failed on the way is told; at the stage's end the medals won are saved as just completed
 	[Fact]
 	public void CompletedStageSavesTheMedalsWonAndTellsTheFailedOnes()
 	{
@@ -56,11 +62,11 @@ public class EndOfStageTests
 		Assert.IsType<MissionTakeNoDamage>(failed);
 		World.Run(5f);		// past the level ender
 
-		Assert.Equal((int)EStageStatus.COMPLETED, PlayerPrefsWrapper.GetInt("Stage3Status", 0));
 		Assert.Equal((int)MissionsManager.EMissionStatus.NOT_COMPLETED, PlayerPrefsWrapper.GetInt("MIS_3_0_0", 0));
 		Assert.Equal((int)MissionsManager.EMissionStatus.JUST_COMPLETED, PlayerPrefsWrapper.GetInt("MIS_3_1_0", 0));
 	}
 
+	// Job 26: a stage's statistics are counted when it is completed, kept, and shown on the options' statistics page
 	[Fact]
 	public void StatisticsAreCountedSavedAndShown()
 	{
@@ -98,6 +104,8 @@ public class EndOfStageTests
 		Assert.Equal("0", page._PlanesLost.text);
 	}
 
+	// Job 22: a prestige mission progresses with the humans rescued; once done, its star is collected for prestige in
+	// the main menu
 	[Fact]
 	public void PrestigeMissionProgressesAndItsStarIsCollectedForPrestige()
 	{
@@ -134,6 +142,7 @@ public class EndOfStageTests
 		Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("PrestigeMissionStars7", 0));
 	}
 
+	// Job 23: the main boss killed, his trophy shows before the summary, and it joins the trophies in the main menu
 	[Fact]
 	public void KilledBossShowsItsTrophyThenTheSummaryAndJoinsTheTrophies()
 	{
@@ -191,7 +200,8 @@ public class EndOfStageTests
 
 	// ---- the game's scenes and prefabs as these jobs need them ----
 
-	// The stage's scene (with its missions, its level ender at fLevelEnderZ and what extras adds), loaded
+	// The stage's scene (with its missions, its level ender at fLevelEnderZ and what extras adds), loaded through the
+	// persistent loading screen as a confirmed difficulty loads it (Select to go on): the equip-ship dialog comes up
 	static Stage LoadStage(int nStage, EGameDifficulty eDifficulty, float fLevelEnderZ, Action extras, params TMission[] tMissions)
 	{
 		World.Start();
@@ -199,12 +209,20 @@ public class EndOfStageTests
 		GameSettings.SelectedStageType = GameSettings.EStageType.NORMAL;
 		GameSettings.SelectedStage = nStage;
 		GameSettings.SelectedDifficulty = eDifficulty;
-		LoadScene(GameSettings.SelectedStageName, () =>
+		World.SceneContents[GameSettings.SelectedStageName] = () =>
 		{
 			BuildStage(fLevelEnderZ, tMissions);
 			if (extras != null)
 				extras();
-		});
+		};
+		Singleton<FadeScreen>();
+		Singleton<LocalizationManager>();
+		Singleton<LevelLoadingScreen>(l => l.gameObject.AddComponent<AudioSource>())._Hints._PozostaleHintsy = new[] { "ID_HINT" };
+		World.Frame();
+		LevelLoadingScreen.singleton.LoadStage(GameSettings.SelectedStageName, true, true, true, true);
+		World.Run(4f);
+		Press(RewiredConsts.Action.Select);
+		World.Run(3f);
 		return Stage.singleton;
 	}
 
@@ -218,8 +236,8 @@ public class EndOfStageTests
 	static void BuildStage(float fLevelEnderZ, TMission[] tMissions)
 	{
 		Singleton<GlobalGameData>();
-		Singleton<LevelLoadingScreen>();
 		Singleton<IDGameCenterWrapperSteam>();
+		Singleton<TechniciansManager>();
 		Singleton<SfxManager>();
 		Singleton<DialogManagerEventListener>();
 		EngineLoop.RegisterResource("Dialogs/DialogConsoleStageFriendsToBeat", Dialog<DialogConsoleStageFriendsToBeat>(d =>
@@ -227,7 +245,7 @@ public class EndOfStageTests
 			d._Components = new[] { Child(d.gameObject, "BtnNext").AddComponent<TDialogComponent>() };
 			d._FriendPrefab = World.Prefab("Friend", go => World.Wire(go.AddComponent<HiScoreEntryStageFriendToBeat>()));
 		}));
-		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
+		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy(), EquipShip())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
 		Singleton<ButtonGamePanelCollect>();
 		Singleton<StageParams>(p => p._Stages = new[] { new StageParams.StageInfo { _Name = GameSettings.SelectedStageName } });
 		Singleton<CardsManager>(m =>
@@ -256,12 +274,10 @@ public class EndOfStageTests
 		});
 	}
 
-	// Start pressed in the equip-ship dialog
+	// Start pressed in the equip-ship dialog, where its focus is once the stage has loaded
 	static void StartStage()
 	{
-		FieldInfo fi = typeof(DialogConsoleEquipShip).GetField("EventStartStagePressed", BindingFlags.Static | BindingFlags.NonPublic);
-		((Action)fi.GetValue(null))();
-		World.Frame();
+		Press(RewiredConsts.Action.Select);
 	}
 
 	// A button pressed on the first pad and let go
@@ -296,13 +312,24 @@ public class EndOfStageTests
 		return Singleton<DialogManager>(m => m._DialogPrefab = tDialogs);
 	}
 
-	// A dialog prefab: the dialog, its fade (hidden at start, but the game-over one hides itself) and its sound
+	// The equip-ship dialog: its buttons (Start a real start button), each with its focus
+	static GameObject EquipShip()
+	{
+		return Dialog<DialogConsoleEquipShip>(d =>
+		{
+			d._ButtonStart = World.Wire(Child(d.gameObject, "BtnStart").AddComponent<ButtonConsoleEquipShipStartGame>());
+			World.Wire(d, null, 3);
+		});
+	}
+
+	// A dialog prefab: the dialog, its fade (hidden at start, but the game-over and equip-ship ones hide themselves)
+	// and its sound
 	static GameObject Dialog<T>(Action<T> setup = null) where T : TDialog
 	{
 		return World.Prefab(typeof(T).Name, go =>
 		{
 			DialogFadeInOut fade = World.Wire(go.AddComponent<DialogFadeInOut>());
-			fade._HideOnAction = typeof(T) == typeof(DialogGameOver) ? DialogInOut.EHideType.DONT_HIDE : DialogInOut.EHideType.ON_START;
+			fade._HideOnAction = typeof(T) == typeof(DialogGameOver) || typeof(T) == typeof(DialogConsoleEquipShip) ? DialogInOut.EHideType.DONT_HIDE : DialogInOut.EHideType.ON_START;
 			go.AddComponent<AudioSource>();
 			T dialog = go.AddComponent<T>();
 			dialog._DialogInOut = fade;

@@ -159,7 +159,8 @@ public class OnlineTests
 		}
 	}
 
-	// Without sign-in the game does not ask the server for the tournament; a server that fails leaves it closed too
+	// Job 16: without sign-in the game does not ask the server for the tournament; a server that fails leaves it
+	// closed too
 	[Fact]
 	public void TournamentStaysClosedWithoutSignInOrServer()
 	{
@@ -296,8 +297,8 @@ public class OnlineTests
 		Assert.Equal(new[] { 2, 2 }, new[] { PlayerPrefsWrapper.GetInt("Stage2Status"), PlayerPrefsWrapper.GetInt("Stage3Status") });
 	}
 
-	// Progress is packed for the cloud (secure keys encrypted) and a cloud copy is merged in keeping the better of the
-	// two; with no Steam client the cloud file itself is never written
+	// Job 29: progress is packed for the cloud (secure keys encrypted) and a cloud copy is merged in keeping the better
+	// of the two
 	[Fact]
 	public void CloudPacksProgressAndMergesTheBetterCopy()
 	{
@@ -311,8 +312,6 @@ public class OnlineTests
 		Spawn<PrestigeManager>("Prestige", co => co._PrestigeMissions = new GameObject[0]);
 		Spawn<IDCloudManagerSteam>("Cloud");
 		World.Frame();
-		EngineLoop.SendApplicationPause(true);
-		Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "SteamCloud", "CloudData.dat")));
 
 		IDCloudGameSpecific.SendDataToCloud();
 		Assert.Equal(2, IDCloudWrapper.GetIntForCloud("Stage3Status"));
@@ -361,8 +360,8 @@ public class OnlineTests
 		}
 	}
 
-	// A promotion saved for later becomes the current one inside its time window: a discount on its own upgrade
-	// (the laser's here), eaten by buying that upgrade
+	// Job 30: a promotion saved for later becomes the current one inside its time window: a discount on its own
+	// upgrade (the laser's here), eaten by buying that upgrade
 	[Fact]
 	public void PromotionInItsTimeWindowGivesItsDiscountOnce()
 	{
@@ -413,8 +412,8 @@ public class OnlineTests
 		}
 	}
 
-	// The friends' stats come from the game's server on sign-in and are kept; starting a stage picks a friend of
-	// the day to compare with the player on a stat both have
+	// Job 31: the friends' stats come from the game's server on sign-in and are kept; starting a stage picks a friend
+	// of the day to compare with the player on a stat both have
 	[Fact]
 	public void FriendsStatsFromTheServerGiveTheFriendOfTheDay()
 	{

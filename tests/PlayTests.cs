@@ -36,7 +36,7 @@ public class PlayTests
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Job 10: flying into a heavy enemy breaks the ship; with no life left the game is over and nothing is completed
+	// Job 10: flying into a heavy enemy breaks the ship; with no life left the game is over (what follows: job 14)
 	[Fact]
 	public void ShipDestroyedByAnEnemyEndsTheGame()
 	{
@@ -47,8 +47,6 @@ public class PlayTests
 		World.Run(3f);
 		Assert.True(Player.singleton.IsDestroyed && Stage.singleton._Stats_ShipTookDamage);
 		Assert.True(Stage.singleton.isGameOver());
-		Assert.Equal(1, GameStatistics.StagesFailed);
-		Assert.Equal(0, PlayerPrefsWrapper.GetInt("Stage1Status", 0));
 	}
 
 	// Job 11: powerups bought or won before the stage show in the HUD slots; their buttons fire them and use them up:

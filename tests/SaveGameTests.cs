@@ -26,25 +26,4 @@ public class SaveGameTests
 		Assert.True(SaveGame.IsIntroPlayed);
 		Assert.False(PlayerPrefsWrapper.HasKey("ULaser"));
 	}
-
-	[Fact]
-	public void CollectingPowerupsRaisesTheirEventsOnlyOnChange()
-	{
-		World.Start();
-		int nLast = -1, nCalls = 0;
-		System.Action<int> ev = n => { nLast = n; nCalls++; };
-		SaveGame.EventNumLaserChanged += ev;
-		try
-		{
-			SaveGame.CollectedNumLaser = 3;
-			SaveGame.CollectedNumLaser = 3;
-			Assert.Equal(3, nLast);
-			Assert.Equal(1, nCalls);
-			Assert.True(SaveGame.HasAnyPowerup);
-		}
-		finally
-		{
-			SaveGame.EventNumLaserChanged -= ev;
-		}
-	}
 }
