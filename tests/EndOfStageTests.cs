@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Jobs 14 (end of stage), 15 (missions and medals), 22 (prestige missions), 23 (boss trophies), 26 (statistics).
-// A stage is built as its scene holds it (managers, dialogs, the game panel, a plain ship), started as the equip-ship
-// Start does it and played through the pad; World.Wire fills the prefabs' fields.
+// A stage is built as its scene holds it (managers, dialogs, the game panel, a plain ship), loaded through the loading
+// screen, started with the equip-ship dialog's Start and played through the pad; World.Wire fills the prefabs' fields.
 public class EndOfStageTests
 {
 	// Job 14: the ship lost, the game is over: counted as failed, nothing completed; the summary scores the points
@@ -245,7 +245,7 @@ public class EndOfStageTests
 			d._Components = new[] { Child(d.gameObject, "BtnNext").AddComponent<TDialogComponent>() };
 			d._FriendPrefab = World.Prefab("Friend", go => World.Wire(go.AddComponent<HiScoreEntryStageFriendToBeat>()));
 		}));
-		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy(), EquipShip())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
+		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy(), World.EquipShipDialog())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
 		Singleton<ButtonGamePanelCollect>();
 		Singleton<StageParams>(p => p._Stages = new[] { new StageParams.StageInfo { _Name = GameSettings.SelectedStageName } });
 		Singleton<CardsManager>(m =>
@@ -312,24 +312,13 @@ public class EndOfStageTests
 		return Singleton<DialogManager>(m => m._DialogPrefab = tDialogs);
 	}
 
-	// The equip-ship dialog: its buttons (Start a real start button), each with its focus
-	static GameObject EquipShip()
-	{
-		return Dialog<DialogConsoleEquipShip>(d =>
-		{
-			d._ButtonStart = World.Wire(Child(d.gameObject, "BtnStart").AddComponent<ButtonConsoleEquipShipStartGame>());
-			World.Wire(d, null, 3);
-		});
-	}
-
-	// A dialog prefab: the dialog, its fade (hidden at start, but the game-over and equip-ship ones hide themselves)
-	// and its sound
+	// A dialog prefab: the dialog, its fade (hidden at start, but the game-over one hides itself) and its sound
 	static GameObject Dialog<T>(Action<T> setup = null) where T : TDialog
 	{
 		return World.Prefab(typeof(T).Name, go =>
 		{
 			DialogFadeInOut fade = World.Wire(go.AddComponent<DialogFadeInOut>());
-			fade._HideOnAction = typeof(T) == typeof(DialogGameOver) || typeof(T) == typeof(DialogConsoleEquipShip) ? DialogInOut.EHideType.DONT_HIDE : DialogInOut.EHideType.ON_START;
+			fade._HideOnAction = typeof(T) == typeof(DialogGameOver) ? DialogInOut.EHideType.DONT_HIDE : DialogInOut.EHideType.ON_START;
 			go.AddComponent<AudioSource>();
 			T dialog = go.AddComponent<T>();
 			dialog._DialogInOut = fade;

@@ -93,7 +93,7 @@ public class PlayTests
 	[Fact]
 	public void PauseMenuPausesResumesAndExitsToTheStageSelector()
 	{
-		LoadStage(null, BuildMenus);
+		LoadStage(null, null);
 		StartStage();
 		World.Run(2.6f);
 		Press(RewiredConsts.Action.Pause);
@@ -204,21 +204,23 @@ public class PlayTests
 		World.Run(0.1f);
 	}
 
-	// The in-game dialogs (game panel, pause menu) under the DialogManager, the fade and the loading screen
+	// The persistent fade, texts and loading screen (one hint), made before the stage loads through it
+	static void Persistent()
+	{
+		World.Spawn("FadeScreen", go => { go.AddComponent<MeshRenderer>(); go.AddComponent<FadeScreen>(); });
+		World.Spawn("LocalizationManager", go => World.Wire(go.AddComponent<LocalizationManager>())._Text =
+			new[] { new LocalizationManager.Row { _Columns = new[] { "ID_HINT", "", "A hint" } } });
+		World.Spawn("Level Loading", go =>
+		{
+			go.AddComponent<AudioSource>();
+			World.Wire(go.AddComponent<LevelLoadingScreen>())._Hints._PozostaleHintsy = new[] { "ID_HINT" };
+		});
+	}
+
+	// The in-game dialogs (equip-ship, game panel, pause menu) under the DialogManager
 	static void BuildMenus()
 	{
 		World.Spawn("GUICamera", go => { go.AddComponent<AudioListener>(); go.AddComponent<GUICamera>()._GUICamera = go.AddComponent<Camera>(); });
-		World.Spawn("FadeScreen", go => { go.AddComponent<MeshRenderer>(); go.AddComponent<FadeScreen>(); });
-		World.Spawn("Level Loading", go =>
-		{
-			LevelLoadingScreen l = go.AddComponent<LevelLoadingScreen>();
-			l._LoadingCamera = go.AddComponent<Camera>();
-			l._FadeScreen = Fade(Child<DialogFadeInOut>(go, "Fade"));
-			l._TxtLoading = Fade(Child<DialogFadeInOut>(go, "TxtLoading"));
-			l._LoadingIconAnimShow = Child<DialogAnimScaleInOut>(go, "LoadingIcon");
-			l._Hints = Child<LevelLoadingHintsManager>(go, "Hints");
-			l._Hints._FaderTextHints = Fade(Child<DialogFadeInOut>(go, "HintsFader"));
-		});
 		GameObject panel = World.Prefab("DialogConsoleGamePanel", go =>
 		{
 			DialogConsoleGamePanel d = go.AddComponent<DialogConsoleGamePanel>();
@@ -236,7 +238,7 @@ public class PlayTests
 				Button<ButtonPauseMenuResume>(d._ScrollButtonsOptions), Button<ButtonPauseMenuExit>(d._ScrollButtonsOptions) };
 			d._ButtonsExit = new ButtonConsoleSelectOption[] { Button<ButtonPauseMenuExitYes>(d._ScrollButtonsExit), Button<ButtonPauseMenuExitNo>(d._ScrollButtonsExit) };
 		});
-		World.Spawn("DialogManager", go => go.AddComponent<DialogManager>()._DialogPrefab = new[] { panel, pause });
+		World.Spawn("DialogManager", go => go.AddComponent<DialogManager>()._DialogPrefab = new[] { World.EquipShipDialog(), panel, pause });
 	}
 
 	// A menu button: its name text, its border, one colour (and a volume slider where it has one)
@@ -270,8 +272,9 @@ public class PlayTests
 		return f;
 	}
 
-	// Stage 1 selected and loaded: its scene holds the managers, the scrolling camera, a wave with an enemy, the level
-	// ender and the Stage, which makes the player's ship from its prefab; extras adds what a test needs besides
+	// Stage 1 selected and loaded through the loading screen as a confirmed difficulty loads it (Select to go on): its
+	// scene holds the managers, the in-game dialogs, the scrolling camera, a wave with an enemy, the level ender and the
+	// Stage, which makes the player's ship from its prefab; extras adds what a test needs besides
 	static Enemy LoadStage(Action<Enemy> enemySetup, Action extras)
 	{
 		World.Start();
@@ -284,10 +287,15 @@ public class PlayTests
 			if (extras != null)
 				extras();
 			BuildManagers();
+			BuildMenus();
 			enemy = BuildLevel(enemySetup);
 		};
-		UnityEngine.SceneManagement.SceneManager.LoadScene("Stage_1");
+		Persistent();
 		World.Frame();
+		LevelLoadingScreen.singleton.LoadStage("Stage_1", true, true, true, true);
+		World.Run(4f);
+		Press(RewiredConsts.Action.Select);
+		World.Run(3f);
 		return enemy;
 	}
 
@@ -493,10 +501,9 @@ public class PlayTests
 		return go.GetComponent<T>() ?? go.AddComponent<T>();
 	}
 
-	// The equip dialog's Start button (job 9) raises this; the stage starts on it
+	// Start pressed in the equip-ship dialog, where its focus is once the stage has loaded
 	static void StartStage()
 	{
-		Action start = (Action)typeof(DialogConsoleEquipShip).GetField("EventStartStagePressed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-		start();
+		Press(RewiredConsts.Action.Select);
 	}
 }

@@ -78,6 +78,20 @@ static class World
 		return go;
 	}
 
+	// A stage's equip-ship dialog as its prefab holds it: shown at start, Start a real start button, each button with
+	// its focus
+	public static GameObject EquipShipDialog()
+	{
+		return Prefab("DialogConsoleEquipShip", go =>
+		{
+			DialogConsoleEquipShip d = go.AddComponent<DialogConsoleEquipShip>();
+			d._DialogInOut = Wire(go.AddComponent<DialogFadeInOut>());
+			d._ButtonStart = Wire(Child(go, "BtnStart").AddComponent<ButtonConsoleEquipShipStartGame>());
+			go.AddComponent<AudioSource>();
+			Wire(d, null, 3);
+		});
+	}
+
 	// Fills a script's empty serialized fields as its prefab holds them: a reference gets a child carrying what it asks
 	// for (a plain kind for a base type, a renderer for a focus, a clip where one plays; no dialog or singleton of its
 	// own), settings assets are made, strings, curves and arrays get Unity's defaults (text arrays one text), serialized

@@ -203,18 +203,6 @@ namespace UnityEngine
 			s_bQuitRequested = true;
 		}
 
-		// Sends OnApplicationPause(paused) to every live script, as Unity does when the app loses or gets focus.
-		public static void SendApplicationPause(bool paused)
-		{
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (!mb.m_bDestroyed && mb.m_bAwoken)
-				{
-					Send(mb, "OnApplicationPause", paused);
-				}
-			}
-		}
-
 		internal static IEnumerable<GameObject> SceneObjects()
 		{
 			return s_Objects.Where(go => !go.m_bDestroyed).ToArray();
