@@ -218,11 +218,7 @@ public class EndOfStageTests
 		Singleton<FadeScreen>();
 		Singleton<LocalizationManager>();
 		Singleton<LevelLoadingScreen>(l => l.gameObject.AddComponent<AudioSource>())._Hints._PozostaleHintsy = new[] { "ID_HINT" };
-		World.Frame();
-		LevelLoadingScreen.singleton.LoadStage(GameSettings.SelectedStageName, true, true, true, true);
-		World.Run(4f);
-		Press(RewiredConsts.Action.Select);
-		World.Run(3f);
+		World.LoadStage(GameSettings.SelectedStageName);
 		return Stage.singleton;
 	}
 

@@ -246,11 +246,7 @@ public class MapAndShopTests
 				progress();
 		});
 		World.SceneContents["Stage_2"] = StageScene;
-		World.Frame();
-		LevelLoadingScreen.singleton.LoadStage("Stage_2", true, true, true, true);
-		World.Run(4f);
-		Press(SELECT);
-		World.Run(3f);
+		World.LoadStage("Stage_2");
 	}
 
 	// A new world: the progress (tutorial done, a stage selected, what the test adds) and the persistent managers of

@@ -291,11 +291,7 @@ public class PlayTests
 			enemy = BuildLevel(enemySetup);
 		};
 		Persistent();
-		World.Frame();
-		LevelLoadingScreen.singleton.LoadStage("Stage_1", true, true, true, true);
-		World.Run(4f);
-		Press(RewiredConsts.Action.Select);
-		World.Run(3f);
+		World.LoadStage("Stage_1");
 		return enemy;
 	}
 

@@ -78,6 +78,21 @@ static class World
 		return go;
 	}
 
+	// A stage loaded as a confirmed difficulty loads it: through the persistent loading screen, with its hints, and
+	// Select on the first pad to go on
+	public static void LoadStage(string strStage)
+	{
+		Frame();
+		LevelLoadingScreen.singleton.LoadStage(strStage, true, true, true, true);
+		Run(4f);
+		Rewired.Player pad = Rewired.ReInput.players.GetPlayer(0);
+		pad.SetButton(RewiredConsts.Action.Select, true);
+		Frame();
+		pad.SetButton(RewiredConsts.Action.Select, false);
+		Frame();
+		Run(3f);
+	}
+
 	// A stage's equip-ship dialog as its prefab holds it: shown at start, Start a real start button, each button with
 	// its focus
 	public static GameObject EquipShipDialog()
