@@ -15,7 +15,7 @@ public class EndOfStageTests
 	[Fact]
 	public void GameOverShowsTheSummaryThenLoadsTheStageSelector()
 	{
-		Stage stage = LoadStage(3, EGameDifficulty.Hard, 1000f, () => Singleton<GameStatistics>(), Mission<MissionSaveAllHumans>(), Mission<MissionSaveAllHumans>());
+		Stage stage = LoadStage(3, EGameDifficulty.Hard, 1000f, () => World.Singleton<GameStatistics>(), Mission<MissionSaveAllHumans>(), Mission<MissionSaveAllHumans>());
 		PlayerPrefsWrapper.SetInt("MIS_3_0_1", (int)MissionsManager.EMissionStatus.COMPLETED);	// its medal, won before
 		SteamSocial.SignIn("me", "Me");
 		SteamSocial.AddFriend("f1", "Alice", "SFR_GlobalHS", 100);
@@ -73,8 +73,8 @@ public class EndOfStageTests
 		Stage stage = LoadStage(2, EGameDifficulty.Normal, 0f, () =>
 		{
 			PlayerPrefsWrapper.SetIntSecure("Stats_IntroFinished", 1);	// as the intro left it
-			Singleton<IDAnalyticsManager>();
-			Singleton<GameStatistics>();
+			World.Singleton<IDAnalyticsManager>();
+			World.Singleton<GameStatistics>();
 		});
 		StartStage();
 		World.Run(3f);
@@ -89,10 +89,10 @@ public class EndOfStageTests
 		Assert.Equal(0, GameStatistics.StagesFailed);
 
 		// Options, the statistics read back: selecting their row shows them
-		Singleton<GameStatistics>();
-		DialogConsoleStatistics page = Singleton<DialogConsoleStatistics>();
-		TButtonsMover mover = Singleton<TButtonsMover>();
-		ButtonConsoleStatistics row = Singleton<ButtonConsoleStatistics>();
+		World.Singleton<GameStatistics>();
+		DialogConsoleStatistics page = World.Singleton<DialogConsoleStatistics>();
+		TButtonsMover mover = World.Singleton<TButtonsMover>();
+		ButtonConsoleStatistics row = World.Singleton<ButtonConsoleStatistics>();
 		World.Frame();
 		mover.Init();
 		mover.AddButton(row.transform);
@@ -116,7 +116,7 @@ public class EndOfStageTests
 			m._MissionID = 7;
 			m._MissionsData = new[] { new PrestigeMission.MissionData { _MaxVal = 2, _PrestigeVal = 100 }, new PrestigeMission.MissionData { _MaxVal = 5, _PrestigeVal = 200 } };
 		}).GetComponent<PrestigeMission>();
-		Singleton<PrestigeManager>(m => m._PrestigeMissions = new[] { prefab.gameObject });
+		World.Singleton<PrestigeManager>(m => m._PrestigeMissions = new[] { prefab.gameObject });
 		PrestigeMission completed = null;
 		Action<PrestigeMission> ev = m => completed = m;
 		PrestigeManager.EventMissionCompleted += ev;
@@ -215,9 +215,9 @@ public class EndOfStageTests
 			if (extras != null)
 				extras();
 		};
-		Singleton<FadeScreen>();
-		Singleton<LocalizationManager>();
-		Singleton<LevelLoadingScreen>(l => l.gameObject.AddComponent<AudioSource>())._Hints._PozostaleHintsy = new[] { "ID_HINT" };
+		World.Singleton<FadeScreen>();
+		World.Singleton<LocalizationManager>();
+		World.Singleton<LevelLoadingScreen>(l => l.gameObject.AddComponent<AudioSource>())._Hints._PozostaleHintsy = new[] { "ID_HINT" };
 		World.LoadStage(GameSettings.SelectedStageName);
 		return Stage.singleton;
 	}
@@ -231,38 +231,38 @@ public class EndOfStageTests
 
 	static void BuildStage(float fLevelEnderZ, TMission[] tMissions)
 	{
-		Singleton<GlobalGameData>();
-		Singleton<IDGameCenterWrapperSteam>();
-		Singleton<TechniciansManager>();
-		Singleton<SfxManager>();
-		Singleton<DialogManagerEventListener>();
+		World.Singleton<GlobalGameData>();
+		World.Singleton<IDGameCenterWrapperSteam>();
+		World.Singleton<TechniciansManager>();
+		World.Singleton<SfxManager>();
+		World.Singleton<DialogManagerEventListener>();
 		EngineLoop.RegisterResource("Dialogs/DialogConsoleStageFriendsToBeat", Dialog<DialogConsoleStageFriendsToBeat>(d =>
 		{
 			d._Components = new[] { Child(d.gameObject, "BtnNext").AddComponent<TDialogComponent>() };
 			d._FriendPrefab = World.Prefab("Friend", go => World.Wire(go.AddComponent<HiScoreEntryStageFriendToBeat>()));
 		}));
 		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy(), World.EquipShipDialog())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
-		Singleton<ButtonGamePanelCollect>();
-		Singleton<StageParams>(p => p._Stages = new[] { new StageParams.StageInfo { _Name = GameSettings.SelectedStageName } });
-		Singleton<CardsManager>(m =>
+		World.Singleton<ButtonGamePanelCollect>();
+		World.Singleton<StageParams>(p => p._Stages = new[] { new StageParams.StageInfo { _Name = GameSettings.SelectedStageName } });
+		World.Singleton<CardsManager>(m =>
 		{
 			m._AllCards = new TCard[38];
 			for (int i = 0; i < m._AllCards.Length; i++)
 				(m._AllCards[i] = Child(m.gameObject, "CCard" + (i + 1)).AddComponent<TCard>())._CardID = "CCard" + (i + 1);
 		});
-		Singleton<SkinsManager>(m => (m._AllSkins = new[] { Child(m.gameObject, "Skin").AddComponent<Skin>() })[0]._SkinID = "Skin1");
-		Singleton<RadioAvatarManager>(r => r._TextMeshes = new[] { Child(r.gameObject, "Text").AddComponent<TextMesh>() });
-		Singleton<WrecksManager>();
-		Singleton<MissionsManager>(m =>
+		World.Singleton<SkinsManager>(m => (m._AllSkins = new[] { Child(m.gameObject, "Skin").AddComponent<Skin>() })[0]._SkinID = "Skin1");
+		World.Singleton<RadioAvatarManager>(r => r._TextMeshes = new[] { Child(r.gameObject, "Text").AddComponent<TextMesh>() });
+		World.Singleton<WrecksManager>();
+		World.Singleton<MissionsManager>(m =>
 		{
 			m._GameMissions = new MissionsManager.LevelMissionsContainer[GlobalGameData.TOTAL_NUM_STAGES];
 			for (int i = 0; i < m._GameMissions.Length; i++)
 				m._GameMissions[i] = new MissionsManager.LevelMissionsContainer { _Missions = i == GameSettings.SelectedStage - 1 ? tMissions : new TMission[0] };
 		});
 		EngineLoop.RegisterResource("PlayerShips/PlayerShip" + (GameSettings.SelectedShip + 1), World.Prefab("PlayerShip", go => go.AddComponent<Player>()));
-		Singleton<GUICamera>(c => c.gameObject.AddComponent<AudioListener>());
-		GameCamera camera = Singleton<GameCamera>(c => (c._MainCamera = Child(c.gameObject, "MainCamera").AddComponent<Camera>()).gameObject.AddComponent<AudioListener>());
-		Singleton<Stage>(s =>
+		World.Singleton<GUICamera>(c => c.gameObject.AddComponent<AudioListener>());
+		GameCamera camera = World.Singleton<GameCamera>(c => (c._MainCamera = Child(c.gameObject, "MainCamera").AddComponent<Camera>()).gameObject.AddComponent<AudioListener>());
+		World.Singleton<Stage>(s =>
 		{
 			s._GameCamera = camera.transform;
 			s.LevelEnder = Child(s.gameObject, "LevelEnder");
@@ -302,10 +302,10 @@ public class EndOfStageTests
 	// The dialogs of a scene, with the managers they use
 	static DialogManager Menu(params GameObject[] tDialogs)
 	{
-		Singleton<FadeScreen>();
-		Singleton<LocalizationManager>();
-		Singleton<CoroutineManager>();
-		return Singleton<DialogManager>(m => m._DialogPrefab = tDialogs);
+		World.Singleton<FadeScreen>();
+		World.Singleton<LocalizationManager>();
+		World.Singleton<CoroutineManager>();
+		return World.Singleton<DialogManager>(m => m._DialogPrefab = tDialogs);
 	}
 
 	// A dialog prefab: the dialog, its fade (hidden at start, but the game-over one hides itself) and its sound
@@ -353,18 +353,6 @@ public class EndOfStageTests
 	static T Mission<T>() where T : TMission
 	{
 		return World.Prefab(typeof(T).Name, go => World.Wire(go.AddComponent<T>())).GetComponent<T>();
-	}
-
-	// A scene object made from its prefab
-	static T Singleton<T>(Action<T> setup = null) where T : MonoBehaviour
-	{
-		return World.Spawn(typeof(T).Name, go =>
-		{
-			T t = go.AddComponent<T>();
-			if (setup != null)
-				setup(t);
-			World.Wire(t);
-		}).GetComponent<T>();
 	}
 
 	static GameObject Child(GameObject parent, string name)

@@ -288,8 +288,8 @@ public class MapAndShopTests
 	static void MapScene()
 	{
 		World.Spawn("GUI_3DCamera", go => go.AddComponent<Camera>());
-		Singleton<PanelConsoleStageNumShips>();
-		Singleton<MissionsManager>(m =>
+		World.Singleton<PanelConsoleStageNumShips>();
+		World.Singleton<MissionsManager>(m =>
 		{
 			TMission[] missions = new TMission[4];
 			for (int i = 0; i < 4; i++)
@@ -298,7 +298,7 @@ public class MapAndShopTests
 			for (int i = 0; i < 16; i++)
 				m._GameMissions[i] = new MissionsManager.LevelMissionsContainer { _Missions = missions };
 		});
-		Singleton<UpgradeManager>(m =>
+		World.Singleton<UpgradeManager>(m =>
 		{
 			m._ShipEquipmentsData = new UpgradeManager.ShipEquipmentData[8];
 			for (int i = 0; i < 8; i++)
@@ -308,9 +308,9 @@ public class MapAndShopTests
 				m._ShipEquipmentsData[i] = new UpgradeManager.ShipEquipmentData { _Type = (UpgradeManager.EShipEquipmentType)i, _Price = price, _UpgradeTime = time, _MaxUpgradeLevel = 10 };
 			}
 		});
-		Singleton<GiftsManager>();
-		Singleton<DialogManagerEventListener>();
-		Singleton<DialogManager>(m => m._DialogPrefab = new[] { MapPrefab(), DifficultyPrefab(), ShopPrefab() });
+		World.Singleton<GiftsManager>();
+		World.Singleton<DialogManagerEventListener>();
+		World.Singleton<DialogManager>(m => m._DialogPrefab = new[] { MapPrefab(), DifficultyPrefab(), ShopPrefab() });
 	}
 
 	// A stage's scene as far as the equip-ship dialog reads it: the ship, two skins, the technicians (none unlocked), the
@@ -318,7 +318,7 @@ public class MapAndShopTests
 	static void StageScene()
 	{
 		World.Spawn("PlayerShip", go => go.AddComponent<Player>());
-		Singleton<SkinsManager>(m =>
+		World.Singleton<SkinsManager>(m =>
 		{
 			m._AllSkins = new Skin[2];
 			for (int i = 0; i < 2; i++)
@@ -330,14 +330,14 @@ public class MapAndShopTests
 			}
 			m._CoopSkin = m._AllSkins[0];
 		});
-		Singleton<TechniciansManager>(m => m._AllCopilots = new[] { m.gameObject.AddComponent<Copilot>() });
+		World.Singleton<TechniciansManager>(m => m._AllCopilots = new[] { m.gameObject.AddComponent<Copilot>() });
 		World.Spawn("PowerupLottery", go =>
 		{
 			DlgEquipShipPowerupLottery lottery = World.Wire(go.AddComponent<DlgEquipShipPowerupLottery>());
 			lottery._Icons = new Texture[3];
 			lottery._AnimLotteryCompleted = null;
 		});
-		Singleton<DialogManager>(m => m._DialogPrefab = new[] { Dialog<DialogConsoleEquipShip>("DialogConsoleEquipShip", DialogInOut.EHideType.DONT_HIDE, d =>
+		World.Singleton<DialogManager>(m => m._DialogPrefab = new[] { Dialog<DialogConsoleEquipShip>("DialogConsoleEquipShip", DialogInOut.EHideType.DONT_HIDE, d =>
 		{
 			d._ButtonsMover = Mover(d);
 			d._ButtonStart = Btn<ButtonConsoleEquipShipStartGame>(d, "BtnStart");
@@ -441,17 +441,6 @@ public class MapAndShopTests
 	}
 
 	//-------------------------------- Prefab parts
-
-	static T Singleton<T>(Action<T> setup = null) where T : MonoBehaviour
-	{
-		return World.Spawn(typeof(T).Name, go =>
-		{
-			T t = go.AddComponent<T>();
-			if (setup != null)
-				setup(t);
-			World.Wire(t);
-		}).GetComponent<T>();
-	}
 
 	// A dialog prefab (DialogManager instantiates it) that fades in and out
 	static GameObject Dialog<T>(string name, DialogInOut.EHideType eHide, Action<T> setup) where T : TDialog

@@ -78,6 +78,18 @@ static class World
 		return go;
 	}
 
+	// A scene object made from its prefab: a script, set up, its other fields filled as Wire fills them
+	public static T Singleton<T>(Action<T> setup = null) where T : MonoBehaviour
+	{
+		return Spawn(typeof(T).Name, go =>
+		{
+			T t = go.AddComponent<T>();
+			if (setup != null)
+				setup(t);
+			Wire(t);
+		}).GetComponent<T>();
+	}
+
 	// A stage loaded as a confirmed difficulty loads it: through the persistent loading screen, with its hints, and
 	// Select on the first pad to go on
 	public static void LoadStage(string strStage)
