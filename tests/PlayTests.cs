@@ -208,13 +208,8 @@ public class PlayTests
 	static void Persistent()
 	{
 		World.Spawn("FadeScreen", go => { go.AddComponent<MeshRenderer>(); go.AddComponent<FadeScreen>(); });
-		World.Spawn("LocalizationManager", go => World.Wire(go.AddComponent<LocalizationManager>())._Text =
-			new[] { new LocalizationManager.Row { _Columns = new[] { "ID_HINT", "", "A hint" } } });
-		World.Spawn("Level Loading", go =>
-		{
-			go.AddComponent<AudioSource>();
-			World.Wire(go.AddComponent<LevelLoadingScreen>())._Hints._PozostaleHintsy = new[] { "ID_HINT" };
-		});
+		World.Singleton<LocalizationManager>(l => l._Text = new[] { new LocalizationManager.Row { _Columns = new[] { "ID_HINT", "", "A hint" } } });
+		World.Singleton<LevelLoadingScreen>(l => l.gameObject.AddComponent<AudioSource>())._Hints._PozostaleHintsy = new[] { "ID_HINT" };
 	}
 
 	// The in-game dialogs (equip-ship, game panel, pause menu) under the DialogManager
