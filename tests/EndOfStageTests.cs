@@ -10,15 +10,19 @@ using Xunit;
 public class EndOfStageTests
 {
 	// Job 14: the ship lost, the game is over: counted as failed, nothing completed; the summary scores the points
-	// (the medals won raise them) and sends the stage's hi-score to Steam; the friends to beat give the stars harvested
-	// from a friend, then the stage selector loads
+	// (the medals won raise them) and sends the stage's hi-score to Steam; the friends to beat list the player among
+	// his Steam friends in rank order and give the stars harvested from a friend, then the stage selector loads
 	[Fact]
 	public void GameOverShowsTheSummaryThenLoadsTheStageSelector()
 	{
-		Stage stage = LoadStage(3, EGameDifficulty.Hard, 1000f, () => World.Singleton<GameStatistics>(), Mission<MissionSaveAllHumans>(), Mission<MissionSaveAllHumans>());
+		Stage stage = LoadStage(3, EGameDifficulty.Hard, 1000f, () =>
+		{
+			World.Singleton<GameStatistics>();
+			SteamSocial.SignIn("me", "Me");		// signed in to Steam from launch
+			SteamSocial.AddFriend("f1", "Alice", "SFR_GlobalHS", 9000);
+			SteamSocial.AddFriend("f2", "Bob", "SFR_GlobalHS", 100);
+		}, Mission<MissionSaveAllHumans>(), Mission<MissionSaveAllHumans>());
 		PlayerPrefsWrapper.SetInt("MIS_3_0_1", (int)MissionsManager.EMissionStatus.COMPLETED);	// its medal, won before
-		SteamSocial.SignIn("me", "Me");
-		SteamSocial.AddFriend("f1", "Alice", "SFR_GlobalHS", 100);
 		PlayerPrefsWrapper.SetInt("harvest_f1", 8);		// stars Alice left to harvest
 		TutorialManager.Status = TutorialManager.EStatus.COMPLETED;
 		StartStage();
@@ -29,6 +33,11 @@ public class EndOfStageTests
 		World.Run(0.5f);
 
 		DialogConsoleStageSummary summary = LeaveThroughTheSummary();
+		// the rows from the top, once the player has risen past Bob: Alice above the player's 7000, Bob below
+		World.Run(1f);
+		HiScoreEntryStageFriendToBeat[] rows = UnityEngine.Object.FindObjectsOfType<HiScoreEntryStageFriendToBeat>();
+		Array.Sort(rows, (a, b) => b.LocalPosition.y.CompareTo(a.LocalPosition.y));
+		Assert.Equal(new[] { "01 Alice", "02 Me", "03 Bob" }, Array.ConvertAll(rows, r => r.FriendIndex + " " + r.FriendName));
 		// the friends to beat: Select harvests the stars Alice left, Select again goes on to the stage selector
 		int nStars = SaveGame.CurrentNumCollectedStars;
 		Press(RewiredConsts.Action.Select);
@@ -240,6 +249,8 @@ public class EndOfStageTests
 		{
 			d._Components = new[] { Child(d.gameObject, "BtnNext").AddComponent<TDialogComponent>() };
 			d._FriendPrefab = World.Prefab("Friend", go => World.Wire(go.AddComponent<HiScoreEntryStageFriendToBeat>()));
+			d._Scroll = World.Wire(Child(d.gameObject, "Scroll").AddComponent<DialogCOScrollerOpt>());
+			d._Scroll._ItemExt = new Vector2(10f, 1f);		// the rows one under another
 		}));
 		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy(), World.EquipShipDialog())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
 		World.Singleton<ButtonGamePanelCollect>();
@@ -314,7 +325,7 @@ public class EndOfStageTests
 		return World.Prefab(typeof(T).Name, go =>
 		{
 			DialogFadeInOut fade = World.Wire(go.AddComponent<DialogFadeInOut>());
-			fade._HideOnAction = typeof(T) == typeof(DialogGameOver) ? DialogInOut.EHideType.DONT_HIDE : DialogInOut.EHideType.ON_START;
+			fade._HideOnAction = typeof(T) == typeof(DialogGameOver) || typeof(T) == typeof(DialogConsoleStageFriendsToBeat) ? DialogInOut.EHideType.DONT_HIDE : DialogInOut.EHideType.ON_START;
 			go.AddComponent<AudioSource>();
 			T dialog = go.AddComponent<T>();
 			dialog._DialogInOut = fade;

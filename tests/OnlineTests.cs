@@ -109,8 +109,9 @@ public class OnlineTests
 		return co;
 	}
 
-	// Job 16: the tournament timers come from the game's server once the player is signed in: the running tournament
-	// opens on the map with the time left to its end (one the server hides stays locked), with the friends' scores
+	// Job 16: signed in to Steam at launch, the tournament timers come from the game's server and the app friends from
+	// Steam: the running tournament opens on the map with the time left to its end and the five friends it needs (one
+	// the server hides stays locked), with the friends' scores
 	[Fact]
 	public void TournamentTimersFromTheServerOpenTheTournamentWithItsTimeLeft()
 	{
@@ -124,25 +125,20 @@ public class OnlineTests
 			: strPath == "get_highscores" && strData.Contains("steam:3:GLOB") ? "[{\"id\":\"f1\",\"val\":\"900\"}]" : null))
 		{
 			GameSettings.SelectedTournamentType = Tournament.ETourtnamentType.NORMAL;
-			SignIn("Alice");
-			IDGameCenterWrapper platform = Spawn<IDGameCenterWrapperSteam>("GameCenter");
+			SignIn("Alice", "Bob", "Carol", "Dave", "Eve");
+			Spawn<IDGameCenterWrapperSteam>("GameCenter");
 			Tournament tournament = Spawn<Tournament>("TournamentManager");
 			TournamentTimer timer = Spawn<TournamentTimer>("Timer", co => co._TextMeshTimer = co.gameObject.AddComponent<TextMesh>());
 			TournamentStageData normal = new GameObject("Tournament").AddComponent<TournamentStageData>();
 			TournamentStageData christmas = new GameObject("Christmas").AddComponent<TournamentStageData>();
 			christmas._TournamentType = Tournament.ETourtnamentType.CHRISTMAS;
-			World.Frame();
-			Assert.Equal(string.Empty, timer._TextMeshTimer.text);
-
-			platform.LogIn();
-			platform.RetrieveAppFriends("SFR_GlobalHS");
 			RunUntil(() => tournament.IsReady);
 			World.Run(1.1f);
 			normal.Init(1, null, GameSettings.EStageType.TOURNAMENT);
 			christmas.Init(2, null, GameSettings.EStageType.TOURNAMENT);
 
 			Assert.Equal(new[] { "get_tournament_timers" }, server.Requests);
-			Assert.True(normal.Unlocked && normal.IsTournamentActive && normal.CanStartStage);
+			Assert.True(normal.Unlocked && normal.IsTournamentActive && normal.CanStartStage && normal.HasRequiredNumFriends);
 			Assert.False(christmas.Unlocked);
 			Assert.Equal("tournament:leaderboard:steam:3", tournament.LeaderboardID(Tournament.ETourtnamentType.NORMAL));
 			Assert.Matches("^0(2:00:00|1:59:5[0-9])$", timer._TextMeshTimer.text);
@@ -297,32 +293,51 @@ public class OnlineTests
 		Assert.Equal(new[] { 2, 2 }, new[] { PlayerPrefsWrapper.GetInt("Stage2Status"), PlayerPrefsWrapper.GetInt("Stage3Status") });
 	}
 
-	// Job 29: progress is packed for the cloud (secure keys encrypted) and a cloud copy is merged in keeping the better
-	// of the two
+	// Job 29: signed in to Steam at launch, the game enables its cloud and writes the progress (secure keys encrypted)
+	// to Steam's cloud file when the equip-ship dialog shows; a fresh save signed in with that file takes its better
+	// values, and keeps its own better ones, the next time
 	[Fact]
-	public void CloudPacksProgressAndMergesTheBetterCopy()
+	public void SteamCloudCarriesTheBetterProgressToAFreshSave()
+	{
+		string strHiScore = GameSettings.GetStageNamePrefix(GameSettings.EStageType.NORMAL) + "1_HiS";
+		Func<string> cloudFile = () => Path.Combine(Application.persistentDataPath, "SteamCloud", "CloudData.dat");
+		StartWithCloud(() =>
+		{
+			PlayerPrefsWrapper.SetInt("Stage3Status", 1);
+			PlayerPrefsWrapper.SetInt("Stage4Status", 2);
+			PlayerPrefsWrapper.SetIntSecure(strHiScore, 9000);
+			PlayerPrefsWrapper.SetIntSecure("CCard3", 1);
+		});
+		byte[] abCloud = File.ReadAllBytes(cloudFile());
+		Assert.DoesNotContain("9000", Encoding.Unicode.GetString(abCloud));
+
+		StartWithCloud(() =>
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(cloudFile()));
+			File.WriteAllBytes(cloudFile(), abCloud);
+			PlayerPrefsWrapper.SetInt("Stage3Status", 2);
+			PlayerPrefsWrapper.SetIntSecure(strHiScore, 5000);
+		});
+		Assert.Equal(new[] { 2, 2, 9000, 1 }, new[] { PlayerPrefsWrapper.GetInt("Stage3Status"), PlayerPrefsWrapper.GetInt("Stage4Status"),
+			PlayerPrefsWrapper.GetIntSecure(strHiScore), PlayerPrefsWrapper.GetIntSecure("CCard3") });
+	}
+
+	// A new world with a save (past the intro) and the player signed in to Steam: the persistent objects start, then
+	// the equip-ship dialog shows
+	static void StartWithCloud(Action save)
 	{
 		World.Start();
 		SaveGame.IsIntroPlayed = true;
-		string strHiScore = GameSettings.GetStageNamePrefix(GameSettings.EStageType.NORMAL) + "1_HiS";
-		PlayerPrefsWrapper.SetInt("Stage3Status", 2);
-		PlayerPrefsWrapper.SetIntSecure(strHiScore, 5000);
+		save();
+		SignIn();
 		Spawn<SystemManager>("System");
 		Spawn<IDGameCenterWrapperSteam>("GameCenter");
 		Spawn<PrestigeManager>("Prestige", co => co._PrestigeMissions = new GameObject[0]);
 		Spawn<IDCloudManagerSteam>("Cloud");
+		Spawn<DialogManager>("DialogManager", co => co._DialogPrefab = new[] { World.EquipShipDialog() });
 		World.Frame();
-
-		IDCloudGameSpecific.SendDataToCloud();
-		Assert.Equal(2, IDCloudWrapper.GetIntForCloud("Stage3Status"));
-		Assert.Equal("5000", SecurePrefs.Decrypt(IDCloudWrapper.GetStringForCloud(SecurePrefs.Encrypt(strHiScore), null)));
-
-		IDCloudGameSpecific.HandleDecryptedKey("Stage3Status", "1");
-		IDCloudGameSpecific.HandleDecryptedKey("Stage4Status", "2");
-		IDCloudGameSpecific.HandleDecryptedKey(SecurePrefs.Encrypt(strHiScore), SecurePrefs.Encrypt("9000"));
-		IDCloudGameSpecific.HandleDecryptedKey(SecurePrefs.Encrypt("CCard3"), SecurePrefs.Encrypt("1"));
-		Assert.Equal(new[] { 2, 2, 9000, 1 }, new[] { PlayerPrefsWrapper.GetInt("Stage3Status"), PlayerPrefsWrapper.GetInt("Stage4Status"),
-			PlayerPrefsWrapper.GetIntSecure(strHiScore), PlayerPrefsWrapper.GetIntSecure("CCard3") });
+		TSingleton<DialogManager>.singleton.ShowDialog("DialogConsoleEquipShip");
+		World.Run(0.5f);
 	}
 
 	// Job 30: the game's config comes from the config server and is kept: when the server fails the kept one is
@@ -377,8 +392,8 @@ public class OnlineTests
 		Assert.False(promo.IsDiscountAvailable(UpgradeManager.EShipEquipmentType.Laser));
 	}
 
-	// Job 31: the wrecks of the player's friends on this stage come from the game's server and appear in the stage
-	// with the friend's name; a stranger's wreck or one from another stage does not
+	// Job 31: signed in to Steam at launch, the wrecks of the player's friends on this stage come from the game's server
+	// and appear in the stage with the friend's name; a stranger's wreck or one from another stage does not
 	[Fact]
 	public void FriendsWrecksFromTheServerAppearInTheStage()
 	{
@@ -391,7 +406,6 @@ public class OnlineTests
 		{
 			SignIn("Alice", "Bob");
 			IDGameCenterWrapper platform = Spawn<IDGameCenterWrapperSteam>("GameCenter");
-			platform.RetrieveAppFriends("SFR_GlobalHS");
 			RunUntil(() => platform.NumAppFriends == 2);
 			GameObject prefab = World.Prefab("Wreck", go =>
 			{
@@ -412,8 +426,8 @@ public class OnlineTests
 		}
 	}
 
-	// Job 31: the friends' stats come from the game's server on sign-in and are kept; starting a stage picks a friend
-	// of the day to compare with the player on a stat both have
+	// Job 31: signed in to Steam at launch, the friends' stats come from the game's server and are kept; starting a
+	// stage picks a friend of the day to compare with the player on a stat both have
 	[Fact]
 	public void FriendsStatsFromTheServerGiveTheFriendOfTheDay()
 	{
@@ -422,11 +436,8 @@ public class OnlineTests
 		using (LocalServer server = new LocalServer((strPath, strData) => strPath == "get_stats" && strData.Contains("f1") ? strStats : null))
 		{
 			SignIn("Alice");
-			IDGameCenterWrapper platform = Spawn<IDGameCenterWrapperSteam>("GameCenter");
+			Spawn<IDGameCenterWrapperSteam>("GameCenter");
 			HerokuStatistics stats = Spawn<HerokuStatistics>("Heroku");
-			World.Frame();
-			platform.LogIn();
-			platform.RetrieveAppFriends("SFR_GlobalHS");
 			RunUntil(() => stats.GetFriendStat("f1", "SC") == 300);
 			stats.PrepareNextStatistics();
 

@@ -23,6 +23,11 @@ static class World
 	static readonly string[] ServerSettings = { "GAME_SERVER_URL", "GAME_CONFIG_SERVER_URL", "GAME_CONFIG_URL" };
 	const string NoServer = "http://127.0.0.1:9/";
 
+	// The game's static state that a new run of the game starts with: the cloud's key table, which each cloud
+	// manager's Awake fills, as it was before any test
+	static readonly FieldInfo CloudKeys = typeof(IDCloudGameSpecific).GetField("m_vKeys", BindingFlags.NonPublic | BindingFlags.Static);
+	static readonly object InitialCloudKeys = Activator.CreateInstance(CloudKeys.FieldType, CloudKeys.GetValue(null));
+
 	public static void Start()
 	{
 		Folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -48,6 +53,7 @@ static class World
 			return true;
 		};
 		PlayerPrefsWrapper.DeleteAll();
+		CloudKeys.SetValue(null, Activator.CreateInstance(CloudKeys.FieldType, InitialCloudKeys));
 	}
 
 	public static void Run(float seconds)

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 // Retrieves the app friends on a leaderboard: the signed-in player and those of his friends who have a score on
-// it, each with the score and the rank among them, by id.
+// it, each with the score and the rank among them, by id in rank order.
 public class IDGCActionRetrieveAppFriends : IDGCAction<IDGCActionRetrieveAppFriends>
 {
 	private string m_strLeaderboardID;
@@ -37,16 +37,19 @@ public class IDGCActionRetrieveAppFriends : IDGCAction<IDGCActionRetrieveAppFrie
 		for (int i = 0; i < vIds.Count; ++i)
 		{
 			long lScore;
-			if (!string.IsNullOrEmpty(vIds[i]) && !m_vAppFriendsData.ContainsKey(vIds[i])
+			if (!string.IsNullOrEmpty(vIds[i]) && !vUsers.Exists(u => u._Id == vIds[i])
 				&& SteamSocial.GetScore(m_strLeaderboardID, vIds[i], out lScore))
 			{
 				// the local player is listed as a friend of his own
-				IDSocialUserData pUser = new IDSocialUserData(vIds[i], SteamSocial.GetUserName(vIds[i]), 0, lScore, 0, true);
-				vUsers.Add(pUser);
-				m_vAppFriendsData.Add(pUser._Id, pUser);
+				vUsers.Add(new IDSocialUserData(vIds[i], SteamSocial.GetUserName(vIds[i]), 0, lScore, 0, true));
 			}
 		}
+		// listed in rank order: the readers take the order as the ranking
 		RankByScore(vUsers);
+		for (int i = 0; i < vUsers.Count; ++i)
+		{
+			m_vAppFriendsData.Add(vUsers[i]._Id, vUsers[i]);
+		}
 
 		EvActionSuccess();
 	}

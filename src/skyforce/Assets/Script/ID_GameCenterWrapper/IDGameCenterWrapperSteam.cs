@@ -13,6 +13,28 @@ public class IDGameCenterWrapperSteam : IDGameCenterWrapper
 	
 	public override string PlayerAlias { get { return SteamSocial.GetUserName(SteamSocial.LocalUserId); } }
 	
+	// The Steam user is signed in from launch: logged in at start; his app friends are asked for on each log-in
+	protected override void SingletonStart()
+	{
+		base.SingletonStart();
+		EventLogInSuccess += EvSteamLogInSuccess;
+		if(IsLoggedIn)
+		{
+			LogIn();
+		}
+	}
+	
+	protected override void OnDestroy()
+	{
+		EventLogInSuccess -= EvSteamLogInSuccess;
+		base.OnDestroy();
+	}
+	
+	private void EvSteamLogInSuccess()
+	{
+		RetrieveAppFriends("SFR_GlobalHS");
+	}
+	
 	public override void ReportScore( long lScore, string strLeaderboardName )
 	{
 		if(SteamSocial.UploadScore(strLeaderboardName, lScore))
