@@ -25,10 +25,10 @@ public class CollectionTests
 		Assert.False(CardsManager.singleton.IsTimedMaxFirerate);
 	}
 
-	// J19: in the bestiary the radar spends stars on a search, refused while they don't pay for it. Stopped at once it
-	// finds nothing: "searching failed" comes up and a new search can start; let it turn long enough and it finds where
-	// a card waits, and that stage and difficulty are chosen for the next game (Normal: two medals just won don't open
-	// Hard).
+	// J19: in the bestiary the radar spends stars on a search, refused while they don't pay for it; Back from its
+	// options leaves the search's price alone. Stopped at once it finds nothing: "searching failed" comes up and a new
+	// search can start; let it turn long enough and it finds where a card waits, and that stage and difficulty are
+	// chosen for the next game (Normal: two medals just won don't open Hard).
 	[Fact]
 	public void RadarSearchFailsOrFindsTheStageWhereACardWaits()
 	{
@@ -40,7 +40,14 @@ public class CollectionTests
 		PlayerPrefsWrapper.SetInt(MissionsManager.GetNameForMission(1, 1, EGameDifficulty.Normal, GameSettings.EStageType.NORMAL), 2);
 		DialogManager.singleton.ShowDialog("DialogConsoleBestiary");
 		World.Frame();
+		RadarController radar = DialogManager.singleton["DialogConsoleBestiary"].GetComponentInChildren<RadarController>();
 		Press(RewiredConsts.Action.Left);		// the radar
+		Press(RewiredConsts.Action.Select);
+		int nPrice = radar._ScanPrice;
+		Press(RewiredConsts.Action.Back);		// back to the list, where Up leaves the search's price alone
+		Press(RewiredConsts.Action.Up);
+		Assert.Equal(nPrice, radar._ScanPrice);
+		Press(RewiredConsts.Action.Down);		// the radar again
 		Press(RewiredConsts.Action.Select);
 		Press(RewiredConsts.Action.Select);		// search: 100 stars at the narrowest
 		Assert.Equal(40, SaveGame.CurrentNumCollectedStars);
@@ -378,7 +385,11 @@ public class CollectionTests
 		coDialog._ScrollCards = Child(dlg, "Cards").AddComponent<StagesMover>();
 		coDialog._ButtonRadar = Button<ButtonConsoleSelectRadar>(dlg, "Radar");
 		coDialog._Buttons = new[] { Button<ButtonConsoleSelectOption>(dlg, "Overview") };
-		coDialog._ButtonsRadarOptions = new ButtonConsoleSelectOption[] { Button<ButtonConsoleRadarSearch>(dlg, "Search") };
+		ButtonConsoleRadarSearch search = Button<ButtonConsoleRadarSearch>(dlg, "Search");
+		GameObject goFocus = Child(search.gameObject, "Focus");		// Back hides it
+		goFocus.AddComponent<MeshRenderer>();
+		search._Focus = World.Wire(goFocus.AddComponent<FocusOnButton>());
+		coDialog._ButtonsRadarOptions = new ButtonConsoleSelectOption[] { search };
 		coDialog._ButtonsRadarStop = new ButtonConsoleSelectOption[] { Button<ButtonConsoleRadarStop>(dlg, "Stop") };
 		Child(dlg, "Slider").AddComponent<PanelConsoleRadarSearchSlider>();
 

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -147,20 +146,10 @@ public class MapAndShopTests
 	}
 
 	// J9: when the stage has loaded, the equip-ship dialog sells powerup charges for stars and puts the next collected
-	// skin on the ship; Start hides it and starts the stage with what was bought. With the card of a random powerup at
-	// start, the lottery draws from the powerups with room left (here only the megabomb)
+	// skin on the ship; Start hides it and starts the stage with what was bought
 	[Fact]
 	public void EquipShipBuysALaserChargeWithStarsAndStartsTheStage()
 	{
-		LoadStage(0, () =>
-		{
-			PlayerPrefsWrapper.SetIntSecure("CCard30", 1);
-			SaveGame.CollectedNumLaser = SaveGame.CollectedNumEnergyShield = 5;
-			SaveGame.CollectedNumMegaBomb = 2;
-		});
-		Assert.Equal(3, SaveGame.CollectedNumMegaBomb);
-		Assert.Equal(5, SaveGame.CollectedNumEnergyShield);
-
 		LoadStage(100);
 		Press(RIGHT, RIGHT, SELECT);
 		Assert.Equal(70, SaveGame.CurrentNumCollectedStars);
@@ -173,6 +162,21 @@ public class MapAndShopTests
 		Assert.False(Dm.IsDialogVisible("DialogConsoleEquipShip"));
 		Assert.Equal(70, SaveGame.CurrentNumCollectedStars);
 		Assert.Equal(2, SaveGame.CollectedNumLaser);
+	}
+
+	// J9: with the card of a random powerup at start, the equip-ship dialog's lottery draws from the powerups with room
+	// left (here only the megabomb)
+	[Fact]
+	public void EquipShipLotteryDrawsAPowerupWithRoomLeft()
+	{
+		LoadStage(0, () =>
+		{
+			PlayerPrefsWrapper.SetIntSecure("CCard30", 1);
+			SaveGame.CollectedNumLaser = SaveGame.CollectedNumEnergyShield = 5;
+			SaveGame.CollectedNumMegaBomb = 2;
+		});
+		Assert.Equal(3, SaveGame.CollectedNumMegaBomb);
+		Assert.Equal(5, SaveGame.CollectedNumEnergyShield);
 	}
 
 	// J9: a charge the stars don't pay for is refused; Back (pressed twice: first it goes to Start) gives back the

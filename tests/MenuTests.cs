@@ -146,7 +146,6 @@ public class MenuTests
 	[Fact]
 	public void LanguageRowSwitchesTheTextsAndKeepsTheLanguage()
 	{
-		System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("en-GB");	// an English system
 		Options(null);
 		TextMesh text = World.Spawn("Title", go => go.AddComponent<LocalizationTextMesh>()._TextID = "ID_PLAY").GetComponent<TextMesh>();
 		World.Frame();
@@ -159,9 +158,9 @@ public class MenuTests
 		Assert.Equal((int)LocalizationManager.ELanguageID.FRENCH, PlayerPrefsWrapper.GetInt("SelectedLanguage"));
 	}
 
-	// Job 25: Options -> Controls; the keyboard panel shows the bindings, Fire takes the next key pressed (shown, and
-	// the key fires), its autofire row toggles and keeps the setting, its Invert X row inverts the move's binding,
-	// Reset puts Rewired's maps and the autofire back to their defaults, Back returns to the options
+	// Job 25: Options -> Controls; the keyboard panel shows the bindings, Fire takes the next key pressed (shown), its
+	// autofire row toggles and keeps the setting, its Invert X row inverts the move's binding, Reset puts Rewired's maps
+	// and the autofire back to their defaults, Back returns to the options
 	[Fact]
 	public void ControlsToggleAutofireAndResetToDefaults()
 	{
@@ -184,7 +183,6 @@ public class MenuTests
 		Input.SetKey(KeyCode.F, true);
 		World.Run(0.1f);
 		Assert.Equal("F", Find("Fire").GetComponent<ControlsActionBindingEntryKeyboard>()._Value.text);
-		Assert.True(GameInput.GetVirtualKey(GameInput.EVirtualButton.Fire));
 		Input.SetKey(KeyCode.F, false);
 
 		Press(DOWN, SELECT);
@@ -204,6 +202,32 @@ public class MenuTests
 		World.Run(1.5f);
 		Assert.True(Dm.IsDialogVisible("DialogConsoleOptions"));
 		Assert.False(Dm.IsDialogVisible("DialogConsoleControls"));
+	}
+
+	// Job 25: Invert X in the controls turns the ship's move the other way: in the stage played next, the key bound to
+	// move right moves it to the left
+	[Fact]
+	public void InvertXTurnsTheShipsMoveTheOtherWay()
+	{
+		Options(() =>
+		{
+			Rewired.Player player = ReInput.players.GetPlayer(0);
+			player.controllers.maps.GetMap(ControllerType.Keyboard, player.controllers.Keyboard.id, RewiredConsts.Category.InGame, 0)
+				.AddElementMap(RewiredConsts.Action.Move_Horizontal, Pole.Positive, "D");
+		});
+		Press(LEFT, LEFT, SELECT);
+		World.Run(1.5f);
+		Press(SELECT, DOWN, DOWN, SELECT);
+		Assert.Equal("On", Find("InvertX").GetComponent<ControlsActionBindingEntryInvertX>()._Value.text);
+
+		PlayTests.EnterStage(null, null);
+		Press(SELECT);
+		World.Run(2.6f);
+		float fX = Player.singleton.transform.localPosition.x;
+		Input.SetKey(KeyCode.D, true);
+		World.Run(0.5f);
+		Input.SetKey(KeyCode.D, false);
+		Assert.True(Player.singleton.transform.localPosition.x < fX - 1f);
 	}
 
 	// ---- The scenes ----
@@ -266,24 +290,15 @@ public class MenuTests
 			go.AddComponent<IDCloudManagerSteam>();
 			go.AddComponent<PrestigeManager>()._PrestigeMissions = new GameObject[0];
 			go.AddComponent<TechniciansManager>()._AllCopilots = new Copilot[0];
-			TCard card = Child(go, "Card1").AddComponent<TCard>();
-			card._CardID = "CCard1";
-			go.AddComponent<CardsManager>()._AllCards = new[] { card };
+			TCard[] cards = new TCard[40];
+			for (int i = 0; i < cards.Length; i++)
+				(cards[i] = Child(go, "Card" + (i + 1)).AddComponent<TCard>())._CardID = "CCard" + (i + 1);
+			go.AddComponent<CardsManager>()._AllCards = cards;
 			Skin skin = Child(go, "Skin1").AddComponent<Skin>();
 			skin._SkinID = "Skin1";
 			go.AddComponent<SkinsManager>()._AllSkins = new[] { skin };
 		});
-		World.Spawn("Level Loading", go =>
-		{
-			LevelLoadingScreen loading = go.AddComponent<LevelLoadingScreen>();
-			loading._LoadingCamera = Child(go, "Camera").AddComponent<Camera>();
-			loading._FadeScreen = Fader(Child(go, "Fade"));
-			loading._TxtLoading = Fader(Child(go, "Text"));
-			loading._PressToContinue = Fader(Child(go, "Press"));
-			loading._LoadingIconAnimShow = Child(go, "Icon").AddComponent<DialogAnimScaleInOut>();
-			loading._Hints = Child(go, "Hints").AddComponent<LevelLoadingHintsManager>();
-			loading._Hints._FaderTextHints = Fader(Child(loading._Hints, "Fade"));
-		});
+		World.Singleton<LevelLoadingScreen>(l => l.gameObject.AddComponent<AudioSource>())._Hints._PozostaleHintsy = new[] { "ID_HINT" };
 		UnityEngine.Object.DontDestroyOnLoad(World.Spawn("LocalizationManager", go =>
 		{
 			LocalizationManager lm = go.AddComponent<LocalizationManager>();

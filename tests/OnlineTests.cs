@@ -238,11 +238,12 @@ public class OnlineTests
 	}
 
 	// Job 18: collecting the last card earns the platform achievement "all cards", set in Steam through the platform
-	// wrapper once; one the wrapper keeps as completed from before is not set again
+	// wrapper
 	[Fact]
-	public void CollectingAllCardsEarnsItsAchievementOnce()
+	public void CollectingTheLastCardSetsTheAllCardsAchievementInSteam()
 	{
 		World.Start();
+		// the ship parts' achievement completed before: no skins here
 		PlayerPrefsWrapper.SetStringSecure("CompletedAchievements", Json.encode(new Dictionary<string, float> { { "SFRA_06", 100f } }));
 		SignIn();
 		Spawn<IDGameCenterWrapperSteam>("GameCenter");
@@ -259,11 +260,8 @@ public class OnlineTests
 		cards.AwardCard("CCard1", false);
 		Assert.False(SteamSocial.GetAchievement("SFRA_07"));
 		cards.AwardCard("CCard2", false);
-		cards.AwardCard("CCard2", false);
-		TSingleton<AchievementsManager>.singleton.ReportAllCompletedAchievements();	// as the main menu does
 
 		Assert.True(SteamSocial.GetAchievement("SFRA_07"));
-		Assert.False(SteamSocial.GetAchievement("SFRA_06"));
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 

@@ -267,12 +267,18 @@ public class PlayTests
 		return f;
 	}
 
-	// Stage 1 selected and loaded through the loading screen as a confirmed difficulty loads it (Select to go on): its
-	// scene holds the managers, the in-game dialogs, the scrolling camera, a wave with an enemy, the level ender and the
-	// Stage, which makes the player's ship from its prefab; extras adds what a test needs besides
 	static Enemy LoadStage(Action<Enemy> enemySetup, Action extras)
 	{
 		World.Start();
+		Persistent();
+		return EnterStage(enemySetup, extras);
+	}
+
+	// Stage 1 selected and loaded through the loading screen as a confirmed difficulty loads it (Select to go on), from
+	// where the game is: its scene holds the managers, the in-game dialogs, the scrolling camera, a wave with an enemy,
+	// the level ender and the Stage, which makes the player's ship from its prefab; extras adds what a test needs besides
+	internal static Enemy EnterStage(Action<Enemy> enemySetup, Action extras)
+	{
 		GameSettings.SelectedStage = 1;
 		GameSettings.SelectedDifficulty = EGameDifficulty.Normal;
 		EngineLoop.RegisterResource("PlayerShips/PlayerShip1", PlayerShip<Player>("PlayerShip1"));
@@ -285,7 +291,6 @@ public class PlayTests
 			BuildMenus();
 			enemy = BuildLevel(enemySetup);
 		};
-		Persistent();
 		World.LoadStage("Stage_1");
 		return enemy;
 	}

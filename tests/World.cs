@@ -2,6 +2,7 @@
 // scenes the game asks for, and the loop run for game seconds. Tests run one at a time: the engine is static.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -38,6 +39,7 @@ static class World
 		{
 			Environment.SetEnvironmentVariable(strSetting, NoServer);
 		}
+		CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-GB");	// an English system, whose language the game takes
 		Rewired.ReInput.Reset();
 		SteamSocial.Reset();
 		LoadedScenes.Clear();

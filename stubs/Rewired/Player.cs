@@ -1,7 +1,7 @@
 // Stands in for Rewired (the input plugin can't be had here); written from its callers in src/.
 // A player's actions are plain state set by the host or a test (SetButton, SetAxis), like a
-// virtual pad and keyboard; a button is also held by the keys (UnityEngine.Input) bound to it in
-// the player's keyboard maps. Edges are told apart by UnityEngine.Time.frameCount.
+// virtual pad and keyboard; a button is also held, and an axis moved, by the keys (UnityEngine.Input)
+// bound to it in the player's keyboard maps, and an axis inverted by its maps. Edges are told apart by UnityEngine.Time.frameCount.
 
 using System;
 using System.Collections.Generic;
@@ -68,10 +68,13 @@ namespace Rewired
 			return (state != null && !state.m_bPressed && state.m_nChangedFrame == Time.frameCount) || m_Controllers.maps.AnyKey(actionId, Input.GetKeyUp);
 		}
 
+		// What the host set, plus 1 for each held key bound to the action in a keyboard map on its positive pole and -1 on
+		// its negative one; the other way where the action's element is inverted in one of the player's maps; within [-1, 1]
 		public float GetAxis(int actionId)
 		{
 			ActionState state = FindState(actionId);
-			return state != null ? state.m_fValue : 0.0f;
+			float fValue = (state != null ? state.m_fValue : 0.0f) + m_Controllers.maps.KeysAxis(actionId);
+			return Mathf.Clamp(m_Controllers.maps.IsInverted(actionId) ? -fValue : fValue, -1.0f, 1.0f);
 		}
 
 		// Any action active, either way

@@ -114,6 +114,27 @@ namespace Rewired
 						Array.Exists(m.GetElementMapsWithAction(nActionId), e => test(e.keyCode)));
 				}
 
+				// The held keys bound to the action in the keyboard maps, each 1 on its positive pole and -1 on its negative one
+				internal float KeysAxis(int nActionId)
+				{
+					float fValue = 0.0f;
+					foreach (ControllerMap map in m_listMaps.FindAll(m => m.m_eControllerType == ControllerType.Keyboard))
+					{
+						foreach (ActionElementMap element in map.GetElementMapsWithAction(nActionId))
+						{
+							if (Input.GetKey(element.keyCode))
+								fValue += element.axisContribution == Pole.Positive ? 1.0f : -1.0f;
+						}
+					}
+					return fValue;
+				}
+
+				// An element of the action is inverted in one of the maps
+				internal bool IsInverted(int nActionId)
+				{
+					return m_listMaps.Exists(m => Array.Exists(m.GetElementMapsWithAction(nActionId), e => e.invert));
+				}
+
 				// Puts the maps of that controller type back as the host first bound them
 				public void LoadDefaultMaps(ControllerType controllerType)
 				{

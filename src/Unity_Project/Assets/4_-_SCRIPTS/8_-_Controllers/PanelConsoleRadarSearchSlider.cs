@@ -22,6 +22,7 @@ public class PanelConsoleRadarSearchSlider : MonoBehaviour
 		ButtonConsoleSelectRadar.EventButtonSelected += EvRadarSelected;
 		ButtonConsoleRadarSearch.EventButtonSelected += EvSearchSelected;
 		ButtonConsoleRadarSearch.EventButtonUnselected += EvSearchUnselected;
+		DialogConsoleBestiary.EventBackFromRadarOptionsPressed += EvBackFromRadarOptions;
 		ButtonConsoleRadarSearch.EventRemoteDrag += EvRemoteDrag;
 		RadarController.EventStartScanning += EvStartScanning;
 		DlgRadarMsgSearchingFailed.EventEndShowing += EvSearchingCompleted;
@@ -33,6 +34,7 @@ public class PanelConsoleRadarSearchSlider : MonoBehaviour
 		ButtonConsoleSelectRadar.EventButtonSelected -= EvRadarSelected;
 		ButtonConsoleRadarSearch.EventButtonSelected -= EvSearchSelected;
 		ButtonConsoleRadarSearch.EventButtonUnselected -= EvSearchUnselected;
+		DialogConsoleBestiary.EventBackFromRadarOptionsPressed -= EvBackFromRadarOptions;
 		ButtonConsoleRadarSearch.EventRemoteDrag -= EvRemoteDrag;
 		RadarController.EventStartScanning -= EvStartScanning;
 		DlgRadarMsgSearchingFailed.EventEndShowing -= EvSearchingCompleted;
@@ -61,6 +63,12 @@ public class PanelConsoleRadarSearchSlider : MonoBehaviour
 	}
 
 	void EvSearchUnselected(ButtonConsoleRadarSearch pButton)
+	{
+		m_bSearchSelected = false;
+	}
+
+	// Back leaves the radar options with the search button
+	void EvBackFromRadarOptions(DialogConsoleBestiary pDialog)
 	{
 		m_bSearchSelected = false;
 	}
