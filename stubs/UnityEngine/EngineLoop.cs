@@ -48,7 +48,7 @@ namespace UnityEngine
 		public static int ErrorCount;
 
 		// True while a frame runs; input set outside a frame shows in the next one.
-		public static bool InFrame { get; private set; }
+		internal static bool InFrame { get; private set; }
 
 		public static bool QuitRequested
 		{
@@ -845,7 +845,6 @@ namespace UnityEngine
 			clone.m_bActiveSelf = source.m_bActiveSelf;
 			clone.tag = source.tag;
 			clone.layer = source.layer;
-			clone.isStatic = source.isStatic;
 			map[source] = clone;
 			map[source.transform] = clone.transform;
 			clone.transform.localPosition = source.transform.localPosition;

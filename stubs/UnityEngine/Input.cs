@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Input (Unity's engine can't be had here): keys, mouse buttons, axes and touches as the
-// host or a test sets them (SetKey, SetMouseButton, SetAxis, SetMousePosition are the stand-in's own); a change
-// made between frames shows as "down" or "up" in the next frame.
+// Stand-in for UnityEngine.Input (Unity's engine can't be had here): keys, mouse buttons and touches as the host
+// or a test sets them (SetKey, SetMouseButton, SetMousePosition are the stand-in's own; no axis is set, so each
+// reads 0); a change made between frames shows as "down" or "up" in the next frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -38,7 +38,6 @@ namespace UnityEngine
 
 		static readonly Dictionary<KeyCode, Edge> s_Keys = new Dictionary<KeyCode, Edge>();
 		static readonly Dictionary<int, Edge> s_MouseButtons = new Dictionary<int, Edge>();
-		static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition { get; private set; }
 
@@ -105,15 +104,9 @@ namespace UnityEngine
 			mousePosition = position;
 		}
 
-		public static void SetAxis(string axisName, float value)
-		{
-			s_Axes[axisName] = value;
-		}
-
 		public static float GetAxis(string axisName)
 		{
-			float f;
-			return s_Axes.TryGetValue(axisName, out f) ? f : 0f;
+			return 0f;
 		}
 
 		public static bool GetKey(KeyCode key)

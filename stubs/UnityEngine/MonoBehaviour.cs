@@ -19,7 +19,7 @@ namespace UnityEngine
 			return StartCoroutine(methodName, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName, object value)
+		Coroutine StartCoroutine(string methodName, object value)
 		{
 			IEnumerator routine = EngineLoop.CallForRoutine(this, methodName, value);
 			return routine == null ? null : EngineLoop.StartCoroutine(this, routine, methodName);

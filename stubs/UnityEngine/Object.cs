@@ -178,7 +178,7 @@ namespace UnityEngine
 			return (T)FindObjectOfType(typeof(T));
 		}
 
-		public static Object FindObjectOfType(Type type)
+		static Object FindObjectOfType(Type type)
 		{
 			return FindObjectsOfType(type).FirstOrDefault();
 		}

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space
+	internal enum Space
 	{
 		World,
 		Self
@@ -93,7 +93,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Matrix4x4 worldToLocalMatrix
+		Matrix4x4 worldToLocalMatrix
 		{
 			get { return localToWorldMatrix.inverse; }
 		}
@@ -220,7 +220,7 @@ namespace UnityEngine
 			return worldToLocalMatrix.MultiplyPoint3x4(position);
 		}
 
-		public Vector3 TransformDirection(Vector3 direction)
+		Vector3 TransformDirection(Vector3 direction)
 		{
 			return rotation * direction;
 		}
@@ -235,7 +235,7 @@ namespace UnityEngine
 			Translate(translation, Space.Self);
 		}
 
-		public void Translate(Vector3 translation, Space relativeTo)
+		void Translate(Vector3 translation, Space relativeTo)
 		{
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 		}
@@ -250,7 +250,7 @@ namespace UnityEngine
 			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
 		}
 
-		public void Rotate(Vector3 eulers, Space relativeTo)
+		void Rotate(Vector3 eulers, Space relativeTo)
 		{
 			Quaternion q = Quaternion.Euler(eulers);
 			if (relativeTo == Space.Self)

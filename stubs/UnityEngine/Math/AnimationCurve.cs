@@ -34,7 +34,7 @@ namespace UnityEngine
 
 		public int length { get { return m_Keys.Count; } }
 
-		public WrapMode preWrapMode { get { return m_PreWrapMode; } set { m_PreWrapMode = value; } }
+		internal WrapMode preWrapMode { get { return m_PreWrapMode; } set { m_PreWrapMode = value; } }
 		public WrapMode postWrapMode { get { return m_PostWrapMode; } set { m_PostWrapMode = value; } }
 
 		// Adds a key with smooth tangents; -1 when a key already sits at that time.

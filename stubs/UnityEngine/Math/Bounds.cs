@@ -26,7 +26,7 @@ namespace UnityEngine
 			m_vCenter = min + m_vExtents;
 		}
 
-		public void Encapsulate(Vector3 point)
+		internal void Encapsulate(Vector3 point)
 		{
 			Vector3 vMin = min;
 			Vector3 vMax = max;
@@ -36,7 +36,7 @@ namespace UnityEngine
 		}
 
 		// Touching counts as intersecting.
-		public bool Intersects(Bounds bounds)
+		internal bool Intersects(Bounds bounds)
 		{
 			Vector3 vMin = min;
 			Vector3 vMax = max;

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public struct Quaternion : IEquatable<Quaternion>
 	{
-		public const float kEpsilon = 0.000001f;
+		const float kEpsilon = 0.000001f;
 
 		public float x;
 		public float y;
@@ -80,7 +80,7 @@ namespace UnityEngine
 			return FromBasis(vX, vY, vZ);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b)
+		static float Dot(Quaternion a, Quaternion b)
 		{
 			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		}
@@ -107,7 +107,7 @@ namespace UnityEngine
 			return SlerpUnclamped(a, b, Mathf.Clamp01(t));
 		}
 
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+		static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
 		{
 			float fDot = Dot(a, b);
 			// take the shorter way round

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public struct Vector2 : IEquatable<Vector2>
 	{
-		public const float kEpsilon = 0.00001f;
+		const float kEpsilon = 0.00001f;
 
 		public float x;
 		public float y;

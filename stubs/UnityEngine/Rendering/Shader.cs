@@ -17,7 +17,7 @@ namespace UnityEngine
 		{
 		}
 
-		public static Shader Find(string name)
+		internal static Shader Find(string name)
 		{
 			Shader shader;
 			if (!s_Shaders.TryGetValue(name, out shader) || shader == null)
