@@ -1,7 +1,8 @@
 // Stands in for Rewired (the input plugin can't be had here); written from its callers in src/.
 // A player's actions are plain state set by the host or a test (SetButton, SetAxis), like a
 // virtual pad and keyboard; a button is also held, and an axis moved, by the keys (UnityEngine.Input)
-// bound to it in the player's keyboard maps, and an axis inverted by its maps. Edges are told apart by UnityEngine.Time.frameCount.
+// bound to it in the player's keyboard maps, and an axis inverted by its maps. Edges are told apart
+// by UnityEngine.Time.frameCount.
 
 using System;
 using System.Collections.Generic;
