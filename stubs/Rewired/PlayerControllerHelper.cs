@@ -3,6 +3,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Rewired
@@ -107,26 +108,22 @@ namespace Rewired
 					return newMap;
 				}
 
+				// The elements of the keyboard maps bound to the action
+				IEnumerable<ActionElementMap> KeyboardElements(int nActionId)
+				{
+					return m_listMaps.Where(m => m.m_eControllerType == ControllerType.Keyboard).SelectMany(m => m.GetElementMapsWithAction(nActionId));
+				}
+
 				// A key bound to the action in a keyboard map passes the test (held, went down, went up)
 				internal bool AnyKey(int nActionId, Predicate<KeyCode> test)
 				{
-					return m_listMaps.Exists(m => m.m_eControllerType == ControllerType.Keyboard &&
-						Array.Exists(m.GetElementMapsWithAction(nActionId), e => test(e.keyCode)));
+					return KeyboardElements(nActionId).Any(e => test(e.keyCode));
 				}
 
 				// The held keys bound to the action in the keyboard maps, each 1 on its positive pole and -1 on its negative one
 				internal float KeysAxis(int nActionId)
 				{
-					float fValue = 0.0f;
-					foreach (ControllerMap map in m_listMaps.FindAll(m => m.m_eControllerType == ControllerType.Keyboard))
-					{
-						foreach (ActionElementMap element in map.GetElementMapsWithAction(nActionId))
-						{
-							if (Input.GetKey(element.keyCode))
-								fValue += element.axisContribution == Pole.Positive ? 1.0f : -1.0f;
-						}
-					}
-					return fValue;
+					return KeyboardElements(nActionId).Where(e => Input.GetKey(e.keyCode)).Sum(e => e.axisContribution == Pole.Positive ? 1.0f : -1.0f);
 				}
 
 				// An element of the action is inverted in one of the maps

@@ -414,7 +414,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static IEnumerator CallForRoutine(MonoBehaviour mb, string methodName, object value)
+		internal static IEnumerator CallForRoutine(MonoBehaviour mb, string methodName)
 		{
 			MethodInfo mi = FindMethod(mb.GetType(), methodName);
 			if (mi == null)
@@ -422,7 +422,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Call(mb, mi, value) as IEnumerator;
+			return Call(mb, mi, null) as IEnumerator;
 		}
 
 		// ---- coroutines ----

@@ -110,7 +110,6 @@ namespace UnityEngine
 			if (curve != null)
 			{
 				AnimationCurve curveCopy = new AnimationCurve(curve.keys);
-				curveCopy.preWrapMode = curve.preWrapMode;
 				curveCopy.postWrapMode = curve.postWrapMode;
 				return curveCopy;
 			}

@@ -16,12 +16,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return StartCoroutine(methodName, null);
-		}
-
-		Coroutine StartCoroutine(string methodName, object value)
-		{
-			IEnumerator routine = EngineLoop.CallForRoutine(this, methodName, value);
+			IEnumerator routine = EngineLoop.CallForRoutine(this, methodName);
 			return routine == null ? null : EngineLoop.StartCoroutine(this, routine, methodName);
 		}
 

@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	internal enum Space
-	{
-		World,
-		Self
-	}
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform m_Parent;
@@ -220,47 +214,26 @@ namespace UnityEngine
 			return worldToLocalMatrix.MultiplyPoint3x4(position);
 		}
 
-		Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
 		public Vector3 InverseTransformDirection(Vector3 direction)
 		{
 			return Quaternion.Inverse(rotation) * direction;
 		}
 
+		// Along the transform's own axes, as Unity's default Space.Self
 		public void Translate(Vector3 translation)
 		{
-			Translate(translation, Space.Self);
+			position += rotation * translation;
 		}
 
-		void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
-
+		// About the transform's own axes, as Unity's default Space.Self
 		public void Rotate(Vector3 eulers)
 		{
-			Rotate(eulers, Space.Self);
+			localRotation = localRotation * Quaternion.Euler(eulers);
 		}
 
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self)
-			{
-				localRotation = localRotation * q;
-			}
-			else
-			{
-				rotation = q * rotation;
-			}
+			Rotate(new Vector3(xAngle, yAngle, zAngle));
 		}
 
 		public void LookAt(Transform target)

@@ -9,7 +9,7 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		List<Keyframe> m_Keys = new List<Keyframe>();
-		WrapMode m_PreWrapMode = WrapMode.ClampForever;
+		readonly WrapMode m_PreWrapMode = WrapMode.ClampForever;
 		WrapMode m_PostWrapMode = WrapMode.ClampForever;
 
 		public AnimationCurve()
@@ -34,7 +34,6 @@ namespace UnityEngine
 
 		public int length { get { return m_Keys.Count; } }
 
-		internal WrapMode preWrapMode { get { return m_PreWrapMode; } set { m_PreWrapMode = value; } }
 		public WrapMode postWrapMode { get { return m_PostWrapMode; } set { m_PostWrapMode = value; } }
 
 		// Adds a key with smooth tangents; -1 when a key already sits at that time.
