@@ -254,12 +254,7 @@ public class EndOfStageTests
 		Menu(Dialog<DialogGameOver>(), StageSummary(), BossTrophy(), World.EquipShipDialog())._DialogPrefabOnDemand = new[] { "Dialogs/DialogConsoleStageFriendsToBeat" };
 		World.Singleton<ButtonGamePanelCollect>();
 		World.Singleton<StageParams>(p => p._Stages = new[] { new StageParams.StageInfo { _Name = GameSettings.SelectedStageName } });
-		World.Singleton<CardsManager>(m =>
-		{
-			m._AllCards = new TCard[38];
-			for (int i = 0; i < m._AllCards.Length; i++)
-				(m._AllCards[i] = Child(m.gameObject, "CCard" + (i + 1)).AddComponent<TCard>())._CardID = "CCard" + (i + 1);
-		});
+		World.Singleton<CardsManager>(m => m._AllCards = World.Cards(m.gameObject, 38));
 		World.Singleton<SkinsManager>(m => (m._AllSkins = new[] { Child(m.gameObject, "Skin").AddComponent<Skin>() })[0]._SkinID = "Skin1");
 		World.Singleton<RadioAvatarManager>(r => r._TextMeshes = new[] { Child(r.gameObject, "Text").AddComponent<TextMesh>() });
 		World.Singleton<WrecksManager>();

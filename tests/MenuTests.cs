@@ -290,10 +290,7 @@ public class MenuTests
 			go.AddComponent<IDCloudManagerSteam>();
 			go.AddComponent<PrestigeManager>()._PrestigeMissions = new GameObject[0];
 			go.AddComponent<TechniciansManager>()._AllCopilots = new Copilot[0];
-			TCard[] cards = new TCard[40];
-			for (int i = 0; i < cards.Length; i++)
-				(cards[i] = Child(go, "Card" + (i + 1)).AddComponent<TCard>())._CardID = "CCard" + (i + 1);
-			go.AddComponent<CardsManager>()._AllCards = cards;
+			go.AddComponent<CardsManager>()._AllCards = World.Cards(go, 40);
 			Skin skin = Child(go, "Skin1").AddComponent<Skin>();
 			skin._SkinID = "Skin1";
 			go.AddComponent<SkinsManager>()._AllSkins = new[] { skin };

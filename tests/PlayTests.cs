@@ -300,13 +300,7 @@ public class PlayTests
 		World.Spawn("GlobalGameData", go => go.AddComponent<GlobalGameData>().difficultyNormal = new DifficultyLevel());
 		World.Spawn("StageParams", go => go.AddComponent<StageParams>()._Stages = new[] { new StageParams.StageInfo { _Name = "Stage_1" } });
 		World.Spawn("UpgradeManager", go => go.AddComponent<UpgradeManager>()._ShipEquipmentsData = new UpgradeManager.ShipEquipmentData[0]);
-		World.Spawn("CardsManager", go =>
-		{
-			TCard[] cards = new TCard[40];
-			for (int i = 0; i < cards.Length; i++)
-				(cards[i] = go.AddComponent<TCard>())._CardID = "CCard" + (i + 1);
-			go.AddComponent<CardsManager>()._AllCards = cards;
-		});
+		World.Spawn("CardsManager", go => go.AddComponent<CardsManager>()._AllCards = World.Cards(go, 40));
 		World.Spawn("SkinsManager", go =>
 		{
 			Skin skin = go.AddComponent<Skin>();

@@ -174,6 +174,15 @@ static class World
 		return o;
 	}
 
+	// The game's cards as the cards manager's prefab holds them, CCard1 on, each on a child of the owner
+	public static TCard[] Cards(GameObject owner, int nCount)
+	{
+		TCard[] cards = new TCard[nCount];
+		for (int i = 0; i < nCount; i++)
+			(cards[i] = Child(owner, "CCard" + (i + 1)).AddComponent<TCard>())._CardID = "CCard" + (i + 1);
+		return cards;
+	}
+
 	static GameObject Child(GameObject parent, string name)
 	{
 		GameObject go = new GameObject(name);
