@@ -44,7 +44,9 @@ public class CollectionTests
 		Press(RewiredConsts.Action.Left);		// the radar
 		Press(RewiredConsts.Action.Select);
 		int nPrice = radar._ScanPrice;
-		Press(RewiredConsts.Action.Back);		// back to the list, where Up leaves the search's price alone
+		Press(RewiredConsts.Action.Back);		// back to the list, over to the overview and back to the radar, where Up leaves the search's price alone
+		Press(RewiredConsts.Action.Right);
+		Press(RewiredConsts.Action.Left);
 		Press(RewiredConsts.Action.Up);
 		Assert.Equal(nPrice, radar._ScanPrice);
 		Press(RewiredConsts.Action.Down);		// the radar again

@@ -37,11 +37,13 @@ public class EndOfStageTests
 		HiScoreEntryStageFriendToBeat[] rows = UnityEngine.Object.FindObjectsOfType<HiScoreEntryStageFriendToBeat>();
 		Array.Sort(rows, (a, b) => b.LocalPosition.y.CompareTo(a.LocalPosition.y));
 		Assert.Equal(new[] { "01 Alice", "02 Me", "03 Bob" }, Array.ConvertAll(rows, r => r.FriendIndex + " " + r.FriendName));
-		// the friends to beat: Select harvests the stars Alice left, Select again goes on to the stage selector
+		// the friends to beat: Alice's mark shows the stars she left, Select harvests them, Select again goes on to the stage selector
+		Assert.True(rows[0]._HarvestRoot.activeSelf);
 		int nStars = SaveGame.CurrentNumCollectedStars;
 		Press(RewiredConsts.Action.Select);
 		World.Run(1f);
 		Assert.Equal(nStars + 8, SaveGame.CurrentNumCollectedStars);
+		Assert.False(rows[0]._HarvestRoot.activeSelf);
 		Press(RewiredConsts.Action.Select);
 		World.Run(3f);
 		// 1000 points x (6 for Hard + 1 medal)
@@ -313,7 +315,7 @@ public class EndOfStageTests
 		return World.Singleton<DialogManager>(m => m._DialogPrefab = tDialogs);
 	}
 
-	// A dialog prefab: the dialog, its fade (hidden at start, but the game-over one hides itself) and its sound
+	// A dialog prefab: the dialog, its fade (hidden at start, but the game-over and friends-to-beat ones hide themselves) and its sound
 	static GameObject Dialog<T>(Action<T> setup = null) where T : TDialog
 	{
 		return World.Prefab(typeof(T).Name, go =>

@@ -150,8 +150,8 @@ public class PlayTests
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<PlayerWingman>(), w => (w.transform.position - vWing).magnitude < 0.3f);
 	}
 
-	// Job 32: with autofire off, until Fire is first pressed the gamepad tutorial shows the Fire key once the ship has
-	// flown in; Fire takes it away, and it is not shown again on the next stage
+	// Job 32: with autofire off, until Fire is first pressed the gamepad tutorial shows the Fire key of the controller
+	// last used once the ship has flown in; Fire takes it away, and it is not shown again on the next stage
 	[Fact]
 	public void GamepadTutorialShowsUntilFireIsPressed()
 	{
@@ -159,7 +159,11 @@ public class PlayTests
 		Action tutorial = () =>
 		{
 			GameInput.P1Autofire = false;
-			Pad(0).controllers.maps.GetMap(Rewired.ControllerType.Keyboard, 0, RewiredConsts.Category.InGame, 0).AddElementMap(RewiredConsts.Action.Fire, Rewired.Pole.Positive, "Space");
+			Rewired.ControllerMap keys = Pad(0).controllers.maps.GetMap(Rewired.ControllerType.Keyboard, 0, RewiredConsts.Category.InGame, 0);
+			keys.AddElementMap(RewiredConsts.Action.Fire, Rewired.Pole.Positive, "Space");
+			keys.AddElementMap(RewiredConsts.Action.Move_Horizontal, Rewired.Pole.Positive, "D");
+			Rewired.Joystick pad = Rewired.ReInput.AddJoystick(0);
+			Pad(0).controllers.maps.GetMap(Rewired.ControllerType.Joystick, pad.id, RewiredConsts.Category.InGame, 0).AddElementMap(RewiredConsts.Action.Fire, Rewired.Pole.Positive, "Button A");
 			EngineLoop.RegisterResource("Prefabs/GUI/Tutorials/TutorialGamepad", World.Prefab("TutorialGamepad", go =>
 			{
 				GamePanelTutorialGamepad t = go.AddComponent<GamePanelTutorialGamepad>();
@@ -177,6 +181,14 @@ public class PlayTests
 		World.Run(3f);
 		GamePanelTutorialGamepad shown = UnityEngine.Object.FindObjectOfType<GamePanelTutorialGamepad>();
 		Assert.True(shown._Fader.Visible);
+		Assert.Equal("Space", shown._TextKbd.text);
+		Pad(0).SetAxis(RewiredConsts.Action.Move_Horizontal, 1f, Pad(0).controllers.Joysticks[0]);		// the pad's stick, then a key
+		World.Run(0.2f);
+		Pad(0).SetAxis(RewiredConsts.Action.Move_Horizontal, 0f, Pad(0).controllers.Joysticks[0]);
+		Assert.Equal("Button A", shown._TextPad.text);
+		Input.SetKey(KeyCode.D, true);
+		World.Run(0.2f);
+		Input.SetKey(KeyCode.D, false);
 		Assert.Equal("Space", shown._TextKbd.text);
 
 		Press(RewiredConsts.Action.Fire);

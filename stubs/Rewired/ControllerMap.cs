@@ -15,7 +15,7 @@ namespace Rewired
 		internal readonly int m_nCategoryId;
 		internal readonly int m_nLayoutId;
 
-		private readonly List<ActionElementMap> m_listElements = new List<ActionElementMap>();
+		internal readonly List<ActionElementMap> m_listElements = new List<ActionElementMap>();
 
 		internal ControllerMap(ControllerType eControllerType, int nControllerId, int nCategoryId, int nLayoutId)
 		{

@@ -1,8 +1,8 @@
 // Stands in for Rewired (the input plugin can't be had here); written from its callers in src/.
 // A player's actions are plain state set by the host or a test (SetButton, SetAxis), like a
 // virtual pad and keyboard; a button is also held, and an axis moved, by the keys (UnityEngine.Input)
-// bound to it in the player's keyboard maps, and an axis inverted by its maps. Edges are told apart
-// by UnityEngine.Time.frameCount.
+// bound to it in the player's keyboard maps, and an axis inverted by its maps' elements. Edges are
+// told apart by UnityEngine.Time.frameCount.
 
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ namespace Rewired
 			public bool m_bPressed;
 			public int m_nChangedFrame = int.MinValue;
 			public float m_fActiveSince;
+			public Joystick m_Joystick;		// the joystick that set the value, null for the keyboard
 		}
 
 		// One delegate added with AddInputEventDelegate
@@ -69,13 +70,14 @@ namespace Rewired
 			return (state != null && !state.m_bPressed && state.m_nChangedFrame == Time.frameCount) || m_Controllers.maps.AnyKey(actionId, Input.GetKeyUp);
 		}
 
-		// What the host set, plus 1 for each held key bound to the action in a keyboard map on its positive pole and -1 on
-		// its negative one; the other way where the action's element is inverted in one of the player's maps; within [-1, 1]
+		// What the host set, the other way where its joystick's map element for the action is inverted, plus 1 for each held
+		// key bound to the action in a keyboard map on its positive pole and -1 on its negative one (the other way where the
+		// key's element is inverted); within [-1, 1]
 		public float GetAxis(int actionId)
 		{
 			ActionState state = FindState(actionId);
-			float fValue = (state != null ? state.m_fValue : 0.0f) + m_Controllers.maps.KeysAxis(actionId);
-			return Mathf.Clamp(m_Controllers.maps.IsInverted(actionId) ? -fValue : fValue, -1.0f, 1.0f);
+			float fValue = state == null ? 0.0f : m_Controllers.maps.IsInverted(state.m_Joystick, actionId) ? -state.m_fValue : state.m_fValue;
+			return Mathf.Clamp(fValue + m_Controllers.maps.KeysAxis(actionId), -1.0f, 1.0f);
 		}
 
 		// Any action active, either way
@@ -127,6 +129,7 @@ namespace Rewired
 				m_Controllers.m_LastActive = controller ?? m_Controllers.Keyboard;
 			}
 			state.m_fValue = value;
+			state.m_Joystick = controller as Joystick;
 
 			bool bPressed = value > 0.0f;
 			if (bPressed == state.m_bPressed)

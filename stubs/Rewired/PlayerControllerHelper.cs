@@ -41,9 +41,11 @@ namespace Rewired
 				get { return m_Maps; }
 			}
 
-			// The controller that last gave input, null before any
+			// The controller that last gave input, null before any; a held key bound in a keyboard map makes it the keyboard
 			public Controller GetLastActiveController()
 			{
+				if (m_Maps.AnyKeyHeld())
+					m_LastActive = m_Keyboard;
 				return m_LastActive;
 			}
 
@@ -108,28 +110,36 @@ namespace Rewired
 					return newMap;
 				}
 
-				// The elements of the keyboard maps bound to the action
-				IEnumerable<ActionElementMap> KeyboardElements(int nActionId)
+				// The elements of the keyboard maps
+				IEnumerable<ActionElementMap> KeyboardElements()
 				{
-					return m_listMaps.Where(m => m.m_eControllerType == ControllerType.Keyboard).SelectMany(m => m.GetElementMapsWithAction(nActionId));
+					return m_listMaps.Where(m => m.m_eControllerType == ControllerType.Keyboard).SelectMany(m => m.m_listElements);
+				}
+
+				// A key bound to any action in a keyboard map is held
+				internal bool AnyKeyHeld()
+				{
+					return KeyboardElements().Any(e => Input.GetKey(e.keyCode));
 				}
 
 				// A key bound to the action in a keyboard map passes the test (held, went down, went up)
 				internal bool AnyKey(int nActionId, Predicate<KeyCode> test)
 				{
-					return KeyboardElements(nActionId).Any(e => test(e.keyCode));
+					return KeyboardElements().Any(e => e.actionId == nActionId && test(e.keyCode));
 				}
 
-				// The held keys bound to the action in the keyboard maps, each 1 on its positive pole and -1 on its negative one
+				// The held keys bound to the action in the keyboard maps, each 1 on its positive pole and -1 on its negative one,
+				// the other way where its element is inverted
 				internal float KeysAxis(int nActionId)
 				{
-					return KeyboardElements(nActionId).Where(e => Input.GetKey(e.keyCode)).Sum(e => e.axisContribution == Pole.Positive ? 1.0f : -1.0f);
+					return KeyboardElements().Where(e => e.actionId == nActionId && Input.GetKey(e.keyCode)).Sum(e => (e.axisContribution == Pole.Positive) != e.invert ? 1.0f : -1.0f);
 				}
 
-				// An element of the action is inverted in one of the maps
-				internal bool IsInverted(int nActionId)
+				// An element of the action is inverted in the joystick's maps
+				internal bool IsInverted(Joystick joystick, int nActionId)
 				{
-					return m_listMaps.Exists(m => Array.Exists(m.GetElementMapsWithAction(nActionId), e => e.invert));
+					return joystick != null && m_listMaps.Exists(m => m.m_eControllerType == ControllerType.Joystick && m.m_nControllerId == joystick.id &&
+						Array.Exists(m.GetElementMapsWithAction(nActionId), e => e.invert));
 				}
 
 				// Puts the maps of that controller type back as the host first bound them

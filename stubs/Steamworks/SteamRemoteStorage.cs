@@ -48,10 +48,10 @@ namespace Steamworks
 			return nCount;
 		}
 
-		// Writes the first cubData bytes of pvData as the whole file.
+		// Writes the first cubData bytes of pvData as the whole file; fails, writing nothing, while no Steam client runs.
 		public static bool FileWrite(string pchFile, byte[] pvData, int cubData)
 		{
-			if (pvData == null || cubData < 0 || cubData > pvData.Length)
+			if (!SteamManager.Initialized || pvData == null || cubData < 0 || cubData > pvData.Length)
 			{
 				return false;
 			}

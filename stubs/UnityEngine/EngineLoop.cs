@@ -55,8 +55,8 @@ namespace UnityEngine
 			get { return s_bQuitRequested; }
 		}
 
-		// Ends every object, forgets registered resources, starts a new world with a clean clock and the screen at the
-		// display's size, and keeps PlayerPrefs and saves in dataFolder.
+		// Ends every object, forgets registered resources, starts a new world with a clean clock, no key or mouse button
+		// held and the screen at the display's size, and keeps PlayerPrefs and saves in dataFolder.
 		public static void Reset(string dataFolder)
 		{
 			foreach (GameObject go in s_Objects.ToArray())
@@ -72,6 +72,7 @@ namespace UnityEngine
 			s_Invokes.Clear();
 			s_Destroys.Clear();
 			Resources.s_Registered.Clear();
+			Input.Reset();
 			s_strPendingScene = null;
 			s_PendingAsync = null;
 			s_bQuitRequested = false;

@@ -89,6 +89,13 @@ namespace UnityEngine
 			return states.TryGetValue(key, out e) && e.m_bHeld == down && e.m_nFrame == Time.frameCount;
 		}
 
+		// A new world: no key or mouse button held.
+		internal static void Reset()
+		{
+			s_Keys.Clear();
+			s_MouseButtons.Clear();
+		}
+
 		public static void SetKey(KeyCode key, bool held)
 		{
 			Set(s_Keys, key, held);

@@ -9,7 +9,6 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		List<Keyframe> m_Keys = new List<Keyframe>();
-		readonly WrapMode m_PreWrapMode = WrapMode.ClampForever;
 		WrapMode m_PostWrapMode = WrapMode.ClampForever;
 
 		public AnimationCurve()
@@ -98,7 +97,7 @@ namespace UnityEngine
 			float fLength = fEnd - fStart;
 			if (time < fStart)
 			{
-				time = Wrap(time, fStart, fLength, m_PreWrapMode);
+				time = Wrap(time, fStart, fLength, WrapMode.ClampForever);
 			}
 			else if (time > fEnd)
 			{

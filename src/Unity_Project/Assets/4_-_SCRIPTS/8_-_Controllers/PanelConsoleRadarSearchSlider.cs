@@ -41,7 +41,7 @@ public class PanelConsoleRadarSearchSlider : MonoBehaviour
 		GameInput.EventVirtualButtonPressed -= EvVirtualButtonPressed;
 	}
 
-	// the radar starts anew at the narrowest range
+	// the radar starts anew at the narrowest range, the slider off until the search button is selected in its options
 	void EvRadarSelected(ButtonConsoleSelectRadar pButton)
 	{
 		m_fValue = 0;
@@ -55,6 +55,7 @@ public class PanelConsoleRadarSearchSlider : MonoBehaviour
 		{
 			EventSliderValueChanged(m_fValue);
 		}
+		m_bSearchSelected = false;	// after the price change, which selects the hidden search button again
 	}
 
 	void EvSearchSelected(ButtonConsoleRadarSearch pButton)

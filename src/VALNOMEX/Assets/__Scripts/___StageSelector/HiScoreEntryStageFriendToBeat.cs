@@ -156,7 +156,7 @@ public class HiScoreEntryStageFriendToBeat : MonoBehaviour
 		SetBgrColor(nBgrColorIndex);
 		BgrLineVisile = true;
 
-		SetVisible(_HarvestRoot, false);
+		ShowStarsToharvest();
 		SetVisible(_JustUnlocked, false);
 		SetVisible(_SwipeOptions, false);
 	}
