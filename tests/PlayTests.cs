@@ -182,9 +182,7 @@ public class PlayTests
 		GamePanelTutorialGamepad shown = UnityEngine.Object.FindObjectOfType<GamePanelTutorialGamepad>();
 		Assert.True(shown._Fader.Visible);
 		Assert.Equal("Space", shown._TextKbd.text);
-		Pad(0).SetAxis(RewiredConsts.Action.Move_Horizontal, 1f, Pad(0).controllers.Joysticks[0]);		// the pad's stick, then a key
-		World.Run(0.2f);
-		Pad(0).SetAxis(RewiredConsts.Action.Move_Horizontal, 0f, Pad(0).controllers.Joysticks[0]);
+		Stick(0, 1f, 0.2f, Pad(0).controllers.Joysticks[0]);		// the pad's stick, then a key
 		Assert.Equal("Button A", shown._TextPad.text);
 		Input.SetKey(KeyCode.D, true);
 		World.Run(0.2f);
@@ -201,11 +199,11 @@ public class PlayTests
 		Assert.Null(UnityEngine.Object.FindObjectOfType<GamePanelTutorialGamepad>());
 	}
 
-	static void Stick(int nPad, float fX, float fSeconds)
+	static void Stick(int nPad, float fX, float fSeconds, Rewired.Controller controller = null)
 	{
-		Pad(nPad).SetAxis(RewiredConsts.Action.Move_Horizontal, fX);
+		Pad(nPad).SetAxis(RewiredConsts.Action.Move_Horizontal, fX, controller);
 		World.Run(fSeconds);
-		Pad(nPad).SetAxis(RewiredConsts.Action.Move_Horizontal, 0f);
+		Pad(nPad).SetAxis(RewiredConsts.Action.Move_Horizontal, 0f, controller);
 	}
 
 	static void Press(int nAction, int nPad = 0)
