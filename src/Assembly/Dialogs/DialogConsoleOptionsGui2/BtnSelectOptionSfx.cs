@@ -120,7 +120,7 @@ public class BtnSelectOptionSfx : ButtonConsoleSelectOption
 	public override void EvAxesUpdated(Vector2 axes, bool moved, int playerId)
 	{
 		Vector3 delta = axes * 10f;
-		base.enabled = true;
+		base.enabled = false;
 		EvDragUpDown(delta);
 		m_fDeltaVolume = 0f;
 	}
