@@ -330,7 +330,7 @@ public class ShadowProjector : MonoBehaviour
         {
             float size = CoCamera.orthographicSize * 0.5f;
 
-            mtxProj = Matrix4x4.Ortho(-size * CoCamera.fieldOfView, size * CoCamera.fieldOfView, size, size, CoCamera.nearClipPlane, CoCamera.farClipPlane);
+            mtxProj = Matrix4x4.Ortho(-size * CoCamera.fieldOfView, size * CoCamera.fieldOfView, -size, size, CoCamera.nearClipPlane, CoCamera.farClipPlane);
         }
         else
         {
