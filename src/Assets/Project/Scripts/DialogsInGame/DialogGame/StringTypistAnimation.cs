@@ -28,7 +28,9 @@ public class StringTypistAnimation : MonoBehaviour {
 
 	// Use this for initialization
 	void Start() {
-		enabled = false;
+		if (_PlayOn != EPlayOnState.AWAKE) {
+			enabled = false;
+		}
 		if (_PlayOn == EPlayOnState.START) {
 			StartCoroutine(Play(_Text.text));
 		}
