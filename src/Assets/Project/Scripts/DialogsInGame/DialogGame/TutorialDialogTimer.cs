@@ -93,6 +93,7 @@ public class TutorialDialogTimer : MonoBehaviour {
 	}
 
 	private void EvBtnSpeedUpPressed() {
+		if ( m_fSeconds <= 0f ) return;
 		m_fSeconds = 0f;
 		_Info1.SetActive( false );
 		_Info2.SetActive( false );
