@@ -36,6 +36,22 @@ public class PlayTests
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
+	// An enemy shot down that leaves a wreck effect (and no other) counts as destroyed: its points are scored
+	[Fact]
+	public void EnemyWithAWreckEffectShotDownIsScored()
+	{
+		Enemy enemy = LoadStage(e => e.onWreckedFx = World.Prefab("WreckFx", go => { }),
+			() => World.Spawn("FXManager", go => World.Wire(go.AddComponent<FXManager>())));
+		StartStage();
+		Pad(0).SetButton(RewiredConsts.Action.Fire, true);
+		World.Run(2.6f);
+		Stick(0, 1f, 0.5f);
+		World.Run(1.5f);
+		Assert.True(enemy == null);
+		Assert.Equal(150, Stage.singleton.Points);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
 	// Job 10: flying into a heavy enemy breaks the ship; with no life left the game is over (what follows: job 14)
 	[Fact]
 	public void ShipDestroyedByAnEnemyEndsTheGame()

@@ -824,7 +824,7 @@ public class Enemy : MonoBehaviour {
 
 		if (onWreckedFx)
 		{
-			FXManager.singleton.ExplosionFx(onDestroyFx, _fxPos, m_COTransform.rotation);
+			FXManager.singleton.ExplosionFx(onWreckedFx, _fxPos, m_COTransform.rotation);
 		}
 		else if (onDestroyFx && QualityManager._EnableExplosions)
 		{
