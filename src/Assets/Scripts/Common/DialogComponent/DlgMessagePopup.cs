@@ -134,6 +134,7 @@ public class DlgMessagePopup: MonoBehaviour
 
     public virtual void Show()
     {
+        StopAnimCoroutines();
         SetVisible(false);
 
         InitText();
@@ -163,6 +164,7 @@ public class DlgMessagePopup: MonoBehaviour
         if (Visible)
         {
             StopAllCoroutines();
+            StopAnimCoroutines();
             StopAnimBraces();
             SetVisible(false);
         }
