@@ -95,13 +95,14 @@ public class DlgMessagePopupTypist : DlgMessagePopup
                 }
                 
                 //if we have finished currecnt's mesh we go to next, and if we don't have any, then end
-                if (m_nCurrentIndex >= m_tMessageToShow[m_nCurrentTextMesh].Length)
+                while (m_nCurrentIndex >= m_tMessageToShow[m_nCurrentTextMesh].Length)
                 {
                     ++m_nCurrentTextMesh;
                     if (m_nCurrentTextMesh >= m_tMessageToShow.Length || m_nCurrentTextMesh >= _TextMeshes.Length)
                     {
                         _Blinking.Start();
                         enabled = false;
+                        break;
                     }
                     else
                     {
