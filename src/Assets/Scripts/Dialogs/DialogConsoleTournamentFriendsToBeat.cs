@@ -192,7 +192,7 @@ public class DialogConsoleTournamentFriendsToBeat : DialogConsoleStageFriendsToB
                 }
                 else
                 {
-                    DialogSocialsVisible = false;
+                    DialogSocialsVisible = true;
                 }
             }
             else if (m_vFriendsSlot.Count == 0)
