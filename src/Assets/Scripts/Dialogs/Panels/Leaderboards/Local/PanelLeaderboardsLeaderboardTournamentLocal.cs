@@ -144,6 +144,8 @@ public class PanelLeaderboardsLeaderboardTournamentLocal : MonoBehaviour
 			{
 				if( State == EState.ACTIVE )
 					ShowLeaderboard();
+				else if( State == EState.ERROR )
+					_FaderStateError.Visible = true;
 				else
 					_FaderStateUpdating.Visible = true;
 			}
