@@ -317,7 +317,7 @@ public class Human : MonoBehaviour {
             if (!player.IsDestroyed)
             {
 
-                float dist = Vector3.Distance(TSingleton<GameCamera>.singleton.GetMainPlanePosition(humanPos), player.Position);
+                float dist = (TSingleton<GameCamera>.singleton.GetMainPlanePosition(humanPos) - player.Position).sqrMagnitude;
                 if (dist < playerDistSqr)
                 {
                     playerNearestToMe = player;
@@ -633,7 +633,10 @@ public class Human : MonoBehaviour {
         if (m_bHumanVisible != bShow) {
             m_bHumanVisible = bShow;
             _Human.gameObject.SetActive(m_bHumanVisible);
-            ring.SetActive(m_bHumanVisible);
+            if (ring)
+            {
+                ring.SetActive(m_bHumanVisible);
+            }
 
             if (m_bHumanVisible)
             {
