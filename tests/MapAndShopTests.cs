@@ -48,8 +48,8 @@ public class MapAndShopTests
 		Assert.Equal("MainMenu", World.LoadedScenes[World.LoadedScenes.Count - 1]);
 	}
 
-	// J6: confirming the difficulty takes a ship from the hangar (on this build it is back at once: 20 left) and loads
-	// the stage through the loading screen, which waits for Select to go on
+	// J6: confirming the difficulty takes a ship from the hangar (19 of 20 left) and loads the stage through the loading
+	// screen, which waits for Select to go on
 	[Fact]
 	public void ConfirmedDifficultyTakesAShipAndLoadsTheStage()
 	{
@@ -61,7 +61,7 @@ public class MapAndShopTests
 		Assert.Single(World.LoadedScenes);
 		Press(SELECT);
 		World.Run(1f);
-		Assert.Equal(20, nShipsLeft);
+		Assert.Equal(19, nShipsLeft);
 		Assert.Equal("Stage_2", World.LoadedScenes[1]);
 		Assert.Equal(EGameDifficulty.Normal, GameSettings.SelectedDifficulty);
 	}
@@ -79,9 +79,9 @@ public class MapAndShopTests
 	}
 
 	// J7: a ship missing from the hangar (a save from before) is rebuilt in its production time while the map is open,
-	// and the map's ship panel counts it; on this build the hangar then stays full: a started stage's ship is back at once
+	// and the map's ship panel counts it; a stage started then takes one again
 	[Fact]
-	public void HangarRebuildsAMissingShipInItsTimeAndThenStaysFull()
+	public void HangarRebuildsAMissingShipInItsTimeAndAStartedStageTakesOne()
 	{
 		LoadMap(1, 1, () => PlayerPrefsWrapper.SetIntSecure("HangarNumPlanes", 19));
 		TextMesh numShips = UnityEngine.Object.FindObjectOfType<PanelConsoleStageNumShips>()._NumShips;
@@ -95,8 +95,8 @@ public class MapAndShopTests
 		Press(SELECT);
 		World.Run(1.5f);
 		Press(SELECT);
-		Assert.Equal(20, Hangar.singleton.NumPlanesInHangar);
-		Assert.Equal(20, PlayerPrefsWrapper.GetIntSecure("HangarNumPlanes", 0));
+		Assert.Equal(19, Hangar.singleton.NumPlanesInHangar);
+		Assert.Equal(19, PlayerPrefsWrapper.GetIntSecure("HangarNumPlanes", 0));
 	}
 
 	// J8: the gamepad's Hangar button on the map fades to the upgrade shop; an item bought there costs its stars and,

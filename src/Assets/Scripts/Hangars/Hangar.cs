@@ -107,7 +107,7 @@ public class Hangar : TSingleton<Hangar> {
 	public int NumPlanesInHangar { 
 		set {
 
-			value = Mathf.Max(value, MaxNumPlanesInHangar);
+			value = Mathf.Min(value, MaxNumPlanesInHangar);
 
 			if (IsMaxPlanesInHangar) {
 				m_fTimePassed = 0.0f;
