@@ -67,11 +67,11 @@ public class BulletMiniMissile : Bullet {
 	}
 
 	void EvDummyDespawned(Transform t) {
-		target = Player.FindPlayerTarget();
+		if ( projectedByPlayer == false ) target = Player.FindPlayerTarget();
 	}
 
 	void EvDummySpawned(Transform t) {
-		target = t;
+		if ( projectedByPlayer == false ) target = t;
 	}
 
 	private void EvDestroyed(Bullet arg1, bool arg2) {
