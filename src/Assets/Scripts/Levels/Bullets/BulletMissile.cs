@@ -61,11 +61,13 @@ public class BulletMissile : Bullet {
 	}
 
 	void EvDummyDespawned(Transform t) {
-		target = Player.FindPlayerTarget();
+		if ( projectedByPlayer == false )
+			target = Player.FindPlayerTarget();
     }
 
 	void EvDummySpawned(Transform t) {
-		target = t;
+		if ( projectedByPlayer == false )
+			target = t;
     }
 
 	public sealed override void Init() {
@@ -76,6 +78,8 @@ public class BulletMissile : Bullet {
 			target = null;
 		angularSpeed = startDRot;
 		m_fTrackingTime = trackingTime;
+		m_fTrackingDelay = 0.0f;
+		targetEnemy = null;
 	}
 	/// <summary>
 	/// Sets the speed of the bullet.
