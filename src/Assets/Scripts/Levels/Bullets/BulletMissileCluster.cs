@@ -32,6 +32,8 @@ public class BulletMissileCluster : Bullet {
 	private float m_fAccel;						//The calculated acceleration to reach endSpeed in 30 seconds.
 	private float m_fTrackingTime;              //How long we are still can track the target.
 	private float m_fTrackingDelay;				//The delay when we must find the new target to track.
+	private float m_fExplosionDelay;			//The configured explosion delay, restored on each Init.
+	private bool m_bExplosionDelayStored = false;	//Has the configured explosion delay been stored?
 	#endregion							
 	
 	#region MEMBER_FUNCTIONS
@@ -63,6 +65,14 @@ public class BulletMissileCluster : Bullet {
 			target = null;
 		angularSpeed = startDRot;
 		m_fTrackingTime = trackingTime;
+		m_fTrackingDelay = 0.0f;
+		targetEnemy = null;
+		if ( m_bExplosionDelayStored ) {
+			explosionDelay = m_fExplosionDelay;
+		} else {
+			m_fExplosionDelay = explosionDelay;
+			m_bExplosionDelayStored = true;
+		}
 	}
 	/// <summary>
 	/// Sets the speed of the bullet.
