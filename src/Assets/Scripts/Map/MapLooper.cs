@@ -727,11 +727,11 @@ public class MapLooper : MonoBehaviour
 			SortedDictionary<int, SimpleBounds>.Enumerator coBoundsEnumerator = m_vSimpleBoundsDict.GetEnumerator();
 			Transform coTransform = go.transform;
 			List<GameObject> vObjectsToRemove = new List<GameObject>();
-			while(coBoundsEnumerator.MoveNext() && (coBoundsEnumerator.Current.Value != null) && (coBoundsEnumerator.Current.Value.CoTransform != null))
+			while(coBoundsEnumerator.MoveNext())
 			{
 				if(!GameSettings.IsSelectedTournamentStage)
 				{
-					if(coBoundsEnumerator.Current.Value != null)
+					if((coBoundsEnumerator.Current.Value != null) && (coBoundsEnumerator.Current.Value.CoTransform != null))
 					{
 						if(coBoundsEnumerator.Current.Value.CoTransform.IsChildOf(coTransform))
 						{
