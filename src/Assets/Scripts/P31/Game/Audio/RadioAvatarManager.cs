@@ -293,6 +293,11 @@ public class RadioAvatarManager : MonoBehaviour {
 						objectToActivate.SetActive(true);
 					}					
 					
+					if (m_CurrentAvatar._SlowMode)
+					{
+						Time.timeScale						= 1f;
+					}
+
 					if (m_nNextAvatarIndex >= 0 &&
 						m_nNextAvatarIndex < _Avatars.Length)
 					{
