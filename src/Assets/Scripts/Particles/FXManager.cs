@@ -44,7 +44,7 @@ public class FXManager : TSingleton<FXManager>
             GameObject tempGameObject = Instantiate(_FxPrefab, coTransform);
             tempGameObject.SetActive(false);
 
-            MrSelfdestruct[] tempSelfDestruct = tempGameObject.GetComponentsInChildren<MrSelfdestruct>();
+            MrSelfdestruct[] tempSelfDestruct = tempGameObject.GetComponentsInChildren<MrSelfdestruct>(true);
             float particleTime = 0.0f;
             for (int i = 0; i < tempSelfDestruct.Length; ++i)
             {
@@ -52,7 +52,7 @@ public class FXManager : TSingleton<FXManager>
                 {
                     particleTime = Mathf.Max(particleTime, tempSelfDestruct[i].KillDelay);
                 }
-                Destroy(tempSelfDestruct[i]);
+                DestroyImmediate(tempSelfDestruct[i]);
             }
 
             _LifeTime = Mathf.Max(particleTime, _LifeTime);
