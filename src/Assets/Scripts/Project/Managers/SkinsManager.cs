@@ -959,7 +959,8 @@ public class SkinsManager : TSingleton<SkinsManager>
 			
 			if( !temporary )
 			{
-				m_storedSkinNumber = m_SelectedSkin._SkinNumber;
+				if( mainPlayer )
+					m_storedSkinNumber = m_SelectedSkin._SkinNumber;
 				
 				if( mainPlayer )
 					PlayerPrefsWrapper.SetIntSecure( "SelectedSkin", skinId );
