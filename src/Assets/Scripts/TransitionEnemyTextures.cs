@@ -63,7 +63,7 @@ public class TransitionEnemyTextures : MonoBehaviour
 
     void FinishTransition()
     {
-        if (m_bTransition)
+        if (m_bTransition || m_TransitionMaterial == null)
         {
             m_bTransition = false;
             m_TransitionMaterial = CoRenderer.material;
