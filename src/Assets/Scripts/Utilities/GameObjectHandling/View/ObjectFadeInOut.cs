@@ -119,7 +119,8 @@ public class ObjectFadeInOut : ObjectInOut
 			}
 			else if (m_COTextMesh != null)
 			{
-				m_COTextMesh.SetColorKeepAlpha(m_vColor);
+				m_vColor = vColor;
+				m_COTextMesh.color = m_vColor;
 			}
 			else if (m_COSpriteRenderer != null)
 			{
