@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -112,6 +113,19 @@ public class EndOfStageTests
 		Assert.Equal("4", page._UnitsDestroyed.text);
 		Assert.Equal("40.00%", page._Efficiency.text);
 		Assert.Equal("0", page._PlanesLost.text);
+	}
+
+	// Job 14: a completed stage scores the whole of its distance bonus, though its camera has not flown the distance
+	[Fact]
+	public void CompletedStageScoresItsWholeDistanceBonus()
+	{
+		// the stage's distance bonus, as the params have it once the stage is loaded
+		Stage stage = LoadStage(2, EGameDifficulty.Normal, 0f, () => typeof(StageParams)
+			.GetField("m_nDistanceBonusScore", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(StageParams.singleton, 500));
+		StartStage();
+		World.Run(12f);
+		Assert.True(stage.isGameCompleted());
+		Assert.Equal(500, stage.Points);
 	}
 
 	// Job 22: a prestige mission progresses with the humans rescued; once done, its star is collected for prestige in

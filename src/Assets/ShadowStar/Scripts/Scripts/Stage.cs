@@ -641,7 +641,7 @@ public class Stage : MonoBehaviour
 
     void UpdateDistanceBonus(int nBonusScore)
     {
-        int offset = Mathf.FloorToInt(DistanceBonusScore - m_nCurrentDistanceBonusScore);
+        int offset = Mathf.FloorToInt(nBonusScore - m_nCurrentDistanceBonusScore);
         if (offset >= 100 || nBonusScore >= m_nDistanceBonusScore)
         {
             nBonusScore = Mathf.Max(nBonusScore, m_nDistanceBonusScore);
@@ -1213,12 +1213,12 @@ public class Stage : MonoBehaviour
             }
             else
             {
-                // In this stage, pick the card box with the lowest z position
-                float min_pz = hiddenEnemies[card_possible_indices[0]].transform.position.z;
+                // In this stage, pick the golden chest box with the lowest z position
+                float min_pz = hiddenEnemies[golden_chest_possible_indices[0]].transform.position.z;
                 float pz = min_pz;
-                for (int i = 1; i < card_possible_indices.Count; i++)
+                for (int i = 1; i < golden_chest_possible_indices.Count; i++)
                 {
-                    pz = hiddenEnemies[card_possible_indices[i]].transform.position.z;
+                    pz = hiddenEnemies[golden_chest_possible_indices[i]].transform.position.z;
                     if (min_pz > pz)
                     {
                         iIndex = i;
