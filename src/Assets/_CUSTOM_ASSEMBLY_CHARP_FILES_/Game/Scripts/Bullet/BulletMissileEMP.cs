@@ -173,7 +173,9 @@ public class BulletMissileEMP : Bullet
 			m_COTransform.LookAt (vDir);
 		}
 
-		vDir = (target.position - m_COTransform.position).normalized;
+		if (target != null) {
+			vDir = (target.position - m_COTransform.position).normalized;
+		}
 		vDir = Vector3.Lerp (m_COTransform.forward, vDir, 0.3f);
         
         // Increase the velocity
