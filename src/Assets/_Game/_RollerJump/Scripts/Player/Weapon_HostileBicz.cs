@@ -62,7 +62,7 @@ public class Weapon_HostileBicz : WeaponHostile
 		m_vPosition = m_COTransform.position;
 		m_qRotation = m_COTransform.rotation;
 
-		m_fFireTime += Time.fixedDeltaTime;
+		m_fFireTime += Time.deltaTime;
 		m_bClipActive = ClipActive();
 
 		if (m_bEnabled && m_fFireTime >= m_fFireRate)
