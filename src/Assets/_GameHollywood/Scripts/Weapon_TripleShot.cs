@@ -242,7 +242,7 @@ public class Weapon_TripleShot : WeaponPlayerMain
 				if (m_vSlotsDictionary.ContainsKey(l))
 				{
 					Weapon_TripleShot_Node node = m_vSlotsDictionary[l];
-					node.BaseFireRate = Mathf.Lerp(slotParams._MinMaxFireRate.x, slotParams._MinMaxFireRate.y, fSfxInterpolator) * m_fFireRateMultiplier;
+					node.BaseFireRate = Mathf.Lerp(slotParams._MinMaxFireRate.x, slotParams._MinMaxFireRate.y, fSfxInterpolator);
 					node.FireRate = node.BaseFireRate * m_fFireRateMultiplier;
 					node.Damage = Mathf.Lerp(slotParams._MinMaxDamage.x, slotParams._MinMaxDamage.y, fSfxInterpolator) * m_fDamageMultipier;
 					node.Scale = Mathf.Lerp(slotParams._MinMaxScale.x, slotParams._MinMaxScale.y, fSfxInterpolator);
