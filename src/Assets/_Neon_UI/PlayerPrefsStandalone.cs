@@ -89,6 +89,7 @@ public static class PlayerPrefsStandalone
     public static void LoadRepository(string strName)
     {
         string strPath = GetFilePath(strName);
+        m_vRepository = null;
 
         if (File.Exists(strPath))
         {
