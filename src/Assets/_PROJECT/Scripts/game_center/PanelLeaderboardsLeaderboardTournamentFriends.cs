@@ -171,6 +171,10 @@ public class PanelLeaderboardsLeaderboardTournamentFriends : MonoBehaviour
                 {
                     ShowLeaderboard();
                 }
+                else if (State == EState.ERROR)
+                {
+                    _FaderStateError.Visible = true;
+                }
                 else
                 {
                     _FaderStateUpdating.Visible = true;

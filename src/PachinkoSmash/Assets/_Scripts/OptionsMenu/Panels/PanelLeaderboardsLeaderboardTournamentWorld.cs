@@ -152,6 +152,10 @@ public class PanelLeaderboardsLeaderboardTournamentWorld : MonoBehaviour
 				{
 					ShowLeaderboard();
 				}
+				else if (State == EState.ERROR)
+				{
+					_FaderStateError.Visible = true;
+				}
 				else
 				{
 					_FaderStateUpdating.Visible = true;
