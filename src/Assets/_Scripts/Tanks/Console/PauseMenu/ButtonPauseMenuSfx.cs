@@ -130,7 +130,7 @@ public class ButtonPauseMenuSfx : ButtonConsoleSelectOption
     public override void EvAxesUpdated(Vector2 axes, bool moved, Int32 playerId)
     {
         Vector3 vAxes = axes * 10f;
-        enabled = true;
+        enabled = false;
         EvDragUpDown(vAxes);
         m_fDeltaVolume = 0f;
     }
