@@ -179,10 +179,10 @@ public class AppleTVTouchControler : MonoBehaviour {
 			if( fHorizontalDistance > _MinDistForShortSwipe ) {
 
 				if( fHorizontalDistance > _MinDistForLongSwipe ) {
-					EvLongSwipeVertical();
+					if( EventLongSwipeHorizontal != null ) EventLongSwipeHorizontal(this);
 				}
 				else{
-					EvShortSwipeVertical();
+					if( EventShortSwipeHorizontal != null ) EventShortSwipeHorizontal(this);
 				}
 			}
 		}
