@@ -101,6 +101,7 @@ public class BestiaryPrestigeAchievementController : MonoBehaviour
             _StateMaxIcon.Init(m_pSelectedMission._MissionIcon);
         }
         
+        InitName();
         Init();
     }
     private void EvButtonPrestigeAchievementUnselected(ButtonConsolePrestigeAchievement pButton)
