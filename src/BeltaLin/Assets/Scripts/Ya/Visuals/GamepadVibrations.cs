@@ -88,6 +88,8 @@ public class GamepadVibrations : MonoBehaviour
         m_Players.Clear();
         m_Players.Add(ReInput.players.GetPlayer(0));
 
+        m_fEndTime = Mathf.Max(_BigMotorCurve.keys[_BigMotorCurve.keys.Length - 1].time, _SmallMotorCurve.keys[_SmallMotorCurve.keys.Length - 1].time);
+
         enabled = true;
         m_nFrame = 0;
         m_fTime = 0.0f;
