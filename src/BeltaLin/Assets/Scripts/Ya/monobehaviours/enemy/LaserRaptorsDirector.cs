@@ -173,7 +173,6 @@ public class LaserRaptorsDirector : MonoBehaviour
     {
         foreach (RaptorData r in _Raptors)
         {
-            r._TargetedEnemy = _Enemies[Random.Range(0, _Enemies.Count)];
             foreach (StickToTarget stt in r._LaserStickers)
             {
                 stt.transform.position = stt._Target.position;
