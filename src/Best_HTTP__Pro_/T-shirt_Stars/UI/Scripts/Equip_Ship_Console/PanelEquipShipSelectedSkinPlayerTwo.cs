@@ -79,6 +79,8 @@ public class PanelEquipShipSelectedSkinPlayerTwo : MonoBehaviour
 	
 	void EvSkinChangeComplete()
 	{
+		if (TSingleton<SkinsManager>.singleton.SelectedSkinCoop == null)
+			return;
 		_Name.text		= TSingleton<SkinsManager>.singleton.SelectedSkinCoop.ShipName;
 		_Positives.text	= TSingleton<SkinsManager>.singleton.SelectedSkinCoop.ShipPositives;
 	}
