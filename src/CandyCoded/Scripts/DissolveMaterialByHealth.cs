@@ -16,6 +16,6 @@ public class DissolveMaterialByHealth : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		_Renderer.sharedMaterial.SetFloat("_DissolveAmount", (1.0f - Mathf.InverseLerp(0f, m_fMaxHealth, _Enemy.health)) * _Scale);	
+		_Renderer.material.SetFloat("_DissolveAmount", (1.0f - Mathf.InverseLerp(0f, m_fMaxHealth, _Enemy.health)) * _Scale);	
 	}
 }
