@@ -39,6 +39,7 @@ public class DoSomethingWhenPlayerEnters : MonoBehaviour
 
 					case EDoSomethingActions.RUN_SEQUENCE:
 						_Sequence.ResetSequence();
+						m_fTimer = _TimeInterval;
 						break;
 				}
 			}
