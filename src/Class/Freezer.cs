@@ -115,6 +115,17 @@ public class Freezer : MonoBehaviour {
 
         if (m_FreezeMaterial != null)
         {
+            if (m_OrgMaterials != null && _FreezeObjects != null)
+            {
+                for (int i = 0; i < m_OrgMaterials.Length && i < _FreezeObjects.Length; ++i)
+                {
+                    if (_FreezeObjects[i] != null)
+                    {
+                        _FreezeObjects[i].sharedMaterial = m_OrgMaterials[i];
+                    }
+                }
+                m_OrgMaterials = null;
+            }
             if (Application.isPlaying)
             {
                 Destroy(m_FreezeMaterial);
