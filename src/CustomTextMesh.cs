@@ -93,7 +93,8 @@ public class CustomTextMesh : MonoBehaviour {
 	[ContextMenu("Update Text")]
 	void UpdateText () {
 		if(!meshFilter) {
-			text_local = defaultText;
+			if(text_local == null)
+				text_local = defaultText;
 			meshFilter = GetComponent<MeshFilter>();
 		}
 		
