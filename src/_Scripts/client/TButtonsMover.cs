@@ -595,7 +595,7 @@ public class TButtonsMover : TDialogComponent
 			m_fTotalDeltaSwipe += Mathf.Abs(vDeltaPos.x);
 			float fTime = Time.unscaledTime - m_fTimePressed;
 			if ( fTime > 0 )
-				m_fCurrentSpeed = Mathf.Sign(vDeltaPos.x) * (m_fTotalDeltaSwipe / TouchWidth / fTime);
+				m_fCurrentSpeed = Mathf.Sign(vDeltaPos.x != 0f ? vDeltaPos.x : m_vDeltaPos.x) * (m_fTotalDeltaSwipe / TouchWidth / fTime);
 			else m_fCurrentSpeed = 0;
 
 			if ( Mathf.Abs(m_fCurrentSpeed) >= _MinSpeedForLognSwipe && m_fTotalDeltaSwipe >= _MinDistForLongSwipe )
@@ -889,7 +889,7 @@ public class TButtonsMover : TDialogComponent
 				m_fTotalDeltaSwipe += Mathf.Abs(vDeltaPos.x);
 				float fTime = Time.unscaledTime - m_fTimePressed;
 				if ( fTime > 0 )
-					m_fCurrentSpeed = Mathf.Sign(vDeltaPos.x) * (m_fTotalDeltaSwipe / TouchWidth / fTime);
+					m_fCurrentSpeed = Mathf.Sign(vDeltaPos.x != 0f ? vDeltaPos.x : m_vDeltaPos.x) * (m_fTotalDeltaSwipe / TouchWidth / fTime);
 				else m_fCurrentSpeed = 0;
 
 				if ( Mathf.Abs(m_fCurrentSpeed) >= _MinSpeedForLognSwipe && m_fTotalDeltaSwipe >= _MinDistForLongSwipe )

@@ -340,9 +340,9 @@ public class SlomoPowerupsInputController : MonoBehaviour
             if (fDeltaTime > 0)
             {
                 if (m_vTotalDeltaSwipe.x > m_vTotalDeltaSwipe.y)
-                    m_fCurrentSpeed = Mathf.Sign(vDeltaMove.x) * ((m_vTotalDeltaSwipe.x / TouchWidth) / fDeltaTime);
+                    m_fCurrentSpeed = Mathf.Sign(vDeltaMove.x != 0f ? vDeltaMove.x : m_vDeltaPos.x) * ((m_vTotalDeltaSwipe.x / TouchWidth) / fDeltaTime);
                 else
-                    m_fCurrentSpeed = Mathf.Sign(vDeltaMove.y) * ((m_vTotalDeltaSwipe.y / TouchHeight) / fDeltaTime);
+                    m_fCurrentSpeed = Mathf.Sign(vDeltaMove.y != 0f ? vDeltaMove.y : m_vDeltaPos.y) * ((m_vTotalDeltaSwipe.y / TouchHeight) / fDeltaTime);
             }
             else
                 m_fCurrentSpeed = 0f;
