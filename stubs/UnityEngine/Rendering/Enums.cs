@@ -71,4 +71,10 @@ namespace UnityEngine.Rendering
 		Off = 0,
 		On = 1
 	}
+
+	public enum IndexFormat
+	{
+		UInt16 = 0,
+		UInt32 = 1
+	}
 }

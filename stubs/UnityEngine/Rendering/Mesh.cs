@@ -64,6 +64,8 @@ namespace UnityEngine
 			return array != null ? (T[])array.Clone() : new T[0];
 		}
 
+		public Rendering.IndexFormat indexFormat { get; set; }
+
 		public int vertexCount
 		{
 			get { return m_vVertices.Length; }

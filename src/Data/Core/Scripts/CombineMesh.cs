@@ -154,7 +154,10 @@ public class CombineMesh : TSingleton<CombineMesh>
             if (mesh_filters[i] != null)
             {
                 if (mesh_filters[i].transform.childCount > 0 || (mesh_filters[i].GetComponent<Collider>() != null && mesh_filters[i].GetComponent<Collider>().enabled) || mesh_filters[i].GetComponent<ParticleSystem>() != null || mesh_filters[i].GetComponent<ParticleEmitter>() != null)
+                {
+                    mesh_filters[i].gameObject.SetActive(true);
                     continue;
+                }
 
                 GameObject.Destroy(mesh_filters[i].gameObject);
             }
@@ -232,10 +235,15 @@ public class CombineMesh : TSingleton<CombineMesh>
             _vertices.AddRange(final_vertices);
             _triangles.AddRange(final_triangles);
             _normals.AddRange(final_normals);
+            while (_uv1.Count < _vertices.Count) _uv1.Add(Vector2.zero);
+            while (_uv2.Count < _vertices.Count) _uv2.Add(Vector2.zero);
+            while (_normals.Count < _vertices.Count) _normals.Add(Vector3.zero);
 
             index_off_v += cmb.mesh.vertices.Length;
         }
                 
+        if (_vertices.Count > 65535)
+            newMesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
         newMesh.vertices = _vertices.ToArray();
         newMesh.normals = _normals.ToArray();
 
