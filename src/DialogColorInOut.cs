@@ -113,7 +113,7 @@ public class DialogColorInOut : DialogInOut
 		{
 			if (m_CORenderer)
 			{
-				SetMaterialColor(m_CORenderer, m_vColor, strColorID);
+				SetMaterialColor(m_CORenderer, vColor, strColorID);
 			}
 			else if (m_COTextMesh)
 			{
