@@ -61,12 +61,14 @@ public class DialogStartMenu : TDialog
     private void EvBtnStartGamePressed()
     {
         TSingleton<FadeScreen>.singleton.Visible = true;
+        FadeScreen.EventEndShowing -= EvFadeScreenEndShowing;
         FadeScreen.EventEndShowing += EvFadeScreenEndShowing;
     }
     private void EvBtnHiscorePressed()
     {
         TSingleton<FadeScreen>.singleton.Visible = true;
 
+        FadeScreen.EventEndShowing -= EvFadeScreenEndShowing;
         FadeScreen.EventEndShowing += EvFadeScreenEndShowing;
 
         if (EventBtnHiscorePressed != null)
@@ -77,6 +79,7 @@ public class DialogStartMenu : TDialog
     private void EvBtnOptionsPressed()
     {
         TSingleton<FadeScreen>.singleton.Visible = true;
+        FadeScreen.EventEndShowing -= EvFadeScreenEndShowing;
         FadeScreen.EventEndShowing += EvFadeScreenEndShowing;
     }
 
