@@ -135,7 +135,7 @@ public class Weapon_HostileSikacz : WeaponHostile
         EnableParticleFX(true);
 
         //direction
-        Transform t = _FirePivots[m_nRound % _FirePivots.Length];
+        Transform t = _FirePivots[((m_nRound % _FirePivots.Length) + _FirePivots.Length) % _FirePivots.Length];
         Quaternion dir = t.rotation;
 		if (!InheritRotation)
 		{
