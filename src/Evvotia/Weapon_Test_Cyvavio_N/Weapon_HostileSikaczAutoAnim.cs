@@ -164,14 +164,15 @@ public class Weapon_HostileSikaczAutoAnim : WeaponHostile
 		EnableParticleFX(true);
 
 		//play pivot animation
-		Transform t = _FirePivots[m_nRound % _FirePivots.Length];
+		int pivotIndex = ((m_nRound % _FirePivots.Length) + _FirePivots.Length) % _FirePivots.Length;
+		Transform t = _FirePivots[pivotIndex];
 		int animationIndex = 0;
-		if (m_PivotAnimations != null && m_PivotAnimations.Length > m_nRound % _FirePivots.Length)
+		if (m_PivotAnimations != null && m_PivotAnimations.Length > pivotIndex)
 		{
-			if (m_PivotAnimations[m_nRound % _FirePivots.Length] != null)
+			if (m_PivotAnimations[pivotIndex] != null)
 			{
-				m_PivotAnimations[m_nRound % _FirePivots.Length].Play("Warmup");
-				animationIndex = m_nRound % _FirePivots.Length;
+				m_PivotAnimations[pivotIndex].Play("Warmup");
+				animationIndex = pivotIndex;
 			}
 		}
 
