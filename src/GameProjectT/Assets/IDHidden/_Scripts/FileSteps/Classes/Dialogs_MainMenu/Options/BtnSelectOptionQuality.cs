@@ -134,6 +134,7 @@ public class BtnSelectOptionQuality : ButtonConsoleSelectOption
             if (_ItemSlider.Value != m_nCurrentValue)
             {
                 m_nCurrentValue = _ItemSlider.ValueToInt;
+                SetQualityLevel(m_nCurrentValue);
             }
 
             m_nDeltaNextIndex = 0;
