@@ -46,18 +46,19 @@ public class WindNode : MonoBehaviour
 
 		m_Integrator.setTarget( 0.0f );
 		Enable( true );
+	}
+	private void Awake()
+	{
 		if ( EventCreated != null )
 			EventCreated( this );
 	}
 	private void OnDisable()
 	{
-		if ( EventDestroyed != null )
-			EventDestroyed( this );
 		if ( CoTransform != null )
 			CoTransform.rotation = m_qInitialRotation;
 		Enable( false );
 	}
-	void OnDestroyed()
+	void OnDestroy()
 	{
 		if ( EventDestroyed != null )
 			EventDestroyed( this );
