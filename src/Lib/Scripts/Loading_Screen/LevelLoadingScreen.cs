@@ -168,6 +168,9 @@ public class LevelLoadingScreen : TSingleton<LevelLoadingScreen>
 		}
 		// load scene sync
 		else {
+			if( EventStartLoadingScene != null ) 
+				EventStartLoadingScene( m_strLoadingSceneName );
+
 			SceneManager.LoadScene( m_strLoadingSceneName, LoadSceneMode.Single );
 			EvLoadingSceneCompleted();
 		}
