@@ -143,6 +143,7 @@ public class PoolManager : TSingleton<PoolManager>
 			coTransform.localScale = prefab.transform.localScale;
 
 			m_vPoolNodes[prefab.gameObject]._FirstObject = coPoolNode.NextNode;
+			activeBulletsList.Add( result );
 		}
 		// pool object doesn't exist -> instantiate it
 		else {			
