@@ -50,7 +50,7 @@ public class SfxFade : MonoBehaviour
 
 	public void Fade(float volume, float pitch, float time)
 	{
-		m_vVolumeChange = new Vector2(m_CoAudio.volume / GameSettings.SfxVolume, volume);
+		m_vVolumeChange = new Vector2(GameSettings.SfxVolume > 0f ? m_CoAudio.volume / GameSettings.SfxVolume : m_fInitVolume, volume);
 		m_vPitchChange = new Vector2(m_CoAudio.pitch, pitch);
 		m_fChangeTime = time;
 		m_fTimer = 0f;
