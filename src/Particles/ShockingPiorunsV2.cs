@@ -104,6 +104,8 @@ public class ShockingPiorunsV2 : MonoBehaviour
 
 	public void Killforever()
 	{
+		Deactivate();
+		m_PlayersInRange.Clear();
 		m_Off = true;
 	}
 
