@@ -55,6 +55,10 @@ public class DialogScaleInOut : DialogInOut
 	{
 		m_COTransform = base.transform;
 		m_vInitScale = m_COTransform.localScale;
+		if (m_eState == EState.ACTIVE)
+		{
+			m_fTimer = _FadeInOutTime;
+		}
 		base.Awake();
 	}
 
