@@ -461,6 +461,10 @@ public class DofFX : MonoBehaviour
     //--------------------------------------------------------------------------
     void Enable( Camera3DMode mode )
     {
+        if (!m_GrabCamera || !m_BlurMaskCamera || !m_OverlayCamera)
+        {
+            return;
+        }
         bool bDof = mode == Camera3DMode.DOF;
         m_GrabCamera.enabled = bDof;
         m_BlurMaskCamera.enabled = bDof;
@@ -496,12 +500,14 @@ public class DofFX : MonoBehaviour
     //--------------------------------------------------------------------------
     private void EvResolutionChanged(int nWidth, int nHeight)
     {
+        if (!_BlurShader || !_OverlayShader || !SystemInfo.supportsImageEffects) return;
         InitializeCamerasAndTextures();
     }
 
     //--------------------------------------------------------------------------
     private void EvQualityChanged()
     {
+        if (!_BlurShader || !_OverlayShader || !SystemInfo.supportsImageEffects) return;
         InitializeCamerasAndTextures();
     }
     
