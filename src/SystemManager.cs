@@ -13,7 +13,7 @@ public class SystemManager : TSingleton<SystemManager>
 	public static event Action<ScreenOrientation> EventScreenOrientationChanged;
 	public static event Action<bool> EventEndRefreshingInternetConnection;
 
-	private static bool m_bIsInternetConnection = Application.internetReachability != NetworkReachability.NotReachable;
+	private static bool m_bIsInternetConnection;
 
 	private float m_fRefreshInternetTimer;
 	private ScreenOrientation m_eScreenOrientation;
@@ -46,6 +46,7 @@ public class SystemManager : TSingleton<SystemManager>
 			DontDestroyOnLoad(gameObject);
 			ScreenManager.Init();
 			m_eScreenOrientation = ScreenOrientationNow;
+			m_bIsInternetConnection = Application.internetReachability != NetworkReachability.NotReachable;
 		}
 	}
 

@@ -126,6 +126,7 @@ public class OnlineTests
 		{
 			GameSettings.SelectedTournamentType = Tournament.ETourtnamentType.NORMAL;
 			SignIn("Alice", "Bob", "Carol", "Dave", "Eve");
+			Spawn<SystemManager>("System");
 			Spawn<IDGameCenterWrapperSteam>("GameCenter");
 			Tournament tournament = Spawn<Tournament>("TournamentManager");
 			TournamentTimer timer = Spawn<TournamentTimer>("Timer", co => co._TextMeshTimer = co.gameObject.AddComponent<TextMesh>());
@@ -163,6 +164,7 @@ public class OnlineTests
 		World.Start();
 		using (LocalServer server = new LocalServer((strPath, strData) => null))
 		{
+			Spawn<SystemManager>("System");
 			Spawn<IDGameCenterWrapperSteam>("GameCenter");
 			Tournament tournament = Spawn<Tournament>("TournamentManager");
 			TournamentStageData normal = new GameObject("Tournament").AddComponent<TournamentStageData>();
