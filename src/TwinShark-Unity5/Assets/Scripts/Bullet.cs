@@ -158,6 +158,7 @@ public class Bullet : MonoBehaviour {
                 }
                 Stage.EventGameOver -= EvGameOver;
                 DestroyBullet(false);
+                return;
             }
         }
         else {
@@ -165,6 +166,7 @@ public class Bullet : MonoBehaviour {
             if (m_bDestroyOutsideView && !bInside) {
                 if (m_fOffscreenTtl <= 0) {
                     DestroyBullet(false);
+                    return;
                 }
 
                 if (projectedByPlayer && CoCollider != null && CoCollider.enabled) {
