@@ -53,6 +53,7 @@ public class BulletAccelerated : BulletSimple {
         base.Init();
 
         m_fAngularSpeed = startDRot;
+        m_fAccelerationTimer = 0f;
         m_fEndSpeed = _EndSpeed * Mathf.Min(TSingleton<TechniciansManager>.singleton.SelectedTechnician.BulletSpeedMultiplier,
                                             TSingleton<StageParams>.singleton._GlobalBulletSpeedMultiplier);
 
