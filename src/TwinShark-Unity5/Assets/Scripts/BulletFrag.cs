@@ -29,7 +29,7 @@ public class BulletFrag : BulletAccelerated {
         if (_FragBulletPrefab && !Stage.singleton.isGameOver()) {
 
             Vector3 position = m_COTransform.position;
-            Vector3 dir = -Vector3.forward * _FragBulletSpeed;
+            Vector3 dir = -Vector3.forward;
 
             if (_FragTrackPlayer) {
                 Transform target = Player.FindPlayerTarget();
