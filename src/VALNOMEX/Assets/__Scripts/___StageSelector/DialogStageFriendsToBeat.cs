@@ -270,6 +270,8 @@ public class DialogConsoleStageFriendsToBeat : TDialog
 		Stage.EventStartGame -= EvStartGame;
 		UnregisterEventsForScore();
 		UnregisterEventsForGameCenter();
+		IDGameCenterWrapper.EventLogInSuccess -= EvLoggedToIDServiceSuccess;
+		IDGameCenterWrapper.EventLogInFailed -= EvLoggedToGCFailed;
 		
 		if(m_pActionRetieveAvatars != null)
 		{
@@ -597,6 +599,10 @@ public class DialogConsoleStageFriendsToBeat : TDialog
 			m_nEndAnimIndex		= -1;
 			m_fUpdateMovingTimer = 0.0f;
 			enabled = false;
+			IDGameCenterWrapper.EventLogInSuccess -= EvLoggedToIDServiceSuccess;
+			IDGameCenterWrapper.EventLogInFailed -= EvLoggedToGCFailed;
+			IDGameCenterWrapper.EventLogInSuccess += EvLoggedToIDServiceSuccess;
+			IDGameCenterWrapper.EventLogInFailed += EvLoggedToGCFailed;
         	TSingleton<IDGameCenterWrapper>.singleton.LogIn();
 	   	}
 	}
