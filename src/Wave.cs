@@ -191,6 +191,17 @@ public class Wave : MonoBehaviour
       Transform cr = m_COTransform.GetChild(n);
       GameObject.Destroy(cr.gameObject);
     }
+    m_Enemies.Clear();
+    if (!GameSettings.IsSelectedTournamentStage && InstantiateEnemiesOnStart)
+    {
+      for (int i = 0; i < enemies_to_spawn; ++i)
+      {
+        GameObject cObj = UnityEngine.Object.Instantiate(EnemyPrefab) as GameObject;
+        cObj.SetActive(false);
+        cObj.transform.parent = m_COTransform;
+        m_Enemies.Add(cObj);
+      }
+    }
   }
 
   private void SetupDelayPrzyklejania()
