@@ -261,7 +261,6 @@ public class Weapon_Laser : WeaponPlayer
     void EvBtnPausePressed()
     {
         GameInput.EventVirtualButtonPressed -= GameInput_EventVirtualButtonPressed;
-        GameInput.EventVirtualButtonReleased -= GameInput_EventVirtualButtonReleased;
     }
 
     void EvBtnResumeFromPausePressed()

@@ -137,6 +137,35 @@ public class PlayTests
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
+	// A laser held when the game is paused and let go in the pause is off after Resume: the charges left are kept
+	[Fact]
+	public void LaserLetGoInThePauseStopsFiringAfterResume()
+	{
+		LoadStage(null, () =>
+		{
+			GameObject ship = PlayerShip<Player>("PlayerShip1");
+			Player p = ship.GetComponent<Player>();
+			p.WeaponSlots = new[] { p.WeaponSlots[0], p.WeaponSlots[1], new Player.PlayerWeaponSlot { _WeaponPrefab = Laser(), _Pivot = ship.transform } };
+			EngineLoop.RegisterResource("PlayerShips/PlayerShip1", ship);
+			SaveGame.UpgradeLevelLaser = 0;
+			SaveGame.CollectedNumLaser = 3;
+		});
+		StartStage();
+		World.Run(2.6f);
+		Pad(0).SetButton(RewiredConsts.Action.Laser, true);
+		World.Run(0.5f);
+		Assert.Equal(2, SaveGame.CollectedNumLaser);
+
+		Press(RewiredConsts.Action.Pause);
+		Pad(0).SetButton(RewiredConsts.Action.Laser, false);
+		World.Run(0.5f);
+		Press(RewiredConsts.Action.Select);
+		World.Run(5f);
+		Assert.False(DialogManager.singleton.IsDialogVisible("DialogConsolePauseMenu"));
+		Assert.Equal(2, SaveGame.CollectedNumLaser);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
 	// Job 12: the wingman of a collected card flies beside the ship; a second pad pressing Fire in the first seconds
 	// of the stage brings in the co-op ship with one more life, and that pad's stick flies it
 	[Fact]
@@ -467,6 +496,24 @@ public class PlayTests
 			w._WeaponLevels = new[] { new Weapon_MegaBomb.WeaponLevel_MegaBomb { _Prefab = wave.GetComponent<Bullet>(), _Damage = 50f, _Range = 10f, _Speed = 15f } };
 			w._Vibrations = go.AddComponent<GamepadVibrations>();
 			w._Vibrations._BigMotorCurve = w._Vibrations._SmallMotorCurve = AnimationCurve.Linear(0f, 1f, 0.5f, 0f);
+		}).GetComponent<WeaponPlayer>();
+	}
+
+	// The laser and its beam, with the beam's sound and animation
+	static WeaponPlayer Laser()
+	{
+		GameObject beam = World.Prefab("LaserBeam", go =>
+		{
+			go.AddComponent<AudioSource>();
+			go.AddComponent<SfxStage>();
+			go.AddComponent<Animation>();
+			World.Wire(go.AddComponent<BulletLaser>());
+		});
+		return World.Prefab("Laser", go =>
+		{
+			Weapon_Laser w = go.AddComponent<Weapon_Laser>();
+			w.type = eWeaponType.Laser;
+			w._WeaponLevels = new[] { new Weapon_Laser.WeaponLevel_Laser { _Prefab = beam.GetComponent<Bullet>(), _Damage = 10f, _MaxEnergy = 3f } };
 		}).GetComponent<WeaponPlayer>();
 	}
 
