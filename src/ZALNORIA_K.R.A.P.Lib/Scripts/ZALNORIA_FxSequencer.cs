@@ -139,8 +139,17 @@ public class ZALNORIA_FxSequencer : MonoBehaviour
         if(m_Stopped) return;
         if(enabled || IsInvoking())
         {
-            CancelInvoke();
-            m_ResetSequence = true;
+            if(IsInvoking())
+            {
+                CancelInvoke();
+                m_nActionIndex = 0;
+                Invoke("ExecuteAction", _Actions[0]._Time);
+                if (EventSequenceLaunched != null) EventSequenceLaunched();
+            }
+            else
+            {
+                m_ResetSequence = true;
+            }
         }
         else
         {
