@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 
 using System;
+using System.Globalization;
 
 public class GameProperty
 {
@@ -76,7 +77,7 @@ public class GameProperty
                 return _IntValue;
             case PropertyType.String:
                 float sFloat;
-                float.TryParse(_StringValue, out sFloat);
+                float.TryParse(_StringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out sFloat);
                 return sFloat;
             case PropertyType.Bool:
                 return _BoolValue ? 1 : 0;
@@ -91,7 +92,7 @@ public class GameProperty
         _StringValue = s;
 
         int.TryParse(_StringValue, out _IntValue);
-        float.TryParse(_StringValue, out _FloatValue);
+        float.TryParse(_StringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _FloatValue);
         bool.TryParse(_StringValue, out _BoolValue);
     }
 
@@ -155,7 +156,7 @@ public class GameProperty
                 _FloatValue = 0;
                 if (jsonTable.ContainsKey("FloatValue"))
                 {
-                    float.TryParse(jsonTable["FloatValue"], out _FloatValue);
+                    float.TryParse(jsonTable["FloatValue"], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _FloatValue);
                 }
 
                 _IntValue = (int)_FloatValue;
@@ -182,7 +183,7 @@ public class GameProperty
 
                 int.TryParse(_StringValue, out _IntValue);
 
-                float.TryParse(_StringValue, out _FloatValue);
+                float.TryParse(_StringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _FloatValue);
 
                 bool.TryParse(_StringValue, out _BoolValue);
                 break;
