@@ -14,7 +14,7 @@ public static class SpriteRendererExtension
 
     public static Color GetColor(this SpriteRenderer coSpriteRenderer)
     {
-        return coSpriteRenderer.material.color;
+        return coSpriteRenderer.color;
     }
 
     public static void SetColorKeepAlpha(this SpriteRenderer coSpriteRenderer, Color vColor)
