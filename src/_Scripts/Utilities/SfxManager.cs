@@ -141,7 +141,7 @@ public class SfxManager : TSingleton<SfxManager>
 			if((Time.time - m_fLastPlayedTime) > _MinDeltaTime)
 			{
 				float fNewPitch = (_OverridePitchAndVolume == false) ? m_fInitPitch : UnityEngine.Random.Range(_MinMaxPitch.x, _MinMaxPitch.y);
-				float fVolume = (_OverridePitchAndVolume == false) ? _Volume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y);
+				float fVolume = (_OverridePitchAndVolume == false) ? _Volume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y) * fVolumeScale;
 				AudioSource coAudio = GetAudioSource(fNewPitch, _ForcePlay);
 				
 				if(coAudio != null)
@@ -164,7 +164,7 @@ public class SfxManager : TSingleton<SfxManager>
 			if((Time.time - m_fLastPlayedTime) > _MinDeltaTime)
 			{
 				float fNewPitch = (_OverridePitchAndVolume == false) ? m_fInitPitch : UnityEngine.Random.Range(_MinMaxPitch.x, _MinMaxPitch.y);
-				float fVolume = (_OverridePitchAndVolume == false) ? _Volume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y);
+				float fVolume = (_OverridePitchAndVolume == false) ? _Volume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y) * fVolumeScale;
 				AudioSource coAudio = GetAudioSource(fNewPitch, _ForcePlay);
 				
 				if(coAudio != null)
@@ -188,7 +188,7 @@ public class SfxManager : TSingleton<SfxManager>
 			if((Time.time - m_fLastPlayedTime) > _MinDeltaTime)
 			{
 				float fNewPitch = (_OverridePitchAndVolume == false) ? m_fInitPitch : UnityEngine.Random.Range(_MinMaxPitch.x, _MinMaxPitch.y);
-				float fNewVolume = (_OverridePitchAndVolume == false) ? fVolume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y);
+				float fNewVolume = (_OverridePitchAndVolume == false) ? fVolume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y) * fVolumeScale;
 				AudioSource coAudio = GetAudioSource(fNewPitch, _ForcePlay);
 				
 				if(coAudio != null)
@@ -211,7 +211,7 @@ public class SfxManager : TSingleton<SfxManager>
 			if((Time.time - m_fLastPlayedTime) > _MinDeltaTime)
 			{
 				float fNewPitch = (_OverridePitchAndVolume == false) ? fPitch : UnityEngine.Random.Range(_MinMaxPitch.x, _MinMaxPitch.y);
-				float fNewVolume = (_OverridePitchAndVolume == false) ? _Volume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y);
+				float fNewVolume = (_OverridePitchAndVolume == false) ? _Volume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y) * fVolumeScale;
 				AudioSource coAudio = GetAudioSource(fNewPitch, _ForcePlay);
 				
 				if(coAudio != null)
@@ -234,7 +234,7 @@ public class SfxManager : TSingleton<SfxManager>
 			if((Time.time - m_fLastPlayedTime) > _MinDeltaTime)
 			{
 				float fNewPitch = (_OverridePitchAndVolume == false) ? fPitch : UnityEngine.Random.Range(_MinMaxPitch.x, _MinMaxPitch.y);
-				float fNewVolume = (_OverridePitchAndVolume == false) ? fVolume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y);
+				float fNewVolume = (_OverridePitchAndVolume == false) ? fVolume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y) * fVolumeScale;
 				AudioSource coAudio = GetAudioSource(fNewPitch, _ForcePlay);
 				
 				if(coAudio != null)
@@ -280,7 +280,7 @@ public class SfxManager : TSingleton<SfxManager>
 			if((Time.time - m_fLastPlayedTime) > _MinDeltaTime)
 			{
 				float fNewPitch = (_OverridePitchAndVolume == false) ? fPitch : UnityEngine.Random.Range(_MinMaxPitch.x, _MinMaxPitch.y);
-				float fNewVolume = (_OverridePitchAndVolume == false) ? fVolume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y);
+				float fNewVolume = (_OverridePitchAndVolume == false) ? fVolume * fVolumeScale : UnityEngine.Random.Range(_MinMaxVolume.x, _MinMaxVolume.y) * fVolumeScale;
 				AudioSource coAudio = GetAudioSource(fNewPitch, true);
 				
 				if(coAudio != null)
