@@ -200,6 +200,8 @@ public class TButtonsMover : TDialogComponent
 	// Update is called once per frame
 	void Update()
 	{
+		if ( m_SelectedButton == null ) return;
+
 		if ( m_fCurrentSpeed != 0 )
 		{
 			m_fCurrentSpeed = Mathf.MoveTowards(m_fCurrentSpeed, 0, _FocusDampingSpeed * Time.unscaledDeltaTime);
@@ -327,7 +329,12 @@ public class TButtonsMover : TDialogComponent
 		if ( coRemovedButton != null )
 		{
 			if ( coRemovedButton == m_SelectedButton )
+			{
 				m_SelectedButton = null;
+				m_nSelectedButtonIndex = -1;
+			}
+			else if ( m_SelectedButton != null )
+				m_nSelectedButtonIndex = m_vButtons.IndexOf(m_SelectedButton);
 		}
 	}
 
