@@ -19,7 +19,9 @@ public class ConstantLaserDamage : MonoBehaviour {
 		if(other.CompareTag("Player"))
 		{
 			doDamage = true;
-			targetPlayers.Add(other.GetComponent<Player>());
+			Player player = other.GetComponent<Player>();
+			if (!targetPlayers.Contains(player))
+				targetPlayers.Add(player);
 		}
 	}
 	
