@@ -56,7 +56,7 @@ public class DialogAnimatedInOut : DialogInOut
                         {
                             if (_ClipShowSpeed != 0f)
                             {
-                                Invoke("AnimEndShowing", _ClipShow.length / _ClipShowSpeed);
+                                Invoke("AnimEndShowing", _ClipShow.length / Mathf.Abs(_ClipShowSpeed));
                             }
                             else
                             {
@@ -86,7 +86,7 @@ public class DialogAnimatedInOut : DialogInOut
                         {
                             if (_ClipHideSpeed != 0f)
                             {
-                                Invoke("AnimEndHiding", _ClipHide.length / _ClipHideSpeed);
+                                Invoke("AnimEndHiding", _ClipHide.length / Mathf.Abs(_ClipHideSpeed));
                             }
                             else
                             {
@@ -114,6 +114,8 @@ public class DialogAnimatedInOut : DialogInOut
 
     public override void SetVisible(bool bVisible)
     {
+        CancelInvoke("AnimEndShowing");
+        CancelInvoke("AnimEndHiding");
         if(bVisible)
         {
             m_eState = EState.ACTIVE;
