@@ -126,6 +126,7 @@ public class MainMenuExclamationManager : MonoBehaviour
         coPosition.z = 0;
         coPosition.Normalize();
         float fAngle = Vector3.Angle(coPosition, Vector3.right);
+        if (coPosition.y > 0f) fAngle = -fAngle;
         _Circle.localRotation = Quaternion.Euler(0f, 0f, -fAngle);
 
         if (_Align._GUICamera.WorldToScreenPoint(_Exclamations[m_nSelectedExclamationMark]._Root.transform.position).x / Screen.width < 0.5f)
