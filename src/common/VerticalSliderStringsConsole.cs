@@ -123,7 +123,10 @@ public class VerticalSliderStringsConsole : MonoBehaviour
 	{
 		enabled = false;
 
-		_FadeInOut._EvEndShowing += EvEndShowing;
+		if (_FadeInOut != null)
+		{
+			_FadeInOut._EvEndShowing += EvEndShowing;
+		}
 	}
 
 	void Update()
@@ -211,7 +214,10 @@ public class VerticalSliderStringsConsole : MonoBehaviour
 	protected virtual void SetItemAlpha(float fPercent, TextMesh coTextMesh)
 	{
 		float fAlpha = _FadeCurve.Evaluate(fPercent);
-		_FadeInOut.SetMaxAlpha(coTextMesh, fAlpha);
+		if (_FadeInOut != null)
+		{
+			_FadeInOut.SetMaxAlpha(coTextMesh, fAlpha);
+		}
 		Color coColor = Color.Lerp(_ColorItemNotSelected, _ColorItemSelected, _CharacterSizeCurve.Evaluate(fPercent));
 		coColor.a = fAlpha;
 		coTextMesh.color = coColor;
@@ -227,7 +233,10 @@ public class VerticalSliderStringsConsole : MonoBehaviour
 		{
 			for ( int i=_Items.Length - 1; i>=0; --i )
 			{
-				_FadeInOut.RemoveTextMesh( _Items[i] );
+				if (_FadeInOut != null)
+				{
+					_FadeInOut.RemoveTextMesh( _Items[i] );
+				}
 				Destroy ( _Items[i].gameObject );
 			}
 
@@ -246,7 +255,10 @@ public class VerticalSliderStringsConsole : MonoBehaviour
 
 			for ( int i=0; i<_Items.Length; ++i )
 			{
-				_FadeInOut.AddTextMesh( _Items[i] );
+				if (_FadeInOut != null)
+				{
+					_FadeInOut.AddTextMesh( _Items[i] );
+				}
 			}
 		}
 	}
