@@ -376,8 +376,8 @@ public class HerokuStatistics : MonoBehaviour
 
 						FriendValue = value;
 						PlayerValue = player_value;
-						PlayerAlias = selected_friend.Alias;
-						FriendAlias = IDGameCenterWrapper.singleton.PlayerAlias;
+						PlayerAlias = IDGameCenterWrapper.singleton.PlayerAlias;
+						FriendAlias = selected_friend.Alias;
 
 						if (value > 0) {
 								switch (key) {
