@@ -186,8 +186,8 @@ public class BorderedGUI : MonoBehaviour
         switch(Zaczepienie)
         {
             case eZaczepienie.PrawyGorny: vOffset.x -= Wymiary.x; break;
-            case eZaczepienie.LewyDolny: vOffset.y += Wymiary.y; break;
-            case eZaczepienie.PrawyDolny: vOffset.x -= Wymiary.x; vOffset.y += Wymiary.y; break;
+            case eZaczepienie.LewyDolny: vOffset.y -= Wymiary.y; break;
+            case eZaczepienie.PrawyDolny: vOffset.x -= Wymiary.x; vOffset.y -= Wymiary.y; break;
             case eZaczepienie.Center: vOffset.x -= Wymiary.x / 2.0f;
                                       vOffset.y -= Wymiary.y / 2.0f; break;
         }
