@@ -136,6 +136,7 @@ public class GUILineRenderer : MonoBehaviour
        	{
        		m_Mesh = new Mesh();
 		}
+		m_Mesh.Clear();
 
        	m_Mesh.vertices 		= vertices;
        	m_Mesh.uv 				= uv;
