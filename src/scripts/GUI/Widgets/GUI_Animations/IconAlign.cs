@@ -73,9 +73,10 @@ public class IconAlign : MonoBehaviour
 		Bounds cameraBounds = new Bounds(Vector3.zero, Vector3.zero);
 		cameraBounds.SetMinMax(GUICamera.ViewportToWorldPoint(new Vector3(0, 0, 0)), GUICamera.ViewportToWorldPoint(new Vector3(1, 1, 0)));
 
+		Vector2 parentDelta = _ParentDelta;
 		if( _UltrawideParentDelta != Vector2.zero ) // meaning, this element might want to do something different when in ultrawide (21:9)
 		{
-			_ParentDelta = Vector2.Lerp( _ParentDelta, _UltrawideParentDelta, Mathf.InverseLerp( 1.77f, 2.33f, ScreenManager.Aspect ) );
+			parentDelta = Vector2.Lerp( _ParentDelta, _UltrawideParentDelta, Mathf.InverseLerp( 1.77f, 2.33f, ScreenManager.Aspect ) );
 		}
 
 		if( _ScaleX || _ScaleY )
@@ -102,7 +103,7 @@ public class IconAlign : MonoBehaviour
 		if(_AlignX)
 		{
 			targetPos.x += 
-				cameraBounds.size.x * _ParentDelta.x
+				cameraBounds.size.x * parentDelta.x
 				+_LocalDelta.x * 2.0f*_VirtualBounds.extents.x + _VirtualBounds.center.x; 
 		}
 		else
@@ -113,7 +114,7 @@ public class IconAlign : MonoBehaviour
 		if(_AlignY)
 		{
 			targetPos.y += 
-				cameraBounds.size.y * _ParentDelta.y  
+				cameraBounds.size.y * parentDelta.y  
 				+_LocalDelta.y * 2.0f*_VirtualBounds.extents.y + _VirtualBounds.center.y; 
 		}
 		else
