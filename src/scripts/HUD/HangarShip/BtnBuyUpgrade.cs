@@ -470,7 +470,8 @@ public class BtnBuyUpgrade : MovingMenuButton
 		{
 			UpdateButtonState();
 
-			_ShipEquipment.EvUpgradeCompleted(this);
+			if (_ShipEquipment != null)
+				_ShipEquipment.EvUpgradeCompleted(this);
 			
 			if (UpgradeLevel == 0)
 				PlaySfxEquipCompleted();
