@@ -831,6 +831,7 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
 			{
 				m_GCActionShowPanelLeaderboard = new IDGCActionShowPanelLeaderboard(strLeaderboardID);
 				m_vGameCenterActions.StartAction(m_GCActionShowPanelLeaderboard);
+				m_GCActionShowPanelLeaderboard = null;
 			}
 		}
 	}
@@ -855,6 +856,7 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
 			{
 				m_GCActionShowPanelAchievements = new IDGCActionShowPanelAchievements();
 				m_vGameCenterActions.StartAction(m_GCActionShowPanelAchievements);
+				m_GCActionShowPanelAchievements = null;
 			}
 		}
 	}
