@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 1: the boot scene's DebugSceneLoad takes a first run into the intro stage, a later one to the title screen.
+// The boot scene's DebugSceneLoad takes a first run into the intro stage, a later one to the title screen.
 public class BootTests
 {
 	[Fact]

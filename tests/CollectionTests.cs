@@ -2,11 +2,11 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Jobs 19-21 and 33: cards and radar, ship skins, technicians, music, sound and radio voice. Where a job hangs on the
+// Cards and radar, ship skins, technicians, music, sound and radio voice. Where a job hangs on the
 // stage (its start, end or game over), the test raises the Stage's own events in its place: no level exists here.
 public class CollectionTests
 {
-	// J19: on a stage a box drops a card, the ship takes it, and at the stage's end the card is shown and kept. After
+	// On a stage a box drops a card, the ship takes it, and at the stage's end the card is shown and kept. After
 	// a skin part the next card is a timed one, which works until its time runs out; a permanent card works for good.
 	[Fact]
 	public void CardsTakenOnStagesAreKeptAndATimedOneRunsOut()
@@ -25,7 +25,7 @@ public class CollectionTests
 		Assert.False(CardsManager.singleton.IsTimedMaxFirerate);
 	}
 
-	// J19: in the bestiary the radar spends stars on a search, refused while they don't pay for it; Back from its
+	// In the bestiary the radar spends stars on a search, refused while they don't pay for it; Back from its
 	// options leaves the search's price alone. Stopped at once it finds nothing: "searching failed" comes up and a new
 	// search can start; let it turn long enough and it finds where a card waits, and that stage and difficulty are
 	// chosen for the next game (Normal: two medals just won don't open Hard).
@@ -76,7 +76,7 @@ public class CollectionTests
 		Assert.True(CardsManager.singleton.IsPlayingRadarStage());
 	}
 
-	// J20: the last part of a ship is found on a stage: the ship is complete, then picked in the showroom; the ship
+	// The last part of a ship is found on a stage: the ship is complete, then picked in the showroom; the ship
 	// flies with it and the choice is kept.
 	[Fact]
 	public void ShipCompletedOnAStageIsPickedInTheShowroomAndKept()
@@ -106,7 +106,7 @@ public class CollectionTests
 		Assert.Equal(2, PlayerPrefsWrapper.GetIntSecure("SelectedSkin"));
 	}
 
-	// J21: a technician unlocked by prestige is picked in the technicians' room; the choice is kept and his perk
+	// A technician unlocked by prestige is picked in the technicians' room; the choice is kept and his perk
 	// works. One who wants more prestige is shown locked and can't be picked.
 	[Fact]
 	public void TechnicianPickedInHisRoomIsKeptAndHisPerkWorks()
@@ -147,7 +147,7 @@ public class CollectionTests
 		Assert.Equal(2, TechniciansManager.singleton.SelectedTechnician._CopilotNumber);
 	}
 
-	// J33: the intro starts the stage song, a boss brings his theme on the other slot, the volume follows the
+	// The intro starts the stage song, a boss brings his theme on the other slot, the volume follows the
 	// options; at game over the music stops and the jingle sounds.
 	[Fact]
 	public void StageMusicTurnsToTheBossThemeFollowsTheVolumeAndEndsWithTheJingle()
@@ -194,7 +194,7 @@ public class CollectionTests
 		Assert.True(SfxManager.singleton.transform.GetChild(0).GetComponent<AudioSource>().isPlaying);
 	}
 
-	// J33: at game over the girl's radio message comes up with her voice, types its text out and hides when the
+	// At game over the girl's radio message comes up with her voice, types its text out and hides when the
 	// voice ends; a show-once message is noted as shown.
 	[Fact]
 	public void RadioMessageSpeaksItsLineAndHidesWhenTheVoiceEnds()

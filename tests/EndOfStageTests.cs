@@ -4,12 +4,12 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 14 (end of stage), 15 (missions and medals), 22 (prestige missions), 23 (boss trophies), 26 (statistics).
+// The end of a stage, missions and medals, prestige missions, boss trophies, statistics.
 // A stage is built as its scene holds it (managers, dialogs, the game panel, a plain ship), loaded through the loading
 // screen, started with the equip-ship dialog's Start and played through the pad; World.Wire fills the prefabs' fields.
 public class EndOfStageTests
 {
-	// Job 14: the ship lost, the game is over: counted as failed, nothing completed; the summary scores the points
+	// The ship lost, the game is over: counted as failed, nothing completed; the summary scores the points
 	// (the medals won raise them) and sends the stage's hi-score to Steam; the friends to beat list the player among
 	// his Steam friends in rank order and give the stars harvested from a friend, then the stage selector loads
 	[Fact]
@@ -58,7 +58,7 @@ public class EndOfStageTests
 		Assert.Equal(new[] { "Stage_3", "StageSelector" }, World.LoadedScenes);
 	}
 
-	// Job 15: a mission failed on the way is told; at the stage's end the medals won are saved as just completed
+	// A mission failed on the way is told; at the stage's end the medals won are saved as just completed
 	[Fact]
 	public void CompletedStageSavesTheMedalsWonAndTellsTheFailedOnes()
 	{
@@ -77,7 +77,7 @@ public class EndOfStageTests
 		Assert.Equal((int)MissionsManager.EMissionStatus.JUST_COMPLETED, PlayerPrefsWrapper.GetInt("MIS_3_1_0", 0));
 	}
 
-	// Job 26: a stage's statistics are counted when it is completed, kept, and shown on the options' statistics page
+	// A stage's statistics are counted when it is completed, kept, and shown on the options' statistics page
 	[Fact]
 	public void StatisticsAreCountedSavedAndShown()
 	{
@@ -115,7 +115,7 @@ public class EndOfStageTests
 		Assert.Equal("0", page._PlanesLost.text);
 	}
 
-	// Job 14: a completed stage scores the whole of its distance bonus, though its camera has not flown the distance
+	// A completed stage scores the whole of its distance bonus, though its camera has not flown the distance
 	[Fact]
 	public void CompletedStageScoresItsWholeDistanceBonus()
 	{
@@ -128,7 +128,7 @@ public class EndOfStageTests
 		Assert.Equal(500, stage.Points);
 	}
 
-	// Job 22: a prestige mission progresses with the humans rescued; once done, its star is collected for prestige in
+	// A prestige mission progresses with the humans rescued; once done, its star is collected for prestige in
 	// the main menu
 	[Fact]
 	public void PrestigeMissionProgressesAndItsStarIsCollectedForPrestige()
@@ -166,7 +166,7 @@ public class EndOfStageTests
 		Assert.Equal(1, PlayerPrefsWrapper.GetIntSecure("PrestigeMissionStars7", 0));
 	}
 
-	// Job 23: the main boss killed, his trophy shows before the summary, and it joins the trophies in the main menu
+	// The main boss killed, his trophy shows before the summary, and it joins the trophies in the main menu
 	[Fact]
 	public void KilledBossShowsItsTrophyThenTheSummaryAndJoinsTheTrophies()
 	{

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5-9: the stage map, the difficulties and the start of a stage, the hangar's ships, the upgrade shop and the
+// The stage map, the difficulties and the start of a stage, the hangar's ships, the upgrade shop and the
 // equip-ship dialog, driven by the first pad (Rewired -> GameInput -> DialogManager) with the dialogs, managers and
 // loading screen built as their scenes and prefabs hold them.
 public class MapAndShopTests
@@ -10,9 +10,9 @@ public class MapAndShopTests
 	const int LEFT = RewiredConsts.Action.Left, RIGHT = RewiredConsts.Action.Right, SELECT = RewiredConsts.Action.Select;
 	const int BACK = RewiredConsts.Action.Back, HANGAR = RewiredConsts.Action.Hangar;
 
-	// J5: stage 1 completed, the map's intro unlocks stage 2 (its status pref too) and awards stage 1's medal just won:
+	// Stage 1 completed, the map's intro unlocks stage 2 (its status pref too) and awards stage 1's medal just won:
 	// its icon shows the Normal medals won; locked stage 3 can't be started; stage 2 scrolls the map to its icon and,
-	// pressed, fades to its difficulties (J6: Back fades to the map again); Back on the map leaves for the main menu
+	// pressed, fades to its difficulties (Back fades to the map again); Back on the map leaves for the main menu
 	[Fact]
 	public void MapUnlocksTheNextStagePicksItAndBackLeavesForTheMainMenu()
 	{
@@ -48,7 +48,7 @@ public class MapAndShopTests
 		Assert.Equal("MainMenu", World.LoadedScenes[World.LoadedScenes.Count - 1]);
 	}
 
-	// J6: confirming the difficulty takes a ship from the hangar (19 of 20 left) and loads the stage through the loading
+	// Confirming the difficulty takes a ship from the hangar (19 of 20 left) and loads the stage through the loading
 	// screen, which waits for Select to go on
 	[Fact]
 	public void ConfirmedDifficultyTakesAShipAndLoadsTheStage()
@@ -66,7 +66,7 @@ public class MapAndShopTests
 		Assert.Equal(EGameDifficulty.Normal, GameSettings.SelectedDifficulty);
 	}
 
-	// J6: Hard comes once the 4 Normal missions are done, Insane after Hard's; Nightmare also needs stage 13 completed
+	// Hard comes once the 4 Normal missions are done, Insane after Hard's; Nightmare also needs stage 13 completed
 	[Fact]
 	public void HarderDifficultiesOpenWithTheMissionsAndNightmareWithStage13()
 	{
@@ -78,7 +78,7 @@ public class MapAndShopTests
 		Assert.Equal(EGameDifficulty.Nightmare, HighestDifficulty());
 	}
 
-	// J7: a ship missing from the hangar (a save from before) is rebuilt in its production time while the map is open,
+	// A ship missing from the hangar (a save from before) is rebuilt in its production time while the map is open,
 	// and the map's ship panel counts it; a stage started then takes one again
 	[Fact]
 	public void HangarRebuildsAMissingShipInItsTimeAndAStartedStageTakesOne()
@@ -99,7 +99,7 @@ public class MapAndShopTests
 		Assert.Equal(19, PlayerPrefsWrapper.GetIntSecure("HangarNumPlanes", 0));
 	}
 
-	// J8: the gamepad's Hangar button on the map fades to the upgrade shop; an item bought there costs its stars and,
+	// The gamepad's Hangar button on the map fades to the upgrade shop; an item bought there costs its stars and,
 	// on this build, is done at once: its level rises in the save. Back fades to the map again.
 	[Fact]
 	public void UpgradeShopBuysAnUpgradeWithStarsAndBackReturnsToTheMap()
@@ -121,7 +121,7 @@ public class MapAndShopTests
 		Assert.False(Dm.IsDialogVisible("DialogConsoleUpgradeShop"));
 	}
 
-	// J8: an upgrade that costs more stars than the player has is refused; an upgrade still being made (a save from
+	// An upgrade that costs more stars than the player has is refused; an upgrade still being made (a save from
 	// before) is done when its time has passed
 	[Fact]
 	public void UpgradeWithoutEnoughStarsIsRefusedAndOneInTheMakingEndsInItsTime()
@@ -145,7 +145,7 @@ public class MapAndShopTests
 		Assert.Equal(0, SaveGame.UpgradeLevelMissile);
 	}
 
-	// J9: when the stage has loaded, the equip-ship dialog sells powerup charges for stars and puts the next collected
+	// When the stage has loaded, the equip-ship dialog sells powerup charges for stars and puts the next collected
 	// skin on the ship; Start hides it and starts the stage with what was bought
 	[Fact]
 	public void EquipShipBuysALaserChargeWithStarsAndStartsTheStage()
@@ -164,7 +164,7 @@ public class MapAndShopTests
 		Assert.Equal(2, SaveGame.CollectedNumLaser);
 	}
 
-	// J9: with the card of a random powerup at start, the equip-ship dialog's lottery draws from the powerups with room
+	// With the card of a random powerup at start, the equip-ship dialog's lottery draws from the powerups with room
 	// left (here only the megabomb)
 	[Fact]
 	public void EquipShipLotteryDrawsAPowerupWithRoomLeft()
@@ -179,7 +179,7 @@ public class MapAndShopTests
 		Assert.Equal(5, SaveGame.CollectedNumEnergyShield);
 	}
 
-	// J9: a charge the stars don't pay for is refused; Back (pressed twice: first it goes to Start) gives back the
+	// A charge the stars don't pay for is refused; Back (pressed twice: first it goes to Start) gives back the
 	// stars spent here, takes back the charges bought with them and loads the map
 	[Fact]
 	public void EquipShipRefusesWithoutStarsAndBackRefundsAndLoadsTheMap()

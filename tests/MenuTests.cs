@@ -4,7 +4,7 @@ using Rewired;
 using UnityEngine;
 using Xunit;
 
-// Jobs 2, 3, 4, 24, 25, 27: the title screen, the main menu, the cloud-progress prompt, the options, the controls
+// The title screen, the main menu, the cloud-progress prompt, the options, the controls
 // and the localization, driven as the player does (Rewired -> GameInput -> DialogManager, or the mouse), with the
 // menus' dialogs and managers built as their scenes and prefabs hold them.
 public class MenuTests
@@ -12,7 +12,7 @@ public class MenuTests
 	const int UP = RewiredConsts.Action.Up, DOWN = RewiredConsts.Action.Down, LEFT = RewiredConsts.Action.Left;
 	const int RIGHT = RewiredConsts.Action.Right, SELECT = RewiredConsts.Action.Select, BACK = RewiredConsts.Action.Back;
 
-	// Job 2: on the title screen (mouse clicks) Options fades to the options dialog, and Back there fades back to the
+	// On the title screen (mouse clicks) Options fades to the options dialog, and Back there fades back to the
 	// title; More games opens the game's URL; Back, like Exit, fades out and quits; Start loads the main menu through
 	// the loading screen
 	[Fact]
@@ -47,7 +47,7 @@ public class MenuTests
 		Assert.Equal(new[] { "MainMenu" }, World.LoadedScenes);
 	}
 
-	// Job 3: the main menu's Options fades to the options (the listener shows them, see Options), Back comes back,
+	// The main menu's Options fades to the options (the listener shows them, see Options), Back comes back,
 	// Start loads the stage selector
 	[Fact]
 	public void MainMenuOpensTheOptionsAndStartLoadsTheStageSelector()
@@ -64,7 +64,7 @@ public class MenuTests
 		Assert.Equal(new[] { "MainMenu", "StageSelector" }, World.LoadedScenes);
 	}
 
-	// Job 3: the buttons follow the progress (tutorial done, a card collected; no boss beaten, no skin part);
+	// The buttons follow the progress (tutorial done, a card collected; no boss beaten, no skin part);
 	// Exit asks first, and Yes fades out and quits
 	[Fact]
 	public void MainMenuButtonsFollowProgressAndExitAsksFirst()
@@ -86,7 +86,7 @@ public class MenuTests
 		Assert.True(EngineLoop.QuitRequested);
 	}
 
-	// Job 4: once the main menu has loaded, the cloud prompt asks: Cancel turns the cloud off and leaves the menu;
+	// Once the main menu has loaded, the cloud prompt asks: Cancel turns the cloud off and leaves the menu;
 	// Confirm reloads the main menu (consuming the cloud's data on the way), where it asks no more
 	[Fact]
 	public void CloudPromptCancelTurnsTheCloudOffConfirmReloadsTheMainMenu()
@@ -115,7 +115,7 @@ public class MenuTests
 		Assert.True(IDCloudWrapper.CloudEnabled);
 	}
 
-	// Job 24: in the options, Up/Down on the volume rows and the quality row change and keep the settings; the
+	// In the options, Up/Down on the volume rows and the quality row change and keep the settings; the
 	// resolution row marks the size kept from an earlier run (applied at start), and Down then Select there sets the
 	// screen to the next mode and keeps it
 	[Fact]
@@ -141,7 +141,7 @@ public class MenuTests
 		Assert.Same(QualityManager.singleton._QualityLevels[1], QualityManager._Selected);
 	}
 
-	// Job 27: texts show in the system's language on the first run; the options' language row switches them and
+	// Texts show in the system's language on the first run; the options' language row switches them and
 	// keeps the choice
 	[Fact]
 	public void LanguageRowSwitchesTheTextsAndKeepsTheLanguage()
@@ -158,7 +158,7 @@ public class MenuTests
 		Assert.Equal((int)LocalizationManager.ELanguageID.FRENCH, PlayerPrefsWrapper.GetInt("SelectedLanguage"));
 	}
 
-	// Job 25: Options -> Controls; the keyboard panel shows the bindings, Fire takes the next key pressed (shown), its
+	// Options -> Controls; the keyboard panel shows the bindings, Fire takes the next key pressed (shown), its
 	// autofire row toggles and keeps the setting, its Invert X row inverts the move's binding, Reset puts Rewired's maps
 	// and the autofire back to their defaults, Back returns to the options
 	[Fact]
@@ -204,7 +204,7 @@ public class MenuTests
 		Assert.False(Dm.IsDialogVisible("DialogConsoleControls"));
 	}
 
-	// Job 25: Invert X in the controls turns the ship's move the other way: in the stage played next, the key bound to
+	// Invert X in the controls turns the ship's move the other way: in the stage played next, the key bound to
 	// move right moves it to the left
 	[Fact]
 	public void InvertXTurnsTheShipsMoveTheOtherWay()

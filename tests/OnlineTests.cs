@@ -1,4 +1,4 @@
-// Jobs 16, 17, 18, 29, 30, 31: the game's outside services. The game's HTTP server and its config servers are a
+// The game's outside services. The game's HTTP server and its config servers are a
 // small stand-in here on 127.0.0.1 (the game reads their URLs from GAME_SERVER_URL, GAME_CONFIG_URL and
 // GAME_CONFIG_SERVER_URL); the platform is the Steam build's IDGameCenterWrapperSteam over the Steam stand-in, where
 // no one is signed in unless the test signs a player in, with his friends and their scores.
@@ -109,7 +109,7 @@ public class OnlineTests
 		return co;
 	}
 
-	// Job 16: signed in to Steam at launch, the tournament timers come from the game's server and the app friends from
+	// Signed in to Steam at launch, the tournament timers come from the game's server and the app friends from
 	// Steam: the running tournament opens on the map with the time left to its end and the five friends it needs (one
 	// the server hides stays locked), with the friends' scores
 	[Fact]
@@ -156,7 +156,7 @@ public class OnlineTests
 		}
 	}
 
-	// Job 16: without sign-in the game does not ask the server for the tournament; a server that fails leaves it
+	// Without sign-in the game does not ask the server for the tournament; a server that fails leaves it
 	// closed too
 	[Fact]
 	public void TournamentStaysClosedWithoutSignInOrServer()
@@ -209,7 +209,7 @@ public class OnlineTests
 		});
 	}
 
-	// Job 17: with no one signed in to the platform the leaderboards open on the hi-score tab saying so; Select on
+	// With no one signed in to the platform the leaderboards open on the hi-score tab saying so; Select on
 	// the tab asks the platform to sign in, which fails with its error, and the tab stays on "not logged in"
 	[Fact]
 	public void LeaderboardsWithoutSignInShowNotLoggedInAndSignInFails()
@@ -239,7 +239,7 @@ public class OnlineTests
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Job 18: collecting the last card earns the platform achievement "all cards", set in Steam through the platform
+	// Collecting the last card earns the platform achievement "all cards", set in Steam through the platform
 	// wrapper
 	[Fact]
 	public void CollectingTheLastCardSetsTheAllCardsAchievementInSteam()
@@ -267,7 +267,7 @@ public class OnlineTests
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Job 29: the refundator asks the game's server when it starts; the refund is applied to the save: upgrades,
+	// The refundator asks the game's server when it starts; the refund is applied to the save: upgrades,
 	// cards and stages only where better, stars added
 	[Fact]
 	public void RefundFromTheServerIsAppliedToTheSave()
@@ -293,7 +293,7 @@ public class OnlineTests
 		Assert.Equal(new[] { 2, 2 }, new[] { PlayerPrefsWrapper.GetInt("Stage2Status"), PlayerPrefsWrapper.GetInt("Stage3Status") });
 	}
 
-	// Job 29: signed in to Steam at launch, the game enables its cloud and writes the progress (secure keys encrypted)
+	// Signed in to Steam at launch, the game enables its cloud and writes the progress (secure keys encrypted)
 	// to Steam's cloud file when the equip-ship dialog shows; a fresh save signed in with that file takes its better
 	// values, and keeps its own better ones, the next time
 	[Fact]
@@ -340,7 +340,7 @@ public class OnlineTests
 		World.Run(0.5f);
 	}
 
-	// Job 30: the game's config comes from the config server and is kept: when the server fails the kept one is
+	// The game's config comes from the config server and is kept: when the server fails the kept one is
 	// used; the remote config's properties come from the config server's default config
 	[Fact]
 	public void ConfigFromTheConfigServersIsUsedAndKept()
@@ -375,7 +375,7 @@ public class OnlineTests
 		}
 	}
 
-	// Job 30: a promotion saved for later becomes the current one inside its time window: a discount on its own
+	// A promotion saved for later becomes the current one inside its time window: a discount on its own
 	// upgrade (the laser's here), eaten by buying that upgrade
 	[Fact]
 	public void PromotionInItsTimeWindowGivesItsDiscountOnce()
@@ -392,7 +392,7 @@ public class OnlineTests
 		Assert.False(promo.IsDiscountAvailable(UpgradeManager.EShipEquipmentType.Laser));
 	}
 
-	// Job 31: signed in to Steam at launch, the wrecks of the player's friends on this stage come from the game's server
+	// Signed in to Steam at launch, the wrecks of the player's friends on this stage come from the game's server
 	// and appear in the stage with the friend's name; a stranger's wreck or one from another stage does not
 	[Fact]
 	public void FriendsWrecksFromTheServerAppearInTheStage()
@@ -426,7 +426,7 @@ public class OnlineTests
 		}
 	}
 
-	// Job 31: signed in to Steam at launch, the friends' stats come from the game's server and are kept; starting a
+	// Signed in to Steam at launch, the friends' stats come from the game's server and are kept; starting a
 	// stage picks a friend of the day to compare with the player on a stat both have
 	[Fact]
 	public void FriendsStatsFromTheServerGiveTheFriendOfTheDay()

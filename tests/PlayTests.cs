@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Jobs 10-13 and 32: a stage played with the player's ship, its HUD and powerups, co-op and wingmen, the pause menu
-// and the in-game tutorial. Each test builds stage 1 as its scene and prefabs would hold it (PLAN "Engine data").
+// A stage played with the player's ship, its HUD and powerups, co-op and wingmen, the pause menu
+// and the in-game tutorial. Each test builds stage 1 as its scene and prefabs would hold it.
 public class PlayTests
 {
 	static Rewired.Player Pad(int id)
@@ -11,7 +11,7 @@ public class PlayTests
 		return Rewired.ReInput.players.GetPlayer(id);
 	}
 
-	// Job 10: the ship flies into the stage, moves on the stick, shoots an enemy down, takes the star it drops and
+	// The ship flies into the stage, moves on the stick, shoots an enemy down, takes the star it drops and
 	// reaches the level ender: the stage is saved as completed
 	[Fact]
 	public void PlayingAStageShootsCollectsAndCompletesIt()
@@ -52,7 +52,7 @@ public class PlayTests
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Job 10: flying into a heavy enemy breaks the ship; with no life left the game is over (what follows: job 14)
+	// Flying into a heavy enemy breaks the ship; with no life left the game is over
 	[Fact]
 	public void ShipDestroyedByAnEnemyEndsTheGame()
 	{
@@ -65,7 +65,7 @@ public class PlayTests
 		Assert.True(Stage.singleton.isGameOver());
 	}
 
-	// Job 11: powerups bought or won before the stage show in the HUD slots; their buttons fire them and use them up:
+	// Powerups bought or won before the stage show in the HUD slots; their buttons fire them and use them up:
 	// the megabomb's wave destroys the enemy, the energy shield comes on
 	[Fact]
 	public void PowerupButtonsUseCollectedPowerupsShownInTheHud()
@@ -104,7 +104,7 @@ public class PlayTests
 		hud._MegabombNotActive = hud._EnergyShieldNotActive = new Material((Shader)null) { name = "NotActive" };
 	}
 
-	// Job 13: Pause during play stops the game under the pause menu; Resume gives it back; Exit, Yes quits the stage
+	// Pause during play stops the game under the pause menu; Resume gives it back; Exit, Yes quits the stage
 	// and loads the stage selector
 	[Fact]
 	public void PauseMenuPausesResumesAndExitsToTheStageSelector()
@@ -166,7 +166,7 @@ public class PlayTests
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
-	// Job 12: the wingman of a collected card flies beside the ship; a second pad pressing Fire in the first seconds
+	// The wingman of a collected card flies beside the ship; a second pad pressing Fire in the first seconds
 	// of the stage brings in the co-op ship with one more life, and that pad's stick flies it
 	[Fact]
 	public void SecondPadJoinsInCoopAndTheWingmanFollows()
@@ -195,7 +195,7 @@ public class PlayTests
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<PlayerWingman>(), w => (w.transform.position - vWing).magnitude < 0.3f);
 	}
 
-	// Job 32: with autofire off, until Fire is first pressed the gamepad tutorial shows the Fire key of the controller
+	// With autofire off, until Fire is first pressed the gamepad tutorial shows the Fire key of the controller
 	// last used once the ship has flown in; Fire takes it away, and it is not shown again on the next stage
 	[Fact]
 	public void GamepadTutorialShowsUntilFireIsPressed()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 28: progress is kept in the save file (on a scene load, and when the game quits) and read back; what was not
+// Progress is kept in the save file (on a scene load, and when the game quits) and read back; what was not
 // saved is lost.
 public class SaveGameTests
 {
