@@ -281,8 +281,7 @@ public class MapAndShopTests
 			data.difficultyNormal = data.difficultyHard = data.difficultyInsane = data.difficultyNightmare = new DifficultyLevel();
 			go.AddComponent<StageParams>()._Stages = new StageParams.StageInfo[0];
 			go.AddComponent<AudioSource>();
-			LevelLoadingScreen loading = World.Wire(go.AddComponent<LevelLoadingScreen>());
-			loading._Hints._PozostaleHintsy = new[] { "ID_HINT" };
+			World.Wire(go.AddComponent<LevelLoadingScreen>())._Hints._PozostaleHintsy = new[] { "ID_HINT" };
 			World.Wire(go.AddComponent<Hangar>())._UpgradeExtraTimeProduction = new[] { 600, 600, 600 };
 		});
 	}
@@ -298,8 +297,8 @@ public class MapAndShopTests
 			TMission[] missions = new TMission[4];
 			for (int i = 0; i < 4; i++)
 				missions[i] = Child(m, "Mission" + i).AddComponent<MissionTakeNoDamage>();
-			m._GameMissions = new MissionsManager.LevelMissionsContainer[16];
-			for (int i = 0; i < 16; i++)
+			m._GameMissions = new MissionsManager.LevelMissionsContainer[GlobalGameData.TOTAL_NUM_STAGES];
+			for (int i = 0; i < m._GameMissions.Length; i++)
 				m._GameMissions[i] = new MissionsManager.LevelMissionsContainer { _Missions = missions };
 		});
 		World.Singleton<UpgradeManager>(m =>
@@ -368,8 +367,8 @@ public class MapAndShopTests
 			scroll._MinMaxPosX = new Vector2(-200f, 0f);
 			d._StagesMover = scroll;
 			d._ButtonsMover = Mover(d);
-			d._Stages = new NormalStageData[16];
-			for (int i = 0; i < 16; i++)
+			d._Stages = new NormalStageData[GlobalGameData.TOTAL_NUM_STAGES];
+			for (int i = 0; i < d._Stages.Length; i++)
 			{
 				GameObject icon = Child(map.transform, "Stage" + (i + 1));
 				icon.transform.localPosition = new Vector3(10f * (i + 1), 0f, 0f);

@@ -81,7 +81,7 @@ static class World
 
 	public static GameObject Spawn(string name, Action<GameObject> setup)
 	{
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Prefab(name, setup));
+		GameObject go = UnityEngine.Object.Instantiate(Prefab(name, setup));
 		go.name = name;
 		return go;
 	}
