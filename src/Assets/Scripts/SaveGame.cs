@@ -181,10 +181,10 @@ public static class SaveGame
 		set { PlayerPrefsWrapper.SetInt(KEY_INTRO_PLAYED, value ? 1 : 0); }
 	}
 
-	// Nightmare opens once stage 13 is completed (status 2), as DialogConsoleSelectStage.ShowNightmareUnlocked tells
+	// Nightmare opens once stage 13 is completed, as DialogConsoleSelectStage.ShowNightmareUnlocked tells
 	public static bool NightmareUnlocked
 	{
-		get { return PlayerPrefsWrapper.GetInt("Stage13Status", 0) == 2; }
+		get { return PlayerPrefsWrapper.GetInt("Stage13Status", 0) == (int)EStageStatus.COMPLETED; }
 	}
 
 	#endregion

@@ -136,8 +136,8 @@ public abstract class StageData : MonoBehaviour
 		m_sSelectedStageName = GameSettings.GetStageStatusPrefix(eStageType) + nSelectedStage + "Status";
 
 		int nStatus = PlayerPrefsWrapper.GetInt(m_sSelectedStageName, 0);
-		m_bUnlocked = nStatus != 0;
-		m_bCompleted = nStatus == 2;
+		m_bUnlocked = nStatus != (int)EStageStatus.LOCKED;
+		m_bCompleted = nStatus == (int)EStageStatus.COMPLETED;
 
 		m_bJustUnlocked = false;
 		m_bUnlockedButNotSelected = PlayerPrefsWrapper.GetInt("UnlockedNotSelected_St" + m_sSelectedStageName, 0) == 1;

@@ -118,7 +118,7 @@ public class StageIconMedals : MonoBehaviour
 	// Normal always; then all missions of the previous difficulty (just completed ones too if bCountJustCompleted)
 	private bool IsDifficultyUnlocked(StageData pStage, int nDifficulty, bool bCountJustCompleted)
 	{
-		if (nDifficulty == 0)
+		if (nDifficulty == (int)EGameDifficulty.Normal)
 			return true;
 
 		if (nDifficulty == (int)EGameDifficulty.Nightmare && !SaveGame.NightmareUnlocked)

@@ -680,8 +680,7 @@ public class Player : MonoBehaviour
 			weapon.transform.localRotation = Quaternion.identity;
 		}
 
-		bool bActive = bEquipped || bKeepActive;
-		weapon.gameObject.SetActive(bActive);
+		weapon.gameObject.SetActive(bEquipped || bKeepActive);
 
 		if (nLevel >= 0 || bKeepActive)
 			weapon.SetLevel(Mathf.Max(nLevel, 0));
@@ -1297,8 +1296,7 @@ public class Player : MonoBehaviour
 		m_fDummyTimer -= Time.deltaTime;
 		if (m_fDummyTimer <= 0.0f)
 		{
-			GameObject goDummy = new GameObject("PlayerDummy");
-			m_Dummy = goDummy.transform;
+			m_Dummy = new GameObject("PlayerDummy").transform;
 			m_Dummy.parent = m_COTransform.parent;
 
 			Vector3 vPos = m_COTransform.localPosition;
