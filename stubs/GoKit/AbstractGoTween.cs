@@ -7,7 +7,6 @@ public abstract class AbstractGoTween
 	Action<AbstractGoTween> m_OnComplete;
 	internal Go m_Owner;
 	internal bool m_bRunning;
-	internal bool m_bComplete;
 	internal float m_fTime;
 
 	public bool autoRemoveOnComplete { get; set; }
@@ -42,7 +41,6 @@ public abstract class AbstractGoTween
 	internal void Finish()
 	{
 		m_bRunning = false;
-		m_bComplete = true;
 		if (m_OnComplete != null)
 		{
 			m_OnComplete(this);

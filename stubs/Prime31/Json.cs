@@ -239,8 +239,7 @@ namespace Prime31
 				sb.Append("null");
 				return;
 			}
-			string str = obj as string;
-			if (str != null || obj is char)
+			if (obj is string || obj is char)
 			{
 				WriteString(sb, obj.ToString());
 				return;

@@ -97,7 +97,6 @@ namespace UnityEngine
 	{
 		internal readonly Type m_Type0;
 		internal readonly Type m_Type1;
-		internal readonly Type m_Type2;
 
 		public RequireComponent(Type requiredComponent)
 		{

@@ -134,7 +134,7 @@ namespace UnityEngine
 			InFrame = true;
 			RunStarts();
 			float fFixed = Time.fixedDeltaTime;
-			s_fFixedAccumulator += Mathf.Min(Time.deltaTime, 0.3333333f);
+			s_fFixedAccumulator += Mathf.Min(Time.deltaTime, Time.maximumDeltaTime);
 			while (fFixed > 0f && s_fFixedAccumulator >= fFixed)
 			{
 				s_fFixedAccumulator -= fFixed;
@@ -389,8 +389,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			object result = Call(mb, mi, arg);
-			IEnumerator routine = result as IEnumerator;
+			IEnumerator routine = Call(mb, mi, arg) as IEnumerator;
 			if (routine != null && !mb.m_bDestroyed)
 			{
 				StartCoroutine(mb, routine, null);

@@ -89,7 +89,7 @@ namespace UnityEngine
 			foreach (object attr in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				RequireComponent req = (RequireComponent)attr;
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				foreach (Type t in new[] { req.m_Type0, req.m_Type1 })
 				{
 					if (t != null && GetComponent(t) == null)
 					{

@@ -46,7 +46,7 @@ namespace UnityEngine
 				}
 				object value = fi.GetValue(source);
 				bool bCopied;
-				object copy = CopyValue(value, fi.FieldType, map, depth, bEngine, out bCopied);
+				object copy = CopyValue(value, map, depth, bEngine, out bCopied);
 				if (bCopied)
 				{
 					fi.SetValue(target, copy);
@@ -94,7 +94,7 @@ namespace UnityEngine
 			return IsEngineType(t) ? t.IsValueType || t == typeof(AnimationCurve) || t == typeof(Gradient) : t.IsSerializable;
 		}
 
-		static object CopyValue(object value, Type fieldType, Dictionary<object, object> map, int depth, bool bEngine, out bool bCopied)
+		static object CopyValue(object value, Dictionary<object, object> map, int depth, bool bEngine, out bool bCopied)
 		{
 			bCopied = true;
 			if (value == null)
@@ -137,7 +137,7 @@ namespace UnityEngine
 				for (int i = 0; i < array.Length; i++)
 				{
 					bool bItem;
-					copy.SetValue(CopyValue(array.GetValue(i), t.GetElementType(), map, depth + 1, bEngine, out bItem), i);
+					copy.SetValue(CopyValue(array.GetValue(i), map, depth + 1, bEngine, out bItem), i);
 				}
 				return copy;
 			}
@@ -147,7 +147,7 @@ namespace UnityEngine
 				foreach (object item in (IList)value)
 				{
 					bool bItem;
-					list.Add(CopyValue(item, t.GetGenericArguments()[0], map, depth + 1, bEngine, out bItem));
+					list.Add(CopyValue(item, map, depth + 1, bEngine, out bItem));
 				}
 				return list;
 			}
