@@ -215,6 +215,7 @@ public class OnlineTests
 	public void LeaderboardsWithoutSignInShowNotLoggedInAndSignInFails()
 	{
 		World.Start();
+		Spawn<SystemManager>("System");
 		Spawn<IDGameCenterWrapperSteam>("GameCenter");
 		Spawn<DialogManager>("DialogManager", co => co._DialogPrefab = new[] { LeaderboardsPrefab() });
 		string strError = null;
