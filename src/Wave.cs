@@ -140,16 +140,7 @@ public class Wave : MonoBehaviour
     Stage.EventGameOver += EvGameOver;
     Stage.EventStageCompleted += EvGameCompleted;
 
-    if (!GameSettings.IsSelectedTournamentStage && InstantiateEnemiesOnStart)
-    {
-      for (int i = 0; i < enemies_to_spawn; ++i)
-      {
-        GameObject cObj = UnityEngine.Object.Instantiate(EnemyPrefab) as GameObject;
-        cObj.SetActive(false);
-        cObj.transform.parent = m_COTransform;
-        m_Enemies.Add(cObj);
-      }
-    }
+    InstantiateEnemies();
 
     if (ZostawiaBonus)
     {
@@ -192,6 +183,12 @@ public class Wave : MonoBehaviour
       GameObject.Destroy(cr.gameObject);
     }
     m_Enemies.Clear();
+    InstantiateEnemies();
+  }
+
+  // The wave's enemies made ahead, inactive, when it does not make them as it spawns
+  private void InstantiateEnemies()
+  {
     if (!GameSettings.IsSelectedTournamentStage && InstantiateEnemiesOnStart)
     {
       for (int i = 0; i < enemies_to_spawn; ++i)
