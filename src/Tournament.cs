@@ -494,10 +494,9 @@ public class Tournament : TSingleton<Tournament>
 
 	private void EvRetrieveTournamentAllScoresCompleted(bool bSuccess, string jSon)
 	{
-		if (bSuccess)
+		if (bSuccess && Json.decode(jSon) is JsonObject jsonObject)
 		{
 			Dictionary<string, IDSocialUserData> vAllPlayers = new Dictionary<string, IDSocialUserData>();
-			JsonObject jsonObject = Json.decode<JsonObject>(jSon);
 			EvRetrieveFriendsScoresCompleted(jsonObject.ContainsKey("friends") ? ((JsonArray)jsonObject["friends"]) : null, ref vAllPlayers);
 			EvRetrieveRegionalScoresCompleted(jsonObject.ContainsKey("regional") ? ((JsonArray)jsonObject["regional"]) : null, jsonObject.ContainsKey("local_surrounding") ? ((JsonArray)jsonObject["local_surrounding"]) : null, ref vAllPlayers);
 			EvRetrieveWorldScoresCompleted(jsonObject.ContainsKey("global") ? ((JsonArray)jsonObject["global"]) : null, ref vAllPlayers);

@@ -111,7 +111,8 @@ public class OnlineTests
 
 	// Signed in to Steam at launch, the tournament timers come from the game's server and the app friends from
 	// Steam: the running tournament opens on the map with the time left to its end and the five friends it needs (one
-	// the server hides stays locked), with the friends' scores
+	// the server hides stays locked), with the friends' scores; a leaderboards answer that is no JSON object fails
+	// the request, and the next one is sent
 	[Fact]
 	public void TournamentTimersFromTheServerOpenTheTournamentWithItsTimeLeft()
 	{
@@ -122,7 +123,8 @@ public class OnlineTests
 			+ "\",\"endprev\":\"" + stamp(now.AddDays(-1)) + "\",\"startnext\":\"" + stamp(now.AddDays(1)) + "\",\"config\":\"3\"}";
 		string strTimers = "[" + strNormal + "," + strNormal.Replace("\"config\":\"3\"", "\"visible\":\"false\"") + "]";
 		using (LocalServer server = new LocalServer((strPath, strData) => strPath == "get_tournament_timers" ? strTimers
-			: strPath == "get_highscores" && strData.Contains("steam:3:GLOB") ? "[{\"id\":\"f1\",\"val\":\"900\"}]" : null))
+			: strPath == "get_highscores" && strData.Contains("steam:3:GLOB") ? "[{\"id\":\"f1\",\"val\":\"900\"}]"
+			: strPath == "get_highallscores" ? "[]" : null))
 		{
 			GameSettings.SelectedTournamentType = Tournament.ETourtnamentType.NORMAL;
 			SignIn("Alice", "Bob", "Carol", "Dave", "Eve");
@@ -153,6 +155,15 @@ public class OnlineTests
 			IDTournamentLeaderboards.EventRetrievePlayersScoreSuccess -= evScores;
 			Assert.Equal("Alice 900", vScores[0].Alias + " " + vScores[0]._Value);
 			Assert.Equal(0, EngineLoop.ErrorCount);
+
+			int nFailed = 0;
+			Action evFailed = () => nFailed++;
+			Tournament.EventRetrieveTournamentLeaderboardFailed += evFailed;
+			tournament.RetrieveTournamentLeaderboards();
+			RunUntil(() => nFailed == 1);
+			tournament.RetrieveTournamentLeaderboards();
+			RunUntil(() => nFailed == 2);
+			Tournament.EventRetrieveTournamentLeaderboardFailed -= evFailed;
 		}
 	}
 
