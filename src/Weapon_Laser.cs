@@ -195,7 +195,7 @@ public class Weapon_Laser : WeaponPlayer
         coBaseLevel = _WeaponLevels[m_nCurrentWeaponLevelIdx];
         WeaponLevel_Laser coNextLevel = _WeaponLevels[m_nNextWeaponLevelIdx];
         CurrentWeaponLevel._Damage = Mathf.Lerp(coBaseLevel._Damage, coNextLevel._Damage, fCoef);
-        CurrentWeaponLevel._MaxEnergy = Mathf.Lerp(coBaseLevel._MaxEnergy, coNextLevel._MaxEnergy, fCoef);
+        _MaxEnergy = CurrentWeaponLevel._MaxEnergy = Mathf.Lerp(coBaseLevel._MaxEnergy, coNextLevel._MaxEnergy, fCoef);
 
         InstantiateLaser();
     }

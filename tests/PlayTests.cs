@@ -141,15 +141,7 @@ public class PlayTests
 	[Fact]
 	public void LaserLetGoInThePauseStopsFiringAfterResume()
 	{
-		LoadStage(null, () =>
-		{
-			GameObject ship = PlayerShip<Player>("PlayerShip1");
-			Player p = ship.GetComponent<Player>();
-			p.WeaponSlots = new[] { p.WeaponSlots[0], p.WeaponSlots[1], new Player.PlayerWeaponSlot { _WeaponPrefab = Laser(), _Pivot = ship.transform } };
-			EngineLoop.RegisterResource("PlayerShips/PlayerShip1", ship);
-			SaveGame.UpgradeLevelLaser = 0;
-			SaveGame.CollectedNumLaser = 3;
-		});
+		LoadStageWithLaser();
 		StartStage();
 		World.Run(2.6f);
 		Pad(0).SetButton(RewiredConsts.Action.Laser, true);
@@ -163,6 +155,28 @@ public class PlayTests
 		World.Run(5f);
 		Assert.False(DialogManager.singleton.IsDialogVisible("DialogConsolePauseMenu"));
 		Assert.Equal(2, SaveGame.CollectedNumLaser);
+		Assert.Equal(0, EngineLoop.ErrorCount);
+	}
+
+	// A skin whose model has its own laser mount carries the laser there, and a laser bonus fills the laser up to the
+	// charges of its level
+	[Fact]
+	public void LaserSitsOnTheSkinsMountAndFillsUpToItsLevelsCharges()
+	{
+		LoadStageWithLaser();
+		StartStage();
+		World.Run(2.6f);
+		Assert.Equal("laserOverride", Player.singleton.GetWeaponOfType(eWeaponType.Laser).transform.parent.name);
+
+		GameObject bonus = World.Prefab("BonusLaser", go =>
+		{
+			go.AddComponent<BonusLaser>().Spread = 0f;
+			go.AddComponent<SphereCollider>().isTrigger = true;
+			go.AddComponent<Rigidbody>();
+		});
+		UnityEngine.Object.Instantiate(bonus, Player.singleton.transform.position, Quaternion.identity);
+		World.Run(0.2f);
+		Assert.Equal(4, SaveGame.CollectedNumLaser);
 		Assert.Equal(0, EngineLoop.ErrorCount);
 	}
 
@@ -329,6 +343,21 @@ public class PlayTests
 		return EnterStage(enemySetup, extras);
 	}
 
+	// Stage 1 with the laser bought and three of its charges collected; the ship's skin model has a mount for it
+	static void LoadStageWithLaser()
+	{
+		LoadStage(null, () =>
+		{
+			GameObject ship = PlayerShip<Player>("PlayerShip1");
+			Player p = ship.GetComponent<Player>();
+			p.WeaponSlots = new[] { p.WeaponSlots[0], p.WeaponSlots[1], new Player.PlayerWeaponSlot { _WeaponPrefab = Laser(), _Pivot = ship.transform } };
+			EngineLoop.RegisterResource("PlayerShips/PlayerShip1", ship);
+			EngineLoop.RegisterResource("Models/Ship1", World.Prefab("Ship1", go => Child<Transform>(go, "laserOverride")));
+			SaveGame.UpgradeLevelLaser = 0;
+			SaveGame.CollectedNumLaser = 3;
+		});
+	}
+
 	// Stage 1 selected and loaded through the loading screen as a confirmed difficulty loads it (Select to go on), from
 	// where the game is: its scene holds the managers, the in-game dialogs, the scrolling camera, a wave with an enemy,
 	// the level ender and the Stage, which makes the player's ship from its prefab; extras adds what a test needs besides
@@ -362,6 +391,7 @@ public class PlayTests
 			skin._SkinID = "Skin1";
 			skin._SkinNumber = 1;
 			skin.DamageMultiplier = 1f;
+			skin._ModelPath = "Models/Ship1";
 			skin._DroneModelPath = "Ships/Drone";
 			go.AddComponent<SkinsManager>()._AllSkins = new[] { skin };
 		});
@@ -499,7 +529,7 @@ public class PlayTests
 		}).GetComponent<WeaponPlayer>();
 	}
 
-	// The laser and its beam, with the beam's sound and animation
+	// The laser and its beam, with the beam's sound and animation; its level holds four charges
 	static WeaponPlayer Laser()
 	{
 		GameObject beam = World.Prefab("LaserBeam", go =>
@@ -513,7 +543,7 @@ public class PlayTests
 		{
 			Weapon_Laser w = go.AddComponent<Weapon_Laser>();
 			w.type = eWeaponType.Laser;
-			w._WeaponLevels = new[] { new Weapon_Laser.WeaponLevel_Laser { _Prefab = beam.GetComponent<Bullet>(), _Damage = 10f, _MaxEnergy = 3f } };
+			w._WeaponLevels = new[] { new Weapon_Laser.WeaponLevel_Laser { _Prefab = beam.GetComponent<Bullet>(), _Damage = 10f, _MaxEnergy = 4f } };
 		}).GetComponent<WeaponPlayer>();
 	}
 

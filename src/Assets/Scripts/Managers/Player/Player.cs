@@ -451,8 +451,8 @@ public class Player : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		InitWeaponsAndShield();
 		ResetSkin();
+		InitWeaponsAndShield();
 
 		// adding camera forward offset
 		if (TSingleton<GameCamera>.IsSingletonCreated)
