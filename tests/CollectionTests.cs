@@ -264,7 +264,7 @@ public class CollectionTests
 		World.Run(1f);
 	}
 
-	static GameObject Bonus<T>() where T : Bonus
+	internal static GameObject Bonus<T>() where T : Bonus
 	{
 		return World.Prefab(typeof(T).Name, go =>
 		{

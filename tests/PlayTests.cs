@@ -168,13 +168,7 @@ public class PlayTests
 		World.Run(2.6f);
 		Assert.Equal("laserOverride", Player.singleton.GetWeaponOfType(eWeaponType.Laser).transform.parent.name);
 
-		GameObject bonus = World.Prefab("BonusLaser", go =>
-		{
-			go.AddComponent<BonusLaser>().Spread = 0f;
-			go.AddComponent<SphereCollider>().isTrigger = true;
-			go.AddComponent<Rigidbody>();
-		});
-		UnityEngine.Object.Instantiate(bonus, Player.singleton.transform.position, Quaternion.identity);
+		UnityEngine.Object.Instantiate(CollectionTests.Bonus<BonusLaser>(), Player.singleton.transform.position, Quaternion.identity);
 		World.Run(0.2f);
 		Assert.Equal(4, SaveGame.CollectedNumLaser);
 		Assert.Equal(0, EngineLoop.ErrorCount);
